@@ -1,0 +1,398 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using System.IO;
+
+[Serializable]
+public class Worker
+{
+    /// <summary>
+    /// The commented ranges are not enforced here; chest cards use type 0 to 2.
+    /// </summary>
+    public int type = 0;    // 1, 2, 3
+    public int color = 0;   // 0 - bronze, 1 - silver,
+    public int index = 0;   // 0 ~ 3
+    public int level = 0;   // 1 ~ 800
+    public float times = 0;
+    public int currentFragmentCount = 0;
+    public int totalFragmentCount = 0;
+    public bool isNew = false;
+}
+
+[Serializable]
+public class Cards
+{
+    public int count = 0;
+    public int type = 0;
+    public int color = 0;
+    public int index = 0;
+}
+
+[Serializable]
+public class Chest
+{
+    public int type = 0;
+    public List<Cards> ListCards = null;
+}
+
+[Serializable]
+public class ChestListData
+{
+    public List<Chest> chests = null;
+}
+
+public class ChestModel : BaseSingleton<ChestModel>
+{
+    /// <summary>
+    /// One cached list per ChestType value 0 to 4; the arrays below are indexed the same way.
+    /// </summary>
+    List<Chest>[] lists = new List<Chest>[5];
+
+    /// <summary>
+    /// Card totals per chest type; the next array gives how many card groups each total is split
+    /// into.
+    /// </summary>
+    int[] cardsCount = new int[] { 1, 20, 40, 100, 200 };
+    int[] cardsGroudCount = new int[] { 1, 3, 6, 9, 12 };
+    public List<Chest> GetChestList(ChestType chestType)
+    {
+        // Always reloads from disk, so the cache only reflects the last read and edits need
+        // ChestListSerialize to persist.
+        lists[(int)chestType] = ChestListReserialize(chestType);
+
+        // Null when no readable file exists; callers must handle that.
+        var list = lists[(int)chestType];
+
+        return list; 
+    }
+
+    public void RemoveChestFromList(ChestType chestType, int index)
+    {
+        lists[(int)chestType] = ChestListReserialize(chestType);
+        // Throws if the file was missing, or if index is out of range.
+        lists[(int)chestType].RemoveAt(index);
+        ChestListSerialize(lists[(int)chestType], chestType);
+
+        if(ChestTips.acionOpenFloor10 != null)
+        {
+            ChestTips.acionOpenFloor10();
+        }
+    }
+
+    public void AddChests(ChestType chestType, int count)
+    {
+        // Creates the list when no file exists, so the first chest of a type creates that file.
+        var list = GetChestList(chestType);
+        if (list == null)
+        {
+            list = new List<Chest>();
+        }
+
+        for (int h = 0; h < count; h++)
+        {
+            list.Add(NewOneChest(chestType));
+        }
+
+        ChestListSerialize(list, chestType);
+
+        if (ChestTips.acionOpenFloor10 != null)
+        {
+            ChestTips.acionOpenFloor10();
+        }
+    }
+
+    /// <summary>
+    /// Builds one chest: splits cardsCount among groups, then assigns colors by type.
+    /// </summary>
+    Chest NewOneChest(ChestType chestType)
+    {
+        var tempChest = new Chest();
+        tempChest.type = (int)chestType;
+        tempChest.ListCards = new List<Cards>();
+
+        int cards = cardsCount[tempChest.type];
+        int groudCard = cardsGroudCount[tempChest.type];
+
+        int[] initArray = new int[groudCard];
+        int[] colorArray = new int[groudCard];
+
+        for (int j = 0; j < groudCard; j++)
+        {
+            // Each group starts with 1 card, so leftCard is what remains to distribute.
+            initArray[j] = 1;
+            colorArray[j] = 0;
+        }
+
+        int leftCard = cards - groudCard;
+
+        // Each pass adds 0 or 1 card per group; it can overshoot. For example, Rare deals 3 groups
+        // from 37 remaining cards, and the last pass may push the total past 40.
+        do
+        {
+            for (int i = 0; i < groudCard; i++)
+            {
+                var temp = UnityEngine.Random.Range(0, 2);
+                initArray[i] += temp;
+                leftCard -= temp;
+            }
+        } while (leftCard > 0);
+
+        int randomforSlive = 0;
+        int randomforGold = 0;
+
+        switch (chestType)
+        {
+            case ChestType.Tutorial:
+                {
+                    // Tutorial needs no distribution; every card is forced to a single fixed card
+                    // further down.
+                    colorArray[0] = 1;
+                }
+                break;
+            case ChestType.Common:
+                {
+                    for (int i = 0; i < groudCard; i++)
+                    {
+                        int random = UnityEngine.Random.Range(0, 100);
+                        if (random < 95)
+                        {
+                            colorArray[i] = 0;
+                        }
+                        else
+                        {
+                            colorArray[i] = 1;
+                            randomforSlive += 1;
+                        }
+                    }
+                }
+                break;
+            case ChestType.Rare:
+                {
+                    for (int i = 0; i < groudCard; i++)
+                    {
+                        int random = UnityEngine.Random.Range(0, 100);
+                        if (random < 80)
+                        {
+                            colorArray[i] = 0;
+                        }
+                        else
+                        {
+                            colorArray[i] = 1;
+                            randomforSlive += 1;
+                        }
+                    }
+
+                    // Guarantees at least one color-1 group in Rare.
+                    if (randomforSlive == 0)
+                    {
+                        int random = UnityEngine.Random.Range(0, groudCard);
+                        colorArray[random] = 1;
+                    }
+                }
+                break;
+            case ChestType.Epic:
+                {
+                    for (int i = 0; i < groudCard; i++)
+                    {
+                        int random = UnityEngine.Random.Range(0, 100);
+                        if (random < 70)
+                        {
+                            colorArray[i] = 0;
+                        }
+                        else if (random < 90)
+                        {
+                            colorArray[i] = 1;
+                            randomforSlive += 1;
+                        }
+                        else
+                        {
+                            colorArray[i] = 2;
+                            randomforGold += 1;
+
+                        }
+                    }
+
+                    // Forces one color-2 group when none was rolled. This assumes a color-0 group
+                    // exists, or the search never ends.
+                    if (randomforGold == 0)
+                    {
+                        int random = UnityEngine.Random.Range(0, groudCard);
+                        while (colorArray[random] != 0)
+                        {
+                            random = UnityEngine.Random.Range(0, groudCard);
+                        }
+                        colorArray[random] = 2;
+
+                        var temp = initArray[random];
+                        // Caps the forced group at 1 to 4 cards and moves the surplus to another
+                        // color-0 group, keeping the total.
+                        var temp1 = UnityEngine.Random.Range(1, 5);
+                        if (temp > temp1)
+                        {
+                            var temp2 = UnityEngine.Random.Range(0, groudCard);
+                            while (colorArray[temp2] != 0)
+                            {
+                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                            }
+                            initArray[temp2] += temp - temp1;
+                            initArray[random] = temp1;
+                        }
+                    }
+                }
+                break;
+            case ChestType.Legendary:
+                {
+                    for (int i = 0; i < groudCard; i++)
+                    {
+                        int random = UnityEngine.Random.Range(0, 100);
+                        if (random < 70)
+                        {
+                            colorArray[i] = 0;
+                        }
+                        else if (random < 90)
+                        {
+                            colorArray[i] = 1;
+                            randomforSlive += 1;
+                        }
+                        else
+                        {
+                            colorArray[i] = 2;
+                            randomforGold += 1;
+                        }
+                    }
+
+                    if (randomforGold == 0)
+                    {
+                        int random = UnityEngine.Random.Range(0, groudCard);
+                        while (colorArray[random] != 0)
+                        {
+                            random = UnityEngine.Random.Range(0, groudCard);
+                        }
+                        colorArray[random] = 2;
+
+                        var temp = initArray[random];
+                        var temp1 = UnityEngine.Random.Range(1, 5);
+                        if (temp > temp1)
+                        {
+                            var temp2 = UnityEngine.Random.Range(0, groudCard);
+                            while (colorArray[temp2] != 0)
+                            {
+                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                            }
+                            initArray[temp2] += temp - temp1;
+                            initArray[random] = temp1;
+                        }
+                    }
+
+                    // Range(0, groudCard) with groudCard 12 is always below 50, so this branch
+                    // always runs for Legendary.
+                    if (UnityEngine.Random.Range(0, groudCard) < 50)
+                    {
+                        int random = UnityEngine.Random.Range(0, groudCard);
+                        while (colorArray[random] != 0)
+                        {
+                            random = UnityEngine.Random.Range(0, groudCard);
+                        }
+                        colorArray[random] = 3;
+                        var temp = initArray[random];
+                        // The color-3 group keeps exactly 1 card, and its surplus moves to another
+                        // color-0 group.
+                        var temp1 = 1;
+                        if (temp > temp1)
+                        {
+                            var temp2 = UnityEngine.Random.Range(0, groudCard);
+                            while (colorArray[temp2] != 0)
+                            {
+                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                            }
+                            initArray[temp2] += temp - temp1;
+                            initArray[random] = temp1;
+                        }
+                    }
+                }
+                break;
+            default:
+                break;
+        }
+
+        for (int i = 0; i < groudCard; i++)
+        {
+            var temp = new Cards();
+            temp.type = UnityEngine.Random.Range(0, 3);
+            temp.count = initArray[i];
+            temp.color = colorArray[i];
+
+            // Higher colors have fewer indexes: 4, 3, 2, then 1.
+            switch (temp.color)
+            {
+                case 0:
+                    {
+                        temp.index = UnityEngine.Random.Range(0, 4);
+                    }
+                    break;
+                case 1:
+                    {
+                        temp.index = UnityEngine.Random.Range(0, 3);
+                    }
+                    break;
+                case 2:
+                    {
+                        temp.index = UnityEngine.Random.Range(0, 2);
+                    }
+                    break;
+                case 3:
+                    {
+                        temp.index = UnityEngine.Random.Range(0, 1);
+                    }
+                    break;
+            }
+
+            if ((int)chestType == (int)ChestType.Tutorial)
+            {
+                temp.count = 1;
+                temp.type = 0;
+                temp.color = 1;
+                temp.index = 0;
+            }
+
+            tempChest.ListCards.Add(temp);
+
+        }
+
+        return tempChest;
+    }
+
+    public static void ChestListSerialize(List<Chest> list, ChestType type)
+    {
+        // Each chest type is stored in its own file, named by the enum.
+        string filePath = Application.persistentDataPath + "/" + "chest_list_" + type.ToString();
+
+        var data = new ChestListData();
+        data.chests = list;
+        File.WriteAllText(filePath, JsonUtility.ToJson(data));
+    }
+
+    public static List<Chest> ChestListReserialize(ChestType type)
+    {
+        List<Chest> list = null;
+        string filePath = Application.persistentDataPath + "/" + "chest_list_" + type.ToString();
+
+        if (File.Exists(filePath))
+        {
+            try
+            {
+                var data = JsonUtility.FromJson<ChestListData>(File.ReadAllText(filePath));
+                if (data != null)
+                {
+                    list = data.chests;
+                }
+            }
+            catch (ArgumentException)
+            {
+                list = null;
+            }
+        }
+
+        return list;
+    }
+}

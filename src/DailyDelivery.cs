@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DailyDelivery : BaseDelibery
+{
+    public DailyDelivery()
+    {
+
+    }
+}
