@@ -9,7 +9,7 @@ public enum BuildingStatus
     no_enough_cash,
     can_unlock,
     unlocked,
-
+    Open,
     can_enter,
     enter,
 };

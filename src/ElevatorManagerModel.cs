@@ -210,8 +210,8 @@ public class ElevatorManagerModel
     {
         float ret = 1f;
         BoostManager m = GetManager(layer);
-        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea3);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea3, study_lvl) / 100;
+        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3);
+        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl) / 100;
         if (m != null && m.LeftBoostTime > 0 && m.Type == 1)
         {
             ret = m.BoostEffect / 100f * (1f + ratio);
@@ -234,8 +234,8 @@ public class ElevatorManagerModel
     {
         float ret = 1f;
         BoostManager m = GetManager(layer);
-        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea5);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea5, study_lvl) / 100;
+        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5);
+        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl) / 100;
 
         if (m != null && m.LeftBoostTime > 0 && m.Type == 0)
         {

@@ -49,7 +49,7 @@ public class ExpeditionModel
         if (currentIndex == 0)
         {
             ExpeditionItem item = new ExpeditionItem();
-            item.type = ExpeditionType.Ordinary;
+            item.type = (int)ExpeditionType.Common;
             item.time = 310f;
             // A ticksStart of -1 marks a mission that has not started. SelectExpedition overwrites
             // it with the current ticks.
@@ -72,7 +72,7 @@ public class ExpeditionModel
                 if (randNum < 10)
                 {
                     // 十分之一概率产生一个精英级任务
-                    item.type = ExpeditionType.Expert;
+                    item.type = (int)ExpeditionType.Epic;
                     // The duration is 75600..97199 seconds, because the upper bound is exclusive.
                     item.time = 86400 + Random.Range(-10800, 10800);            // 24小时
 
@@ -98,7 +98,7 @@ public class ExpeditionModel
                 else if (randNum < 30)
                 {
                     // 五分之一概率产生一个高级任务
-                    item.type = ExpeditionType.Senior;
+                    item.type = (int)ExpeditionType.Rare;
                     // The duration is 36000..50399 seconds.
                     item.time = 43200 + Random.Range(-7200, 7200);             // 12小时
 
@@ -115,7 +115,7 @@ public class ExpeditionModel
                 else
                 {
                     // 普通任务
-                    item.type = ExpeditionType.Ordinary;
+                    item.type = (int)ExpeditionType.Common;
                     // The duration is 18000..25199 seconds.
                     item.time = 21600 + Random.Range(-3600, 3600);  // 6小时
 

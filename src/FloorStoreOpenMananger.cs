@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
-using static Store;
-using static ComonstConst;
 
 /// <summary>
 /// Singleton screen that owns all 30 store floors: it builds one store per floor, shows the cash
@@ -430,7 +428,7 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
         }
         if (layer == 9)
         {
-            ChestModel.Instance.AddChests(ChestType.Tutorial);
+            ChestModel.Instance.AddChests(ChestType.Tutorial, 1);
             if (ChestTips.acionOpenFloor10 != null)
             {
                 ChestTips.acionOpenFloor10();

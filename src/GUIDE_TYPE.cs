@@ -1,4 +1,3 @@
-using Assets.SCripts;
 
 /// <summary>
 /// Members have no explicit values, so inserting or reordering one shifts the numbers of every

@@ -82,8 +82,8 @@ public class ManagerInfo : MonoBehaviour {
             {
                 imageBoost.sprite = boostSprites[boostManager.Type];
                 // effect content
-                int research_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea4);
-                float research_ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea4, research_lvl) / 100;
+                int research_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea4);
+                float research_ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea4, research_lvl) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -99,8 +99,8 @@ public class ManagerInfo : MonoBehaviour {
             } else if (department == ManagerDepartment.warehouse)
             {
                 imageBoost.sprite = boostSpritesForEandW[boostManager.Type];
-                int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea1);
-                float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea1, study_lvl) / 100;
+                int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea1);
+                float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea1, study_lvl) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -119,10 +119,10 @@ public class ManagerInfo : MonoBehaviour {
             } else if (department == ManagerDepartment.elevator)
             {
                 imageBoost.sprite = boostSpritesForEandW[boostManager.Type];
-                int study_lvl1 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea3);
-                float ratio1 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea3, study_lvl1) / 100;
-                int study_lvl3 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea5);
-                float ratio3 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea5, study_lvl3) / 100;
+                int study_lvl1 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3);
+                float ratio1 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl1) / 100;
+                int study_lvl3 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5);
+                float ratio3 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl3) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -149,8 +149,8 @@ public class ManagerInfo : MonoBehaviour {
 
     public void RefreshBoostStatus()
     {
-        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea6);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea6, study_lvl) / 100;
+        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6);
+        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
         if (boostManager.LeftBoostTime > 0)
         {
             slider.gameObject.SetActive(true);
@@ -213,8 +213,8 @@ public class ManagerInfo : MonoBehaviour {
     public void OnButtonDoBoostTaped()
     {
         MonoSingleton<AudioManager>.Instance.PlayEffect("manager_speed_up");
-        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea6);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)PlayerType.Player, (int)ResearchType.ResearchTypeTea6, study_lvl) / 100;
+        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6);
+        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
         if (department == ManagerDepartment.warehouse)
         {
             boostManager.LeftBoostTime = (float)boostManager.BoostTime * (1 + ratio);

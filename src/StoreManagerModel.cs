@@ -263,8 +263,8 @@ public class StoreManagerModel
 	    float effect = 1f;
 	    BoostManager tempManager = GetStoreManager(layer);
 
-	    int level = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(ResearchType.Manager, 4);
-	    float upgradeBoost = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(ResearchType.Manager, 4, level) / 100.0f;
+	    int level = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 4);
+	    float upgradeBoost = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, 4, level) / 100.0f;
 
 	    if (tempManager != null && tempManager.LeftBoostTime > 0 && tempManager.Type == 1)
 	    {

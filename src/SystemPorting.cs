@@ -25,6 +25,12 @@ public class SystemPorting
 
 	public const int ANDROID_MSG_BUY_ITEM1 = 51;
 
+	public enum porting_progress_index
+	{
+		button_upgrade = 8,
+		button_boost = 11,
+	}
+
 	public static Action onOpenMore;
 
 	public static void OpenMoreGames()

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ObviLia.Asset;
-using ObviLia.Network.API.ILProtocol;
-using ObviLia.Network.API;
 using LitJson;
-using ObviLia;
 
 public class UIChestConfirmPurchase : BasePanel {
 

@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using LitJson;
-using ObviLia.Network.API;
-using ObviLia.Network.API.ILProtocol;
-using ObviLia;
 using DG.Tweening;
 
 

@@ -92,8 +92,8 @@ public class UIElevatorManagers : BasePanel {
         // Must match the price shown in RefreshContent: price row for the current index, less
         // research item 2. For example, 1000 at 20% costs 800.
         string price = DataUtil.managerData[dataMngr.GetCurrentManagerIndex(), 0];
-        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(ResearchType.Manager, 2);
-        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(ResearchType.Manager, 2, researchLevel) / 100.0f;
+        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100.0f;
         BigNum cost = new BigNum(price) * (1 - researchPercentage);
 
         if (DataManager.Instance.SpendCurrentCash(cost))
@@ -223,8 +223,8 @@ public class UIElevatorManagers : BasePanel {
         base.RefreshContent();
 
         string price = DataUtil.managerData[dataMngr.GetCurrentManagerIndex(), 0];
-        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(ResearchType.Manager, 2);
-        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(ResearchType.Manager, 2, researchLevel) / 100.0f;
+        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100.0f;
         BigNum cost = new BigNum(price) * (1 - researchPercentage);
         textPrice.text = cost.GetStringForShow();
         if (DataManager.Instance.GetCurrentCash() >= cost)

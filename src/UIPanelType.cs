@@ -1,4 +1,3 @@
-using Assets.SCripts;
 
 /// <summary>
 /// Values are implicit and positional; any stored or serialized panel number changes meaning if a

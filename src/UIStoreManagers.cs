@@ -88,8 +88,8 @@ public class UIStoreManagers : BasePanel {
         // Must equal the price computed in RefreshContent. For example, a row price of 1000 with
         // 20% research discount gives 800.
         string price = DataUtil.managerData[dataMngr.GetCurrentStoreManagerIndex(), 0];
-        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(ResearchType.Manager, 2);
-        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(ResearchType.Manager, 2, researchLevel) / 100.0f;
+        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100.0f;
         BigNum cost = new BigNum(price) * (1 - researchPercentage);
         if (DataManager.Instance.SpendCurrentCash(cost))
         {
@@ -216,8 +216,8 @@ public class UIStoreManagers : BasePanel {
         base.RefreshContent();
 
         string price = DataUtil.managerData[dataMngr.GetCurrentStoreManagerIndex(), 0];
-        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(ResearchType.Manager, 2);
-        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(ResearchType.Manager, 2, researchLevel) / 100.0f;
+        int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100.0f;
         BigNum cost = new BigNum(price) * (1 - researchPercentage);
         textPrice.text = cost.GetStringForShow();
         if (DataManager.Instance.GetCurrentCash() >= cost)

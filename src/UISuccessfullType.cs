@@ -1,4 +1,3 @@
-using Assets.SCripts;
 
 /// <summary>
 /// Boost4x, Boost50x and Boost5x follow StarterPack, so the numeric values do not rise with the

@@ -3,8 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using ObviLia;
-using ObviLia.Network.API.Protocol;
 using DG.Tweening;
 
 /// <summary>

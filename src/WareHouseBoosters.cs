@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ObviLia;
-using ObviLia.Asset;
-using ObviLia.Network.API;
 using LitJson;
 
 /// <summary>

@@ -1,0 +1,83 @@
+// Stand-in for Unity's UI package (UnityEngine.UI): widgets that keep their values, nothing is drawn.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = new Color(1f, 1f, 1f, 1f);
+
+        public void SetNativeSize()
+        {
+        }
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Slider : Selectable
+    {
+        public float value;
+    }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        public IEnumerable<Toggle> ActiveToggles()
+        {
+            var root = transform;
+            while (root.parent != null)
+            {
+                root = root.parent;
+            }
+            return root.gameObject.GetComponentsInChildrenAll().OfType<Toggle>().Where(t => t.isOn).ToList();
+        }
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        public float horizontalNormalizedPosition;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+    }
+
+    public class Shadow : Behaviour
+    {
+        public Color effectColor;
+    }
+
+    public class Outline : Shadow
+    {
+    }
+}
