@@ -1089,6 +1089,11 @@ namespace UnityEngine
                     Engine.pendingScene = this;
                     Engine.pendingSceneName = scene;
                 }
+                else if (!value && Engine.pendingScene == this)
+                {
+                    Engine.pendingScene = null;
+                    Engine.pendingSceneName = null;
+                }
             }
         }
     }
@@ -1689,6 +1694,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
+            Debug.Log("WWW GET " + url);
             task = System.Threading.Tasks.Task.Run(async () =>
             {
                 try
@@ -1759,7 +1765,8 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { scene = sceneName };
-            op.allowSceneActivation = true;
+            Engine.pendingScene = op;
+            Engine.pendingSceneName = sceneName;
             return op;
         }
     }
