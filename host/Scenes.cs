@@ -20,11 +20,6 @@ public static class Scenes
             Engine.resourcesPath = Path.Combine(root, "Resources");
         }
         Engine.RegisterScene("scene_loading", () => new GameObject("Loading").AddComponent<Loading>());
-        Engine.RegisterScene("scene_game", BuildGame);
-    }
-
-    static void BuildGame()
-    {
-        new GameObject("GameManager").AddComponent<GameManager>();
+        Engine.RegisterScene("scene_game", () => Engine.Spawn(Path.Combine(root, "host", "scenes", "scene_game.json")));
     }
 }

@@ -114,7 +114,7 @@ public class DataManager
 
     public int GetCoinsCount()
     {
-        return 99999999;
+        return PlayerPrefs.GetInt("gold_count", 0);
     }
 
     public bool ChangeCoinsCount(int delta)

@@ -39,6 +39,11 @@ namespace UnityEngine
         /// <summary>Builds scene objects the way a scene file would: Awake runs once all are made and linked.</summary>
         public static void Build(Action builder)
         {
+            Build(builder, null);
+        }
+
+        static void Build(Action builder, JsonElement? spec)
+        {
             int first = objects.Count;
             building++;
             try { builder(); }
@@ -46,7 +51,7 @@ namespace UnityEngine
             var made = objects.Skip(first).Where(o => o.transform.parent == null).ToList();
             foreach (var root in made)
             {
-                Wire(root, null);
+                Wire(root, spec);
             }
             if (building == 0)
             {
@@ -308,6 +313,19 @@ namespace UnityEngine
             return blank;
         }
 
+        /// <summary>Builds scene objects from a view file (the host's scene descriptions).</summary>
+        public static void Spawn(string file)
+        {
+            var spec = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+            Build(() =>
+            {
+                foreach (var c in spec.GetProperty("children").EnumerateArray())
+                {
+                    BuildNode(c, c.GetProperty("name").GetString(), null, false);
+                }
+            }, spec);
+        }
+
         /// <summary>Reads a view: {"components": [...], "fields": {"Type.field": n}, "animator": {"1": "Event"}, "children": [{"name": ...}]}.</summary>
         static GameObject BuildView(JsonElement spec, string name, bool prefab)
         {
@@ -339,6 +357,20 @@ namespace UnityEngine
                 foreach (var c in e.EnumerateArray())
                 {
                     go.AddComponent(FindType(c.GetString()));
+                }
+            }
+            if (spec.TryGetProperty("values", out e))
+            {
+                foreach (var p in e.EnumerateObject())
+                {
+                    foreach (var c in go.components)
+                    {
+                        var f = c.GetType().GetField(p.Name);
+                        if (f != null)
+                        {
+                            f.SetValue(c, Convert.ChangeType(p.Value.GetDouble(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        }
+                    }
                 }
             }
             if (spec.TryGetProperty("animator", out e))
@@ -410,7 +442,17 @@ namespace UnityEngine
                         {
                             var et = ft.GetElementType();
                             var arr = value as Array;
-                            if (arr == null || hasSpec)
+                            if (hasSpec && given.ValueKind == JsonValueKind.Array)
+                            {
+                                var named = given.EnumerateArray().Select(e => root.GetComponentsInChildrenAll().OfType<Transform>().First(x => x.gameObject.name == e.GetString())).ToList();
+                                arr = Array.CreateInstance(et, named.Count);
+                                for (int i = 0; i < named.Count; i++)
+                                {
+                                    arr.SetValue(et == typeof(GameObject) ? named[i].gameObject : (object)named[i].gameObject.GetComponent(et), i);
+                                }
+                                f.SetValue(comp, arr);
+                            }
+                            else if (arr == null || hasSpec)
                             {
                                 int n = hasSpec ? given.GetInt32() : 0;
                                 var fresh = Array.CreateInstance(et, n);
@@ -420,6 +462,18 @@ namespace UnityEngine
                                 }
                                 arr = fresh;
                                 f.SetValue(comp, arr);
+                            }
+                            if (typeof(Component).IsAssignableFrom(et) && !IsEngineType(et))
+                            {
+                                var scope = comp.gameObject.prefab ? new[] { root } : new[] { root }.Concat(objects.Where(o => o.transform.parent == null && o != root && !o.destroyed)).ToArray();
+                                var found = scope.SelectMany(o => o.GetComponentsInChildrenAll()).Where(c => et.IsInstanceOfType(c) && c != comp).ToList();
+                                for (int i = 0; i < arr.Length && i < found.Count; i++)
+                                {
+                                    if ((arr.GetValue(i) as Object) == null)
+                                    {
+                                        arr.SetValue(found[i], i);
+                                    }
+                                }
                             }
                             if (typeof(Object).IsAssignableFrom(et) || et == typeof(string))
                             {
@@ -809,18 +863,23 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
+            return (T)(object)GetComponent(typeof(T));
+        }
+
+        internal Component GetComponent(Type type)
+        {
             foreach (var c in components)
             {
-                if (c is T)
+                if (type.IsInstanceOfType(c))
                 {
-                    return (T)(object)c;
+                    return c;
                 }
             }
-            if (Engine.IsEngineType(typeof(T)) && !typeof(T).IsAbstract && typeof(Component).IsAssignableFrom(typeof(T)))
+            if (Engine.IsEngineType(type) && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
             {
-                return (T)(object)AddComponent(typeof(T));
+                return AddComponent(type);
             }
-            return default(T);
+            return null;
         }
 
         internal T GetComponentInChildren<T>()

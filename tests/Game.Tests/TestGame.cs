@@ -136,3 +136,21 @@ public static class TestTables
         typeof(DataUtil).GetField("haveReadData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
     }
 }
+
+public static class TestScene
+{
+    /// <summary>A fresh first run on scene_game, with the tests' tables and the server's time.</summary>
+    public static void StartGame()
+    {
+        TestGame.Fresh();
+        TestTables.Give();
+        TimeManager.Instance.ParseTime(ConfigServer.Config());
+        Engine.LoadScene("scene_game");
+        TestGame.Run(0.5f);
+    }
+
+    public static void GiveCash(string cash)
+    {
+        DataManager.Instance.ChangeCash(0, new BigNum(cash));
+    }
+}
