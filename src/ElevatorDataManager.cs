@@ -8,7 +8,7 @@ public class ElevatorDataManager
     public ElevatorController currentController;
 
     private int[] bonusLevels = new int[]{0, 10, 40, 80, 150, 250, 350, 450, 550, 650, 750, 850, 950, 1050, 1150, 1250, 1350, 1450, 1550, 1650, 1750,
-        1850, 1950, 2050, 2250, 2250, 2400};
+        1850, 1950, 2050, 2150, 2250, 2400};
 
     private static ElevatorDataManager _instance;
     private ElevatorDataManager(){

@@ -561,8 +561,6 @@ public class StoreController : MonoBehaviour
             lastOutPut = levelData.GetTotal(layer);
             textTotalOutput.text = levelData.GetTotal(layer).GetStringForShow() + "/s";
 
-            RefreshUpgradeStepsTexts();
-
             if (level < DataMangagerStore.MAX_LEVEL - 1)
             {
                 skeletonGraphicArrow.gameObject.SetActive(true);
@@ -589,6 +587,10 @@ public class StoreController : MonoBehaviour
             {
                 skeletonGraphicArrow.gameObject.SetActive(false);
             }
+
+            // After the arrow test, since max mode raises an unaffordable step count to 1 for its
+            // label.
+            RefreshUpgradeStepsTexts();
         }
         else
         {

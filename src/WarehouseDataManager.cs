@@ -18,7 +18,7 @@ public class WarehouseDataManager
     /// GetThisBonusStartLevel stop at the first entry above the level. The leading 0 is what keeps
     /// the i-1 read in GetThisBonusStartLevel in range.
     /// </summary>
-    int[] bonusLevels = { 0,20,50,100,200,300,400,500,600,700,800,900,1000,1100,1200,1300,1400,1500,1600,1700,1800,1900,2000,2200,2300,2400 };
+    int[] bonusLevels = { 0,20,50,100,200,300,400,500,600,700,800,900,1000,1100,1200,1300,1400,1500,1600,1700,1800,1900,2000,2100,2200,2300,2400 };
 
     /// <summary>
     /// Prices indexed by starting level. GetMaxSpendCash reads column 0 as the cost of the next 10
@@ -2877,9 +2877,10 @@ public class WarehouseDataManager
         // currentStep is kept apart from maxStep so the single-level prices are read from a fixed
         // base, start + maxStep + i. maxStep is only raised once, after the loop.
         int currentStep = 0;
-        // At most 10 single levels are added. The loop stops at the first level that no longer
-        // fits, so affordable levels after an unaffordable one are never counted.
-        for (int i = 0; i < 10; i++)
+        // At most 10 single levels are added, and none past the remaining levels. The loop stops at
+        // the first level that no longer fits, so affordable levels after an unaffordable one are
+        // never counted.
+        for (int i = 0; i < Mathf.Min(level_left, 10); i++)
         {
             // Single-level prices come from column 0 of DataUtil.warehouseData through the public
             // GetUpgradeCash, not from the chunk table.

@@ -44,9 +44,26 @@ namespace UnityEngine.UI
         public float value;
     }
 
+    /// <summary>Toggles under one parent form a group: turning one on turns the others off.</summary>
     public class Toggle : Selectable
     {
-        public bool isOn;
+        bool on;
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                on = value;
+                if (value && transform.parent != null)
+                {
+                    foreach (var other in transform.parent.children.Select(c => c.gameObject.GetComponentsInChildrenAll().OfType<Toggle>().FirstOrDefault()).Where(t => t != null && t != this))
+                    {
+                        other.on = false;
+                    }
+                }
+            }
+        }
     }
 
     public class ToggleGroup : Behaviour

@@ -368,7 +368,7 @@ namespace UnityEngine
                         var f = c.GetType().GetField(p.Name);
                         if (f != null)
                         {
-                            f.SetValue(c, Convert.ChangeType(p.Value.GetDouble(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                            f.SetValue(c, p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : Convert.ChangeType(p.Value.GetDouble(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -566,6 +566,11 @@ namespace UnityEngine
                 var made = NewChild(owner, name).AddComponent(type);
                 work.Enqueue(made);
                 return made;
+            }
+            var named = owner.gameObject.GetComponentsInChildrenAll().OfType<Transform>().FirstOrDefault(c => c.gameObject.name == name && c != owner.transform);
+            if (named != null && linkNearest)
+            {
+                return type == typeof(GameObject) ? named.gameObject : (object)named.gameObject.GetComponent(type);
             }
             if (type == typeof(GameObject))
             {

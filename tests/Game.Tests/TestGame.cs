@@ -139,14 +139,20 @@ public static class TestTables
 
 public static class TestScene
 {
-    /// <summary>A fresh first run on scene_game, with the tests' tables and the server's time.</summary>
+    /// <summary>A fresh first run through scene_loading to scene_game, with the tests' tables and the server's time.</summary>
     public static void StartGame()
     {
         TestGame.Fresh();
         TestTables.Give();
         TimeManager.Instance.ParseTime(ConfigServer.Config());
-        Engine.LoadScene("scene_game");
+        Engine.LoadScene("scene_loading");
+        Assert.True(TestGame.RunUntil(() => GameObject.Find("GameManager") != null, 30f));
         TestGame.Run(0.5f);
+    }
+
+    public static T Panel<T>() where T : BasePanel
+    {
+        return GameObject.Find(typeof(T).Name).GetComponent<T>();
     }
 
     public static void GiveCash(string cash)

@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The rules that the building loop rests on.</summary>
+[Collection("game")]
+public class BuildingRulesTests
+{
+    [Fact]
+    public void BonusLevelsPayTheirCoinsOnTheFirstRun()
+    {
+        TestGame.Fresh();
+        Assert.Equal(4, DataMangagerStore.Instance.GetBonusCoinsCount(5, 30));
+        Assert.Equal(0, DataMangagerStore.Instance.GetBonusCoinsCount(10, 24));
+        Assert.Equal(15, ElevatorDataManager.Instance.GetBonusCoinsCount(2101, 2151));
+        Assert.Equal(15, ElevatorDataManager.Instance.GetBonusCoinsCount(2151, 2251));
+        Assert.Equal(15, WarehouseDataManager.Instance.GetBonusCoinsCount(2001, 2101));
+    }
+
+    [Fact]
+    public void MaxPurchaseBuysChunksThenSinglesBelowTheCash()
+    {
+        TestGame.Fresh();
+        TestTables.Give();
+        BigNum fifteen = new BigNum(0);
+        for (int i = 0; i < 15; i++)
+        {
+            fifteen += DataMangagerStore.Instance.GetUpgradeCash(0, i);
+        }
+        int steps;
+        BigNum spend;
+        DataMangagerStore.Instance.GetMaxSpendCash(0, 0, fifteen * 1.001f, out steps, out spend);
+        Assert.Equal(15, steps);
+        Assert.True(spend < fifteen * 1.001f);
+        DataMangagerStore.Instance.GetMaxSpendCash(0, 0, fifteen, out steps, out spend);
+        Assert.Equal(14, steps);
+
+        WarehouseDataManager.Instance.GetMaxSpendCash(2395, new BigNum("1bz"), out steps, out spend);
+        Assert.Equal(4, steps);
+        ElevatorDataManager.Instance.GetMaxSpendCash(2395, new BigNum("1bz"), out steps, out spend);
+        Assert.Equal(4, steps);
+    }
+
+    [Fact]
+    public void BarrierCountdownEndsInRemovedAndItsCoinPriceFalls()
+    {
+        TestScene.StartGame();
+        DataManager data = DataManager.Instance;
+        data.SetBarrierStatus(1, 2);
+        data.StartUnblockTime(1);
+        Assert.InRange(data.GetUnblockLeftTime(1), 6 * 3600 - 1, 6 * 3600);
+        TimeManager.Instance.dateTime = TimeManager.Instance.dateTime.AddHours(3);
+        TestGame.Run(2.2f);
+        Text price = FloorStoreOpenMananger.Instance.unblockByVideos[1].transform.Find("ButtonCoin/TextPrice").GetComponent<Text>();
+        Assert.InRange(int.Parse(price.text), 118, 120);
+        TimeManager.Instance.dateTime = TimeManager.Instance.dateTime.AddHours(3);
+        TestGame.Run(1.2f);
+        Assert.Equal(3, data.GetBarrierStatus(1));
+    }
+
+    [Fact]
+    public void IdleIncomeIsRateTimesTimeOrTheBoostedTimes()
+    {
+        TestScene.StartGame();
+        DataManager.Instance.SetIdleCash(0, 0, new BigNum(10));
+        Assert.Equal("36K", WareHouseBoosters.GetIdleCashByTime(3600f, 0, 0).GetString());
+        BoosterDataManager.Instance.AddBoosterTime(BOOSTER_TYPE.BOOSTER_2X, BOOSTER_TIME.BOOSTER_TIME_1H);
+        Assert.Equal("36K", WareHouseBoosters.GetIdleCashByTime(1800f, 0, 0).GetString());
+        TimeManager.Instance.AddVideoBoosterTime(0, 0);
+        Assert.Equal("72K", WareHouseBoosters.GetIdleCashByTime(1800f, 0, 0).GetString());
+    }
+}

@@ -1,0 +1,270 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 2 to 12: the building loop on a scene that the host built.</summary>
+[Collection("game")]
+public class BuildingTests
+{
+    static DataManager Data
+    {
+        get { return DataManager.Instance; }
+    }
+
+    static FloorStoreOpenMananger Floors
+    {
+        get { return FloorStoreOpenMananger.Instance; }
+    }
+
+    static BigNum Cash()
+    {
+        return Data.GetCurrentCash();
+    }
+
+    static StoreController OpenFirstFloor()
+    {
+        TestScene.StartGame();
+        Floors.OnButtonOpenByCashTaped(0);
+        TestGame.Run(3.5f);
+        return Floors.storeControllers[0];
+    }
+
+    /// <summary>Managers on floor 0, the elevator and the warehouse, as the hire panels place them.</summary>
+    static void HireManagers()
+    {
+        StoreManagerModel.Instance.NewStoreManager(0, "0");
+        UIStoreManagers.actionNewManager();
+        ElevatorManagerModel.Instance.NewManager(0, "0");
+        UIElevatorManagers.actionNewManager();
+        WarehouseManagerModel.Instance.NewManager(0, "0");
+        UIWarehouseManagers.actionNewManager();
+        TestGame.Run(1.5f);
+    }
+
+    /// <summary>The first clerk's cash is tapped and carried to the counter: floor 0 holds it.</summary>
+    static StoreController FloorWithCash()
+    {
+        StoreController store = OpenFirstFloor();
+        Assert.True(TestGame.RunUntil(() => store.clerkManagers[0].cash.activeSelf, 20f));
+        store.clerkManagers[0].onCollectTaped();
+        Assert.True(TestGame.RunUntil(() => store.leftCash != null && store.leftCash > new BigNum(0), 20f));
+        return store;
+    }
+
+    [Fact]
+    public void OpenNextFloorWithCash()
+    {
+        TestScene.StartGame();
+        Floors.OnButtonOpenByCashTaped(0);
+        TestGame.Run(3.5f);
+        Assert.True(DataMangagerStore.Instance.IsStoreOpen(0));
+        Assert.True(Floors.storeControllers[0].isOpen);
+        Assert.Equal("0", Cash().GetString());
+        Assert.Equal(1, FloorStoreOpenMananger.openLayerCount);
+
+        Floors.OnButtonOpenByCashTaped(1);
+        TestGame.Run(1f);
+        Assert.False(DataMangagerStore.Instance.IsStoreOpen(1));
+    }
+
+    [Fact]
+    public void OpenNextFloorWithCoins()
+    {
+        OpenFirstFloor();
+        Data.ChangeCoinsCount(100);
+        HireManagers();
+        Assert.True(IdleCash.idleCash > new BigNum(0));
+        TestGame.Run(1.1f);
+        Transform price = Floors.buttonByCoinArray[1].transform.Find("TextPrice");
+        int coins = int.Parse(price.GetComponent<UnityEngine.UI.Text>().text);
+        Assert.InRange(coins, 1, 100);
+
+        Floors.OnButtonOpenByCoinTaped(1);
+        TestGame.Run(1f);
+        Assert.True(DataMangagerStore.Instance.IsStoreOpen(1));
+        Assert.Equal(100 - coins, Data.GetCoinsCount());
+        Assert.Equal(2, FloorStoreOpenMananger.openLayerCount);
+    }
+
+    [Fact]
+    public void ClerksProduceCashCollectedByTapThenByManager()
+    {
+        StoreController store = FloorWithCash();
+        Assert.Equal("20", store.leftCash.GetString());
+        Assert.True(ElevatorRoom.Instance.IsRoomOpen());
+
+        StoreManagerModel.Instance.NewStoreManager(0, "0");
+        UIStoreManagers.actionNewManager();
+        Assert.True(store.clerkManagers[0].IsAutoCollect);
+        Assert.True(TestGame.RunUntil(() => store.leftCash > new BigNum(20), 40f));
+    }
+
+    [Fact]
+    public void UpgradeFloorBySteps()
+    {
+        StoreController store = OpenFirstFloor();
+        TestScene.GiveCash("1M");
+        store.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        UIUpgradeFloor panel = TestScene.Panel<UIUpgradeFloor>();
+        BigNum before = Cash();
+        BigNum tenLevels = store.GetStepsCash(10);
+        panel.toggles[1].isOn = true;
+        panel.onToggleValueChanged(true);
+        panel.OnButtonUpgradeTaped();
+        Assert.Equal(10, store.level);
+        Assert.Equal((before - tenLevels).GetString(), Cash().GetString());
+        TestGame.Run(3f);
+        Assert.Equal(2, Data.GetCoinsCount());
+
+        panel.toggles[3].isOn = true;
+        panel.onToggleValueChanged(true);
+        TestGame.Run(1.5f);
+        int max = store.maxStepForUI;
+        Assert.True(max > 10);
+        panel.OnButtonUpgradeTaped();
+        Assert.Equal(10 + max, store.level);
+        Assert.True(Cash() >= new BigNum(0));
+    }
+
+    [Fact]
+    public void QuickUpgradeFollowsTheStepSizeButton()
+    {
+        StoreController store = OpenFirstFloor();
+        TestScene.GiveCash("1M");
+        Assert.Equal(0, DataMangagerStore.Instance.GetUpgradeSteps(0));
+        GameUIController.Instance.OnButtonUpgradeStepTaped();
+        Assert.Equal(1, DataMangagerStore.Instance.GetUpgradeSteps(0));
+        Assert.Equal(" x10", GameUIController.Instance.textUpgradeSteps.text);
+        BigNum cost = store.GetStepsCash(10);
+        BigNum before = Cash();
+        store.OnButtonUpgradeRightNowTaped();
+        Assert.Equal(10, store.level);
+        Assert.Equal((before - cost).GetString(), Cash().GetString());
+        GameUIController.Instance.OnButtonUpgradeStepTaped();
+        GameUIController.Instance.OnButtonUpgradeStepTaped();
+        GameUIController.Instance.OnButtonUpgradeStepTaped();
+        Assert.Equal(0, DataMangagerStore.Instance.GetUpgradeSteps(0));
+    }
+
+    [Fact]
+    public void RemoveBarrierByCashWaitCoinsAndVideo()
+    {
+        TestScene.StartGame();
+        Data.SetBarrierStatus(0, 1);
+        TestScene.GiveCash("300M");
+        Floors.OnButtonRemoveBarrierTaped(0);
+        Assert.Equal(2, Data.GetBarrierStatus(0));
+        Assert.Equal("60M", Cash().GetString());
+        float left = Data.GetUnblockLeftTime(0);
+        Assert.InRange(left, 3599f, 3600f);
+
+        Floors.OnButtonVideoTaped(0);
+        TestGame.Run(0.2f);
+        Assert.InRange(Data.GetUnblockLeftTime(0), 1799f, 1800f);
+
+        Data.ChangeCoinsCount(100);
+        TestGame.Run(1.2f);
+        Floors.OnButtonUnblockByCoinTaped(0);
+        Assert.Equal(3, Data.GetBarrierStatus(0));
+        Assert.InRange(Data.GetCoinsCount(), 100 - 59, 100 - 29);
+    }
+
+    [Fact]
+    public void ElevatorCarriesFloorCashToItsStock()
+    {
+        StoreController store = FloorWithCash();
+        ElevatorRoom.Instance.OnButtonDoCollectTaped();
+        Assert.True(TestGame.RunUntil(() => ElevatorController.Instance.leftCash > new BigNum(0), 20f));
+        Assert.Equal("20", ElevatorController.Instance.leftCash.GetString());
+        Assert.Equal("0", store.leftCash.GetString());
+        Assert.True(WarehouseController.Instance.IsWarehouseOpen());
+    }
+
+    [Fact]
+    public void UpgradeElevator()
+    {
+        TestScene.StartGame();
+        TestScene.GiveCash("1M");
+        ElevatorController.Instance.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        UIUpgradeElevator panel = TestScene.Panel<UIUpgradeElevator>();
+        BigNum cost = new BigNum(DataUtil.elevatorData[0, 0]);
+        BigNum before = Cash();
+        panel.OnButtonUpgradeTaped();
+        Assert.Equal(1, ElevatorController.Instance.level);
+        Assert.Equal((before - cost).GetString(), Cash().GetString());
+        Assert.Equal(1, ElevatorDataManager.Instance.GetLevel());
+    }
+
+    [Fact]
+    public void PortersBringElevatorCashTimesTheBoosters()
+    {
+        FloorWithCash();
+        ElevatorRoom.Instance.OnButtonDoCollectTaped();
+        Assert.True(TestGame.RunUntil(() => ElevatorController.Instance.leftCash > new BigNum(0), 20f));
+        BoosterDataManager.Instance.AddBoosterTime(BOOSTER_TYPE.BOOSTER_5X, BOOSTER_TIME.BOOSTER_TIME_1H);
+        TestGame.Run(1.5f);
+        Assert.Equal(5f, WareHouseBoosters.totalTimes);
+        WarehouseController.Instance.OnButtonCollectTaped();
+        Assert.True(TestGame.RunUntil(() => Cash() > new BigNum(0), 30f));
+        Assert.Equal("100", Cash().GetString());
+        Assert.Equal("0", ElevatorController.Instance.leftCash.GetString());
+    }
+
+    [Fact]
+    public void UpgradeWarehouse()
+    {
+        TestScene.StartGame();
+        TestScene.GiveCash("1M");
+        WarehouseController.Instance.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        UIUpgradeWarehouse panel = TestScene.Panel<UIUpgradeWarehouse>();
+        BigNum cost = new BigNum(DataUtil.warehouseData[0, 0]);
+        BigNum before = Cash();
+        panel.OnButtonUpgradeTaped();
+        Assert.Equal(1, WarehouseController.Instance.level);
+        Assert.Equal((before - cost).GetString(), Cash().GetString());
+    }
+
+    [Fact]
+    public void IdleIncomeIsRecordedThenPaidOnReturnAndDoubledByVideo()
+    {
+        OpenFirstFloor();
+        HireManagers();
+        BigNum perSecond = Data.GetIdleCash(0, 0);
+        Assert.True(perSecond > new BigNum(0));
+
+        Engine.ApplicationPause(true);
+        TimeManager.Instance.dateTime = TimeManager.Instance.dateTime.AddHours(1);
+        Engine.ApplicationPause(false);
+        TestGame.Run(0.5f);
+        UIIdleCash panel = UIIdleCash.Instance;
+        Assert.True(panel.isActiveAndEnabled);
+        BigNum shown = new BigNum(panel.textIdleCash.text);
+        Assert.True(shown >= perSecond * 3590f && shown <= perSecond * 3610f);
+        BigNum before = Cash();
+        panel.OnButtonVideoTaped();
+        TestGame.Run(8f);
+        Assert.Equal((before + shown * 2f).GetStringForShow(), Cash().GetStringForShow());
+    }
+
+    [Fact]
+    public void UnlockTheIceLock()
+    {
+        TestScene.StartGame();
+        GameUIController.Instance.OnButtonMapTaped();
+        TestGame.Run(0.5f);
+        IceLock ice = GameObject.Find("IceLock").GetComponent<IceLock>();
+        TestScene.GiveCash("10ah");
+        ice.OnButtonUnlockIceTapde();
+        Assert.Equal(0, PlayerPrefs.GetInt("big_locked_ice", 0));
+        Assert.Equal("10ah", Cash().GetString());
+
+        DuildingDataManager.SetDuildingStatus(0, 4, 0, BuildingStatus.can_enter);
+        ice.OnButtonUnlockIceTapde();
+        Assert.Equal(1, PlayerPrefs.GetInt("big_locked_ice", 0));
+        Assert.Equal("2.7ah", Cash().GetString());
+        TestGame.Run(1.5f);
+        Assert.False(ice.gameObject.activeSelf);
+    }
+}
