@@ -20,8 +20,7 @@ public class UIStoreManagerSell : PanelSingleton<UIStoreManagerSell>
     {
         base.OnEnter();
 
-        // The info widget is always drawn as a floor manager, whatever department holds.
-        managerInfo.SetManager(bm, ManagerDepartment.floor);
+        managerInfo.SetManager(bm, department);
 
         textCash.text = bm.HiredCash;
 

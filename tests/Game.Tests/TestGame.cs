@@ -26,10 +26,16 @@ public static class TestGame
 
     public static void Fresh()
     {
-        Engine.LoadScene("empty");
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.dataPath = Path.Combine(Application.persistentDataPath, "Assets");
         Directory.CreateDirectory(Application.persistentDataPath);
+        Restart();
+    }
+
+    /// <summary>What a new process has: no scene and no game singletons; the saves stay.</summary>
+    public static void Restart()
+    {
+        Engine.LoadScene("empty");
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
             if (type.Namespace != null || type.ContainsGenericParameters || type == typeof(TimeManager) || type == typeof(SystemNotify))
@@ -143,6 +149,11 @@ public static class TestScene
     public static void StartGame()
     {
         TestGame.Fresh();
+        Load();
+    }
+
+    public static void Load()
+    {
         TestTables.Give();
         TimeManager.Instance.ParseTime(ConfigServer.Config());
         Engine.LoadScene("scene_loading");
