@@ -234,8 +234,8 @@ public class TimeManager : MonoBehaviour
         float all = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(1, 3, upgradelvAll) / 100;
 
         // Expired: a new 4-hour window starts, stretched by research (for example 20% gives 4.8
-        // h). If still active, 4 h are added; once past the cap of 32 h times (1 + research), the
-        // window restarts now at the full cap.
+        // h). If still active, the same stretched 4 h are added; once past the cap of 32 h times
+        // (1 + research), the window restarts now at the full cap.
         if (GetVideoBoosterTimeLeftSeconds(cash, buiding) == 0)
         {
             startTime = dateTime;
@@ -245,7 +245,7 @@ public class TimeManager : MonoBehaviour
         {
             DateTime limit = new DateTime(0).AddHours(32 * (all + 1.0f));
                        
-            totalTime = totalTime.AddHours(4);
+            totalTime = totalTime.AddHours(4 * (more + 1.0f));
             
             if (totalTime.Ticks > limit.Ticks)
             {

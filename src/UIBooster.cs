@@ -231,10 +231,10 @@ public class UIBooster : BasePanel {
 
             }
 
-            // One day divided by 24 and 48; OnButtonUseTaped pays out with the same divisors, so
-            // keep both in step.
-            textCashItemValues[4].text = (oneDayCash / 24f).GetString();
-            textCashItemValues[5].text = (oneDayCash / 48f).GetString();
+            // The 30-minute item is one day divided by 48 and the 1-hour item one day divided by 24;
+            // OnButtonUseTaped pays out with the same divisors, so keep both in step.
+            textCashItemValues[4].text = (oneDayCash / 48f).GetString();
+            textCashItemValues[5].text = (oneDayCash / 24f).GetString();
 
 
             //道具生效时间刷新
@@ -479,14 +479,14 @@ public class UIBooster : BasePanel {
 
         if (index == 103 && oneDayCash != null)
         {
-            DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), oneDayCash / 24f);
+            DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), oneDayCash / 48f);
             dataManager.ChangeBooster(BOOSTER_TYPE.BOOSTER_CASH30M, -1, BOOSTER_TIME.BOOSTER_TIME_NONE);
             RefreshContent();
         }
 
         if (index == 104 && oneDayCash != null)
         {
-            DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), oneDayCash / 48f);
+            DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), oneDayCash / 24f);
             dataManager.ChangeBooster(BOOSTER_TYPE.BOOSTER_CASH1H, -1, BOOSTER_TIME.BOOSTER_TIME_NONE);
             RefreshContent();
         }

@@ -28,18 +28,6 @@ public class BuildingTests
         return Floors.storeControllers[0];
     }
 
-    /// <summary>Managers on floor 0, the elevator and the warehouse, as the hire panels place them.</summary>
-    static void HireManagers()
-    {
-        StoreManagerModel.Instance.NewStoreManager(0, "0");
-        UIStoreManagers.actionNewManager();
-        ElevatorManagerModel.Instance.NewManager(0, "0");
-        UIElevatorManagers.actionNewManager();
-        WarehouseManagerModel.Instance.NewManager(0, "0");
-        UIWarehouseManagers.actionNewManager();
-        TestGame.Run(1.5f);
-    }
-
     /// <summary>The first clerk's cash is tapped and carried to the counter: floor 0 holds it.</summary>
     static StoreController FloorWithCash()
     {
@@ -71,7 +59,7 @@ public class BuildingTests
     {
         OpenFirstFloor();
         Data.ChangeCoinsCount(100);
-        HireManagers();
+        TestScene.HireManagers();
         Assert.True(IdleCash.idleCash > new BigNum(0));
         TestGame.Run(1.1f);
         Transform price = Floors.buttonByCoinArray[1].transform.Find("TextPrice");
@@ -230,7 +218,7 @@ public class BuildingTests
     public void IdleIncomeIsRecordedThenPaidOnReturnAndDoubledByVideo()
     {
         OpenFirstFloor();
-        HireManagers();
+        TestScene.HireManagers();
         BigNum perSecond = Data.GetIdleCash(0, 0);
         Assert.True(perSecond > new BigNum(0));
 

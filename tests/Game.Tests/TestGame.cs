@@ -161,6 +161,18 @@ public static class TestScene
         TestGame.Run(0.5f);
     }
 
+    /// <summary>Managers on floor 0, the elevator and the warehouse, as the hire panels place them.</summary>
+    public static void HireManagers()
+    {
+        StoreManagerModel.Instance.NewStoreManager(0, "0");
+        UIStoreManagers.actionNewManager();
+        ElevatorManagerModel.Instance.NewManager(0, "0");
+        UIElevatorManagers.actionNewManager();
+        WarehouseManagerModel.Instance.NewManager(0, "0");
+        UIWarehouseManagers.actionNewManager();
+        TestGame.Run(1.5f);
+    }
+
     public static T Panel<T>() where T : BasePanel
     {
         return GameObject.Find(typeof(T).Name).GetComponent<T>();
