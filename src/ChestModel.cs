@@ -284,9 +284,8 @@ public class ChestModel : BaseSingleton<ChestModel>
                         }
                     }
 
-                    // Range(0, groudCard) with groudCard 12 is always below 50, so this branch
-                    // always runs for Legendary.
-                    if (UnityEngine.Random.Range(0, groudCard) < 50)
+                    // A 50% roll, like the other tiers' Range(0, 100) rolls.
+                    if (UnityEngine.Random.Range(0, 100) < 50)
                     {
                         int random = UnityEngine.Random.Range(0, groudCard);
                         while (colorArray[random] != 0)

@@ -53,9 +53,9 @@ public class ResearchItem : MonoBehaviour {
 		researchStars.Level = level;
 
 		int gearsCount = BaseSingleton<ResearchModel>.Instance.GetResearchGearCount((ResearchType)type);
-		// Arrow shows only if the stored gears cover this step and the level is below 9. Example:
-		// green level 3 needs 3 gears.
-		if (gears <= gearsCount && level < 9)
+		// Arrow shows only if the stored gears cover this step and the level is below the cap of 10.
+		// Example: green level 3 needs 3 gears.
+		if (gears <= gearsCount && level < 10)
 		{
 			objUpgradeArrow.SetActive(true);
 		}

@@ -539,6 +539,11 @@ namespace UnityEngine
             {
                 return "";
             }
+            var named = linkNearest ? owner.gameObject.GetComponentsInChildrenAll().OfType<Transform>().FirstOrDefault(c => c.gameObject.name == name && c != owner.transform) : null;
+            if (named != null)
+            {
+                return type == typeof(GameObject) ? named.gameObject : (object)named.gameObject.GetComponent(type);
+            }
             if (typeof(Component).IsAssignableFrom(type) && !IsEngineType(type))
             {
                 if (linkNearest)
@@ -566,11 +571,6 @@ namespace UnityEngine
                 var made = NewChild(owner, name).AddComponent(type);
                 work.Enqueue(made);
                 return made;
-            }
-            var named = owner.gameObject.GetComponentsInChildrenAll().OfType<Transform>().FirstOrDefault(c => c.gameObject.name == name && c != owner.transform);
-            if (named != null && linkNearest)
-            {
-                return type == typeof(GameObject) ? named.gameObject : (object)named.gameObject.GetComponent(type);
             }
             if (type == typeof(GameObject))
             {
