@@ -306,8 +306,8 @@ public class DataManager
     public int GetBuidingNextPrestigeTimes(int cashType, int buiding)
     {
         int prestige = GetBuidingPrestige(cashType, buiding);
-        // Returns -1 to mean there is no next level once prestige reaches 6.
-        if (prestige < 6)
+        // Returns -1 to mean there is no next level once prestige reaches 5, the last column.
+        if (prestige < 5)
         {
             return noramlPrestigeTimes[buiding,prestige + 1];
         }

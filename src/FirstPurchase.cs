@@ -85,6 +85,7 @@ public class FirstPurchase : MonoSingleton<FirstPurchase>
 
         // 购买首次购买礼包
         SystemPorting.BuyItem(14);
+        PlayerPrefs.SetInt("firsrt_buy_taped", 1);
 
         // Runs right after the purchase request. The entry hides only once BuySuccessful has set
         // the bought flag.

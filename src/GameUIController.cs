@@ -295,10 +295,6 @@ public class GameUIController : MonoSingleton<GameUIController> {
             prestigeGameObject.SetActive(true);
             textPrestige.text = string.Empty+prestige;
             textPrestigeTitle.text = UIPrestige.GetTitleString(DataManager.Instance.GetCurrentCashType(), DataManager.Instance.GetCurrentBuilding());
-            if(cashType>0)
-            {
-                textPrestigeTitle.text += " " + MultiLanguage.GetLanguageStringById(323 + cashType - 1);
-            }
         }
                
         if(FloorStoreOpenMananger.openLayerCount < 3){

@@ -126,9 +126,9 @@ public class UICollectSuccessful : BasePanel
         // 金币增加
         if (index == 19)
         {
-            // Paid once when coin 19, the first launched, lands; the amount is 20 times the shown
-            // total.
-            DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), (goldAddTimes * 20f));
+            // Paid once when coin 19, the first launched, lands: the shown total, in the currency
+            // collected.
+            DataManager.Instance.ChangeCash(cashType, goldAddTimes);
         }
 
     }

@@ -28,12 +28,13 @@ public class UIHolidayOffer : PanelSingleton<UIHolidayOffer> {
 
     /// <summary>
     /// Static so it can run once the purchase succeeds even without this panel instance; it gives
-    /// 2400 coins, one 7-day 4x booster and ten days of idle cash.
+    /// 2400 coins, one 7-day 4x booster, one 1-hour 10x booster and ten days of idle cash.
     /// </summary>
     public static void BuySuccessful()
     {
         DataManager.Instance.ChangeCoinsCount(2400);
         BoosterDataManager.Instance.ChangeBooster(BOOSTER_TYPE.BOOSTER_4X, 1, BOOSTER_TIME.BOOSTER_TIME_7D);
+        BoosterDataManager.Instance.ChangeBooster(BOOSTER_TYPE.BOOSTER_10X, 1, BOOSTER_TIME.BOOSTER_TIME_1H);
         // Worked out again from the current idle rate, so it can differ from the amount shown when
         // the panel opened.
         BigNum cash = IdleCash.idleCash * 3600f * 24f * 10f;

@@ -164,10 +164,8 @@ public class UIMenu : BasePanel
 					normalTextCosts[machineType].color = new Color(1, 1, 1, 1);
 					normalTextCosts[machineType].gameObject.SetActive(false);
 					normalTextCashs[machineType].color = new Color(1, 1, 1, 1);
-					// Compares against cash type 0 no matter which row this slot is in, so the
-					// bottom bar hides for the current building number in every row while the
-					// current cash type is 0.
-					if (currentCashType == 0 && currentBuilding == building)
+					// The bottom bar hides for the building being played.
+					if (currentCashType == cashType && currentBuilding == building)
 					{
 						normalTransformBottoms[machineType].gameObject.SetActive(false);
 					}
@@ -180,7 +178,7 @@ public class UIMenu : BasePanel
 					normalTextCosts[machineType].color = new Color(1, 1, 1, 1);
 					normalTextCosts[machineType].gameObject.SetActive(false);
 					normalTextCashs[machineType].color = new Color(1, 1, 1, 1);
-					if (currentCashType == 0 && currentBuilding == building)
+					if (currentCashType == cashType && currentBuilding == building)
 					{
 						normalTransformBottoms[machineType].gameObject.SetActive(false);
 					}

@@ -36,14 +36,15 @@ public class UIPrestige : BasePanel
 		}
 		int prevTimes = DataManager.Instance.GetBuidingPrestigeTimes(cashType, building);
 		int toTimes = DataManager.Instance.GetBuidingNextPrestigeTimes(cashType, building);
-		string pnCash = DataManager.Instance.GetBuidingPrestigeCashString(cashType, building);
 
 		textTitel.text = GetTitleString(cashType, building);
-		cashNeed = new BigNum(pnCash);
 		// A next multiplier of zero or less means there is no further prestige level, so the
 		// coming-soon view is shown.
 		if (toTimes > 0)
 		{
+			// The cost table has a column only for prestiges that have a next level.
+			string pnCash = DataManager.Instance.GetBuidingPrestigeCashString(cashType, building);
+			cashNeed = new BigNum(pnCash);
 			prestige.SetActive(true);
 			comingSoon.SetActive(false);
 			textFromTimes.text = prevTimes + "X";
@@ -80,10 +81,9 @@ public class UIPrestige : BasePanel
 			int times = DataManager.Instance.GetBuidingPrestige(cashType, building);
 			DataManager.Instance.SetBuidingPrestige(cashType, building, times + 1);
 
-			DataManager.Instance.SetCurrentPrestige(times + 1);
-
 			DataManager.Instance.SetCurrentBuilding(building);
 			DataManager.Instance.SetCurrentCashType(cashType);
+			DataManager.Instance.SetCurrentPrestige(times + 1);
 			GameManager.CleanUp();
 			SceneManager.LoadScene("scene_loading");
 		}

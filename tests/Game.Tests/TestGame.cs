@@ -35,6 +35,7 @@ public static class TestGame
     /// <summary>What a new process has: no scene and no game singletons; the saves stay.</summary>
     public static void Restart()
     {
+        AndroidSide.billingPays = false;
         Engine.LoadScene("empty");
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
