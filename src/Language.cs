@@ -39,7 +39,7 @@ public class Language
 			case SystemLanguage.Japanese:
 			SetCurrentLangugae(6);
 			break;
-			case SystemLanguage.Dutch:
+			case SystemLanguage.German:
 			SetCurrentLangugae(7);
 			break;
 			case SystemLanguage.Korean:

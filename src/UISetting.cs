@@ -77,8 +77,8 @@ public class UISetting : BasePanel {
             // Each refresh shows the next sprite in turn, for example with 3 sprites adIndex
             // 0,1,2,3 shows 0,1,2,0.
             leftAdImage.sprite = AdManager.Instance.leftAdSprite[adIndex % count];
-            // Incremented after display, so adIndex is one past the banner on screen while the
-            // play button reads adIndex % count.
+            // Incremented after display, so adIndex is one past the banner on screen and the play
+            // button reads the one before it.
             adIndex++;
         }
         else {
@@ -152,7 +152,7 @@ public class UISetting : BasePanel {
         int count = AdManager.Instance.leftAdSprite.Count;
         // Indexes leftAdUrl with the sprite count, so the URL list must be at least as long as the
         // sprite list.
-        Application.OpenURL(AdManager.Instance.leftAdUrl[adIndex % count]);
+        Application.OpenURL(AdManager.Instance.leftAdUrl[(adIndex + count - 1) % count]);
     }
 
     

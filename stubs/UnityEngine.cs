@@ -373,6 +373,13 @@ namespace UnityEngine
                     }
                 }
             }
+            if (spec.TryGetProperty("links", out e))
+            {
+                foreach (var p in e.EnumerateObject())
+                {
+                    pendingLinks.Add(Tuple.Create(go, p.Name, p.Value.GetString()));
+                }
+            }
             if (spec.TryGetProperty("animator", out e))
             {
                 var animator = go.AddComponent<Animator>();
@@ -414,8 +421,28 @@ namespace UnityEngine
         /// own component types link to the nearest such component (searching the ancestors' subtrees outward),
         /// arrays take the sizes the spec gives ("Type.field": n) or stay empty, strings become "".
         /// </summary>
+        static readonly List<Tuple<GameObject, string, string>> pendingLinks = new List<Tuple<GameObject, string, string>>();
+
         internal static void Wire(GameObject root, JsonElement? spec)
         {
+            // "links": {"field": "name"} points a field at a named object of the same view.
+            foreach (var link in pendingLinks.ToList())
+            {
+                var target = root.GetComponentsInChildrenAll().OfType<Transform>().FirstOrDefault(t => t.gameObject.name == link.Item3);
+                if (target == null)
+                {
+                    continue;
+                }
+                pendingLinks.Remove(link);
+                foreach (var c in link.Item1.components)
+                {
+                    var f = c.GetType().GetField(link.Item2);
+                    if (f != null)
+                    {
+                        f.SetValue(c, f.FieldType == typeof(GameObject) ? target.gameObject : (object)target.gameObject.GetComponent(f.FieldType));
+                    }
+                }
+            }
             var sizes = new Dictionary<string, JsonElement>();
             CollectFields(spec, sizes);
             var work = new Queue<Component>(root.GetComponentsInChildrenAll());
@@ -1500,9 +1527,9 @@ namespace UnityEngine
         Arabic,
         Chinese,
         ChineseTraditional,
-        Dutch,
         English,
         French,
+        German,
         Japanese,
         Korean,
         Portuguese,

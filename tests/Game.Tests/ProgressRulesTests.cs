@@ -81,7 +81,7 @@ public class ProgressRulesTests
         TestGame.Run(0.2f);
         UIDailyLogin daily = TestScene.Panel<UIDailyLogin>();
         daily.OnButtonCollectTaped();
-        Assert.Equal(1, BaseSingleton<ChestModel>.Instance.GetChestList(ChestType.Legendary).Count);
+        Assert.Single(BaseSingleton<ChestModel>.Instance.GetChestList(ChestType.Legendary));
         Assert.Equal(0, PlayerPrefs.GetInt("curIndex"));
         TimeManager.Instance.dateTime = TimeManager.Instance.dateTime.AddHours(23);
         Assert.True(TimeManager.Instance.GetDailyTime() > 0);
