@@ -60,7 +60,25 @@ namespace Spine.Unity
     {
     }
 
-    public class SkeletonRenderer : MonoBehaviour
+    /// <summary>What both skeleton components share: the animation state, one per component (copies get their own).</summary>
+    public class SkeletonComponent : MonoBehaviour
+    {
+        Spine.AnimationState state;
+
+        public Spine.AnimationState AnimationState
+        {
+            get
+            {
+                if (state == null || state.owner != this)
+                {
+                    state = new Spine.AnimationState { owner = this };
+                }
+                return state;
+            }
+        }
+    }
+
+    public class SkeletonRenderer : SkeletonComponent
     {
         public Skeleton skeleton = new Skeleton();
     }
@@ -68,39 +86,11 @@ namespace Spine.Unity
     public class SkeletonAnimation : SkeletonRenderer
     {
         public float timeScale = 1f;
-
-        Spine.AnimationState state;
-
-        public Spine.AnimationState AnimationState
-        {
-            get
-            {
-                if (state == null || state.owner != this)
-                {
-                    state = new Spine.AnimationState { owner = this };
-                }
-                return state;
-            }
-        }
     }
 
-    public class SkeletonGraphic : MonoBehaviour
+    public class SkeletonGraphic : SkeletonComponent
     {
         public bool freeze;
-
-        Spine.AnimationState state;
-
-        public Spine.AnimationState AnimationState
-        {
-            get
-            {
-                if (state == null || state.owner != this)
-                {
-                    state = new Spine.AnimationState { owner = this };
-                }
-                return state;
-            }
-        }
     }
 
     public static class SkeletonExtensions

@@ -69,4 +69,24 @@ public class BuildingRulesTests
         TimeManager.Instance.AddVideoBoosterTime(0, 0);
         Assert.Equal("72K", WareHouseBoosters.GetIdleCashByTime(1800f, 0, 0).GetString());
     }
+
+    [Fact]
+    public void TheUpgradeArrowHidesInMaxModeWhenNothingIsAffordable()
+    {
+        TestScene.StartGame();
+        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
+        TestGame.Run(3.5f);
+        StoreController store = FloorStoreOpenMananger.Instance.storeControllers[0];
+        for (int i = 0; i < 3; i++)
+        {
+            GameUIController.Instance.OnButtonUpgradeStepTaped();
+        }
+        Assert.Equal(3, DataMangagerStore.Instance.GetUpgradeSteps(0));
+        store.RefreshUpgradeArrow();
+        Assert.False(store.skeletonGraphicArrow.gameObject.activeSelf);
+        Assert.Equal(1, store.maxStepForUI);
+        TestScene.GiveCash("1K");
+        store.RefreshUpgradeArrow();
+        Assert.True(store.skeletonGraphicArrow.gameObject.activeSelf);
+    }
 }
