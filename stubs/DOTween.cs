@@ -93,6 +93,12 @@ namespace DG.Tweening
             return -1f;
         }
 
+        internal virtual bool TargetDestroyed()
+        {
+            var target = this.target as UnityEngine.Object;
+            return !ReferenceEquals(target, null) && target == null;
+        }
+
         internal void Complete()
         {
             killed = true;
@@ -120,6 +126,11 @@ namespace DG.Tweening
                 groups.Add(new List<Tween>());
             }
             groups[groups.Count - 1].Add(t);
+        }
+
+        internal override bool TargetDestroyed()
+        {
+            return groups.Any(g => g.Any(t => t.TargetDestroyed()));
         }
 
         internal override float Advance(float dt)
@@ -165,18 +176,18 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>As DOTween's safe mode: a tween whose target is destroyed dies, and a failing callback is logged.</summary>
         internal static void Tick(float dt)
         {
             foreach (var t in tweens.ToList())
             {
-                var target = t.target as UnityEngine.Object;
-                if (!t.killed && !ReferenceEquals(target, null) && target == null)
+                if (!t.killed && t.TargetDestroyed())
                 {
                     t.killed = true;
                 }
                 if (!t.killed)
                 {
-                    t.Advance(dt);
+                    Engine.Safe(() => t.Advance(dt));
                 }
             }
             tweens.RemoveAll(t => t.killed);
