@@ -26,10 +26,8 @@ namespace UnityEngine
         internal static int building;
         internal static AsyncOperation pendingScene;
         internal static string pendingSceneName;
-        public static float time;
         /// <summary>Where Resources.Load reads views and assets (the repository's Resources/ folder).</summary>
         public static string resourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES") ?? "Resources";
-        public static string activeScene;
 
         public static void RegisterScene(string name, Action builder)
         {
@@ -37,11 +35,6 @@ namespace UnityEngine
         }
 
         /// <summary>Builds scene objects the way a scene file would: Awake runs once all are made and linked.</summary>
-        public static void Build(Action builder)
-        {
-            Build(builder, null);
-        }
-
         static void Build(Action builder, JsonElement? spec)
         {
             int first = objects.Count;
@@ -68,11 +61,10 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
-            activeScene = name;
             Action builder;
             if (sceneBuilders.TryGetValue(name, out builder))
             {
-                Build(builder);
+                Build(builder, null);
             }
             else
             {
@@ -84,7 +76,6 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            time += deltaTime;
             if (pendingSceneName != null)
             {
                 string name = pendingSceneName;
@@ -1199,7 +1190,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public int childCount

@@ -37,9 +37,7 @@ public class BoosterTests
     [Fact]
     public void UseABoosterAndTheInstantCashItems()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         TestScene.HireManagers();
         Boosters.ChangeBooster(BOOSTER_TYPE.BOOSTER_5X, 1, BOOSTER_TIME.BOOSTER_TIME_1H);
         Boosters.ChangeBooster(BOOSTER_TYPE.BOOSTER_CASH30M, 1);
@@ -119,9 +117,7 @@ public class BoosterTests
     [Fact]
     public void ClerkGiftsFillTheDiscoMeterAndTheBoostPaysOut()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         StoreController store = FloorStoreOpenMananger.Instance.storeControllers[0];
         DiscoBoost disco = store.goDiscoBoost.GetComponent<DiscoBoost>() ?? store.clerkManagers[0].clerkGift.discoBoost;
         Assert.Equal(0.2f, disco.slider.value, 3);

@@ -73,9 +73,7 @@ public class BuildingRulesTests
     [Fact]
     public void TheUpgradeArrowHidesInMaxModeWhenNothingIsAffordable()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         StoreController store = FloorStoreOpenMananger.Instance.storeControllers[0];
         for (int i = 0; i < 3; i++)
         {

@@ -20,18 +20,10 @@ public class BuildingTests
         return Data.GetCurrentCash();
     }
 
-    static StoreController OpenFirstFloor()
-    {
-        TestScene.StartGame();
-        Floors.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
-        return Floors.storeControllers[0];
-    }
-
     /// <summary>The first clerk's cash is tapped and carried to the counter: floor 0 holds it.</summary>
     static StoreController FloorWithCash()
     {
-        StoreController store = OpenFirstFloor();
+        StoreController store = TestScene.OpenFirstFloor();
         Assert.True(TestGame.RunUntil(() => store.clerkManagers[0].cash.activeSelf, 20f));
         store.clerkManagers[0].onCollectTaped();
         Assert.True(TestGame.RunUntil(() => store.leftCash != null && store.leftCash > new BigNum(0), 20f));
@@ -57,7 +49,7 @@ public class BuildingTests
     [Fact]
     public void OpenNextFloorWithCoins()
     {
-        OpenFirstFloor();
+        TestScene.OpenFirstFloor();
         Data.ChangeCoinsCount(100);
         TestScene.HireManagers();
         Assert.True(IdleCash.idleCash > new BigNum(0));
@@ -89,7 +81,7 @@ public class BuildingTests
     [Fact]
     public void UpgradeFloorBySteps()
     {
-        StoreController store = OpenFirstFloor();
+        StoreController store = TestScene.OpenFirstFloor();
         TestScene.GiveCash("1M");
         store.OnButtonUpgradeTaped();
         TestGame.Run(0.5f);
@@ -117,7 +109,7 @@ public class BuildingTests
     [Fact]
     public void QuickUpgradeFollowsTheStepSizeButton()
     {
-        StoreController store = OpenFirstFloor();
+        StoreController store = TestScene.OpenFirstFloor();
         TestScene.GiveCash("1M");
         Assert.Equal(0, DataMangagerStore.Instance.GetUpgradeSteps(0));
         GameUIController.Instance.OnButtonUpgradeStepTaped();
@@ -217,7 +209,7 @@ public class BuildingTests
     [Fact]
     public void IdleIncomeIsRecordedThenPaidOnReturnAndDoubledByVideo()
     {
-        OpenFirstFloor();
+        TestScene.OpenFirstFloor();
         TestScene.HireManagers();
         BigNum perSecond = Data.GetIdleCash(0, 0);
         Assert.True(perSecond > new BigNum(0));

@@ -69,9 +69,7 @@ public class CollectionTests
     [Fact]
     public void ActivateACollectedWorkerToRaiseOutput()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         BigNum before = FloorStoreOpenMananger.Instance.storeControllers[0].LevelData.clerkCapacity;
         float times = CollectibleModel.Instance.WorkerAddFragment(1, 1, 0, 1).times;
         Assert.True(times > 1f);
@@ -125,9 +123,7 @@ public class CollectionTests
     [Fact]
     public void ResearchUnlocksBuysGearsAndUpgradesItems()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         BigNum before = FloorStoreOpenMananger.Instance.storeControllers[0].LevelData.clerkCapacity;
         OpenMap().OnButtonResearchTaped();
         TestGame.Run(0.2f);

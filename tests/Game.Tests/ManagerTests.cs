@@ -31,9 +31,7 @@ public class ManagerTests
 
     static void HireTwoFloorManagers()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         TestScene.GiveCash("1K");
         UIStoreManagers panel = OpenFloorManagers();
         panel.OnButtonHireManagerTaped();
@@ -44,9 +42,7 @@ public class ManagerTests
     [Fact]
     public void HireFloorElevatorAndWarehouseManagers()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         TestScene.GiveCash("1K");
         OpenFloorManagers().OnButtonHireManagerTaped();
         Assert.NotNull(Stores.GetStoreManager(0));
@@ -120,9 +116,7 @@ public class ManagerTests
     [Fact]
     public void ManagerSkillRunsThenCoolsDown()
     {
-        TestScene.StartGame();
-        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
-        TestGame.Run(3.5f);
+        TestScene.OpenFirstFloor();
         BoostManager bm = Stores.NewStoreManager(0, "0");
         bm.Type = 1;
         bm.BoostEffect = 300;

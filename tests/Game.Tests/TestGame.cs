@@ -162,6 +162,15 @@ public static class TestScene
         TestGame.Run(0.5f);
     }
 
+    /// <summary>A fresh game whose first floor has been opened with its starting cash.</summary>
+    public static StoreController OpenFirstFloor()
+    {
+        StartGame();
+        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(0);
+        TestGame.Run(3.5f);
+        return FloorStoreOpenMananger.Instance.storeControllers[0];
+    }
+
     /// <summary>Managers on floor 0, the elevator and the warehouse, as the hire panels place them.</summary>
     public static void HireManagers()
     {
