@@ -18,7 +18,7 @@ public static class Program
             }
             else if (args[i] == "--data")
             {
-                Application.persistentDataPath = args[i + 1];
+                Application.persistentDataPath = System.IO.Path.GetFullPath(args[i + 1]);
             }
         }
         Scenes.Register();

@@ -10,7 +10,8 @@ namespace UnityEngine
     {
         /// <summary>Only a test sets this: the billing stand-in then reports each purchase as bought.</summary>
         public static bool billingPays;
-        static bool reportedReady;
+        /// <summary>Whether the video has been reported ready in this process; a test's restart clears it.</summary>
+        public static bool reportedReady;
         public static readonly List<string> log = new List<string>();
 
         internal static void Receive(string method, object[] args)
@@ -46,6 +47,11 @@ namespace UnityEngine
                 if (go != null)
                 {
                     go.SendMessage(method, value);
+                }
+                else
+                {
+                    // The Java side answers once the object that takes its reports exists.
+                    Notify(method, value);
                 }
             });
         }

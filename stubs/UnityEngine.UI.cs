@@ -66,16 +66,13 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>A group's toggles are those of the view that holds it.</summary>
     public class ToggleGroup : Behaviour
     {
         public IEnumerable<Toggle> ActiveToggles()
         {
-            var root = transform;
-            while (root.parent != null)
-            {
-                root = root.parent;
-            }
-            return root.gameObject.GetComponentsInChildrenAll().OfType<Toggle>().Where(t => t.isOn).ToList();
+            var view = transform.parent != null ? transform.parent : transform;
+            return view.gameObject.GetComponentsInChildrenAll().OfType<Toggle>().Where(t => t.isOn).ToList();
         }
     }
 

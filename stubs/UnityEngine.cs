@@ -916,14 +916,14 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && !o.prefab);
         }
 
-        /// <summary>What the Android side's UnitySendMessage does: call a method by name on this object's scripts.</summary>
+        /// <summary>What SendMessage does: call a method by name on this object's scripts, with the value or, where the method takes none, without it.</summary>
         internal void SendMessage(string method, object value)
         {
             foreach (var c in components.ToList())
             {
-                if (!(c is Transform))
+                if (!(c is Transform) && !Engine.Send(c, method, value))
                 {
-                    Engine.Send(c, method, value);
+                    Engine.Send(c, method);
                 }
             }
         }
@@ -1533,7 +1533,7 @@ namespace UnityEngine
     public static class Application
     {
         /// <summary>Where PlayerPrefs and the save files live: the host's argument or GAME_DATA.</summary>
-        public static string persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Path.GetTempPath(), "game-data");
+        public static string persistentDataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Path.GetTempPath(), "game-data"));
         public static string dataPath = Environment.GetEnvironmentVariable("GAME_ASSETS") ?? "Assets";
         public static SystemLanguage systemLanguage = SystemLanguage.English;
 
@@ -1782,7 +1782,7 @@ namespace UnityEngine
                 {
                     if (url.StartsWith("file://"))
                     {
-                        data = File.ReadAllBytes(new Uri(url).LocalPath);
+                        data = File.ReadAllBytes(url.Substring("file://".Length));
                     }
                     else
                     {

@@ -3,8 +3,9 @@
 // get_config.php answers this machine's current time and the prices the code already holds as defaults
 // (BoosterDataManager.boosterCosts, ResearchModel.gearBuyPrices, UIShopCoins.itemsCoins) in the 48-field
 // layout that TimeManager.TryParseConfig reads; the ad feeds answer an empty list, which the code reads
-// as "no ads".
+// as "no ads", unless a test's own call has put an answer in ConfigServer.pages.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -19,6 +20,9 @@ public static class ConfigServer
     static readonly int[] itemsCoins = { 200, 1000, 2000, 5000, 10000, 20000, 20, 60, 200, 399, 799, 2299, 4799, 10, 10, 10, 10, 10, 10, 10 };
 
     static TcpListener listener;
+
+    /// <summary>Only a test sets these: answers for the ad feeds and their images, by a part of the path.</summary>
+    public static readonly ConcurrentDictionary<string, string> pages = new ConcurrentDictionary<string, string>();
 
     public static void Main(string[] args)
     {
@@ -77,6 +81,14 @@ public static class ConfigServer
             string target = parts.Length > 1 ? parts[1] : "/";
             string body = target.Contains("get_config.php") ? Config() : "";
             int status = target.Contains("get_config.php") || target.Contains(".php") ? 200 : 404;
+            foreach (var page in pages)
+            {
+                if (target.Contains(page.Key))
+                {
+                    body = page.Value;
+                    status = 200;
+                }
+            }
             byte[] bytes = Encoding.UTF8.GetBytes(body);
             string head = "HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: text/plain\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n";
             byte[] headBytes = Encoding.ASCII.GetBytes(head);

@@ -161,19 +161,37 @@ public class BuildingTests
     }
 
     [Fact]
-    public void UpgradeElevator()
+    public void UpgradeElevatorByTenAfterAnotherPanelClosed()
     {
         TestScene.StartGame();
         TestScene.GiveCash("1M");
+        WarehouseController.Instance.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        TestScene.Panel<UIUpgradeWarehouse>().OnCloseButtonTaped();
+        TestGame.Run(0.5f);
+        Assert.Null(GameObject.Find("UIUpgradeWarehouse"));
         ElevatorController.Instance.OnButtonUpgradeTaped();
         TestGame.Run(0.5f);
         UIUpgradeElevator panel = TestScene.Panel<UIUpgradeElevator>();
-        BigNum cost = new BigNum(DataUtil.elevatorData[0, 0]);
+        BigNum cost = new BigNum(0);
+        for (int i = 0; i < 10; i++)
+        {
+            cost += new BigNum(DataUtil.elevatorData[i, 0]);
+        }
         BigNum before = Cash();
+        panel.toggles[1].isOn = true;
+        panel.OnToggleValueChanged(true);
         panel.OnButtonUpgradeTaped();
-        Assert.Equal(1, ElevatorController.Instance.level);
-        Assert.Equal((before - cost).GetString(), Cash().GetString());
-        Assert.Equal(1, ElevatorDataManager.Instance.GetLevel());
+        Assert.Equal(10, ElevatorController.Instance.level);
+        Assert.Equal((before - cost).GetStringForShow(), Cash().GetStringForShow());
+        Assert.Equal(10, ElevatorDataManager.Instance.GetLevel());
+
+        panel.OnCloseButtonTaped();
+        TestGame.Run(0.5f);
+        Assert.Null(GameObject.Find("UIUpgradeElevator"));
+        ElevatorController.Instance.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        Assert.True(panel.isActiveAndEnabled);
     }
 
     [Fact]
@@ -209,7 +227,10 @@ public class BuildingTests
     [Fact]
     public void IdleIncomeIsRecordedThenPaidOnReturnAndDoubledByVideo()
     {
+        // As in a new process, the object that takes the Android side's reports comes after its first call.
+        SystemNotify.Instance.gameObject.SetActive(false);
         TestScene.OpenFirstFloor();
+        SystemNotify.Instance.gameObject.SetActive(true);
         TestScene.HireManagers();
         BigNum perSecond = Data.GetIdleCash(0, 0);
         Assert.True(perSecond > new BigNum(0));
@@ -222,10 +243,12 @@ public class BuildingTests
         Assert.True(panel.isActiveAndEnabled);
         BigNum shown = new BigNum(panel.textIdleCash.text);
         Assert.True(shown >= perSecond * 3590f && shown <= perSecond * 3610f);
+        Assert.True(panel.buttonVideo.interactable);
         BigNum before = Cash();
         panel.OnButtonVideoTaped();
         TestGame.Run(8f);
         Assert.Equal((before + shown * 2f).GetStringForShow(), Cash().GetStringForShow());
+        Assert.Null(GameObject.Find("UIIdleCash"));
     }
 
     [Fact]

@@ -100,6 +100,20 @@ public class SettingsTests
         Assert.Empty(icon.adLoadedURL);
         icon.ButtonClickAD("market://details?id=x");
         Assert.Equal(1, icon.GetClickADCount("market://details?id=x"));
+
+        // An icon downloaded on one start is read back from its cached file on the next.
+        ConfigServer.pages["get_games_from"] = "http://ads.example/icon1.png*market://details?id=game1";
+        ConfigServer.pages["icon1.png"] = "png";
+        for (int start = 0; start < 2; start++)
+        {
+            TestGame.Restart();
+            TestScene.Load();
+            icon = GameObject.Find("IconAd").GetComponent<IconAd>();
+            Assert.True(TestGame.RunUntil(() => icon.slot.activeSelf, 20f));
+            Assert.Equal(new[] { "market://details?id=game1" }, icon.adLoadedURL);
+            string removed;
+            ConfigServer.pages.TryRemove("icon1.png", out removed);
+        }
     }
 
     [Fact]

@@ -29,6 +29,7 @@ public static class TestGame
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.dataPath = Path.Combine(Application.persistentDataPath, "Assets");
         Directory.CreateDirectory(Application.persistentDataPath);
+        ConfigServer.pages.Clear();
         Restart();
     }
 
@@ -36,6 +37,8 @@ public static class TestGame
     public static void Restart()
     {
         AndroidSide.billingPays = false;
+        AndroidSide.reportedReady = false;
+        SystemNotify.isVideoReady = false;
         Engine.LoadScene("empty");
         foreach (var type in typeof(GameManager).Assembly.GetTypes())
         {
