@@ -42,8 +42,8 @@ public class LeftButtons : MonoSingleton<LeftButtons>
     }
 
     /// <summary>
-    /// Picks the first cash type and building, scanning cash types in order, whose prestige cost is
-    /// below the player's cash; -1 means none qualifies.
+    /// Picks the first cash type and building, scanning cash types in order, that has a next prestige
+    /// level whose cost is below the player's cash; -1 means none qualifies.
     /// </summary>
     public void RefreshContent()
     {
@@ -51,6 +51,11 @@ public class LeftButtons : MonoSingleton<LeftButtons>
         for (int i = 0; i < 3; i++) {
             for (int j = 0; j < 5; j++)
             {
+                // A building with no next prestige level has no cost to compare.
+                if (DataManager.Instance.GetBuidingNextPrestigeTimes(i, j) <= 0)
+                {
+                    continue;
+                }
                 string confString = DataManager.Instance.GetBuidingPrestigeCashString(i, j);
                 BigNum needPrestige = new BigNum(confString);
                 if (needPrestige < DataManager.Instance.GetCash(i))

@@ -107,6 +107,7 @@ public class BoosterTests
         Assert.True(FreeCoins.CanCollect());
         GameObject.Find("FreeCoins").GetComponent<FreeCoins>().OnButtonCollectTaped();
         Assert.Equal(20, DataManager.Instance.GetCoinsCount());
+        Assert.Equal("20", GameObject.Find("GoldText").GetComponent<GoldText>().text.text);
         Assert.False(FreeCoins.CanCollect());
         TimeManager.Instance.dateTime = TimeManager.Instance.dateTime.AddMinutes(29);
         Assert.False(FreeCoins.CanCollect());

@@ -222,6 +222,16 @@ public class BuildingTests
         panel.OnButtonUpgradeTaped();
         Assert.Equal(1, WarehouseController.Instance.level);
         Assert.Equal((before - cost).GetString(), Cash().GetString());
+
+        // The last level: the panel stays open and pays the 2400 milestone's coins.
+        WarehouseController.Instance.LevelUp(2397);
+        TestScene.GiveCash("1ag");
+        int coins = Data.GetCoinsCount();
+        panel.OnButtonUpgradeTaped();
+        Assert.Equal(2399, WarehouseController.Instance.level);
+        Assert.True(panel.isActiveAndEnabled);
+        TestGame.Run(3f);
+        Assert.Equal(coins + 15, Data.GetCoinsCount());
     }
 
     [Fact]

@@ -148,6 +148,8 @@ public class CollectionTests
         research.OnButtonUnlockLevelUpTaped();
         Assert.Equal(1, ResearchModel.Instance.GetUpgradeItemLevel(0, 0));
         Assert.Equal(1, ResearchModel.Instance.GetResearchGearCount(ResearchType.Green));
+        Assert.Equal(1, research.greenItems[0].researchStars.Level);
+        Assert.Equal(0, research.greenItems[1].researchStars.Level);
         BigNum after = FloorStoreOpenMananger.Instance.storeControllers[0].LevelData.clerkCapacity;
         Assert.Equal((before * 1.4f).GetString(), after.GetString());
     }

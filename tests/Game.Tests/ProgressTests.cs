@@ -42,6 +42,17 @@ public class ProgressTests
         Assert.True(Data.IsPrestigeCoinsAdded(0, 0, 1));
         TestGame.Run(8f);
         Assert.True(Data.GetCoinsCount() > 0);
+
+        // At the last prestige the button is hidden, and the left buttons offer the next building.
+        Data.SetBuidingPrestige(0, 0, 5);
+        TestScene.GiveCash("200ad");
+        TestGame.Run(1.1f);
+        Assert.True(LeftButtons.Instance.objPrestigeButton.activeSelf);
+        OpenMap().OnButtonPrestigeTaped();
+        TestGame.Run(0.2f);
+        TestScene.Panel<UIPrestigeMenu>().OnButtonPrestigeTaped(0);
+        TestGame.Run(0.2f);
+        Assert.False(TestScene.Panel<UIPrestige>().buttonPrestige.isActiveAndEnabled);
     }
 
     [Fact]

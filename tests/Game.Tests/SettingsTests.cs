@@ -95,6 +95,13 @@ public class SettingsTests
         Assert.False(AdManager.Instance.isLeftLoaded);
         Assert.False(AdManager.isMoreGamesLoaded);
         Assert.Equal(0, AdManager.moreGameCount);
+        Assert.Null(GameObject.Find("IconAd"));
+        TestScene.GiveCash("1aa");
+        for (int floor = 0; floor < 4; floor++)
+        {
+            FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(floor);
+            TestGame.Run(0.7f);
+        }
         IconAd icon = GameObject.Find("IconAd").GetComponent<IconAd>();
         Assert.False(icon.slot.activeSelf);
         Assert.Empty(icon.adLoadedURL);
