@@ -44,7 +44,7 @@ public class AdManager : MonoBehaviour {
 		for (int i = 1; i <= data.Length / 2; i++) {
 			// Entries with this one key are never shown.
 			if(data[i*2-2].Split('=')[1] != "tripeaks.solitaire.farm.flowers"){
-				Texture2D texture = new Texture2D(417, 437);
+				Texture2D texture = null;
 
 				string cacheName = data[i*2-2].Split('=')[1];
 				// The key becomes part of a file name, so only keys without separators or invalid
@@ -153,7 +153,7 @@ public class AdManager : MonoBehaviour {
 					}
 					isGetBig = true;
 				}
-				Texture2D texture = new Texture2D(417, 437);
+				Texture2D texture = null;
 
 				string cacheName = marketUrl.Split('=')[1];
 				bool canCache = IsPlainFileName(cacheName);
@@ -199,8 +199,9 @@ public class AdManager : MonoBehaviour {
 				
 			}else{
 				if(PlayerPrefs.GetInt(marketUrl) != 0 && !iConUrl.EndsWith("b.jpg")){
-					// This uses the most recently added texture, not one tied to this entry.
-					iconAllSpriteUsed.Add(Sprite.Create(textureList[textureList.Count - 1],new Rect(0,0,textureList[textureList.Count - 1].width,textureList[textureList.Count - 1].height),Vector2.zero));
+					// The icon loaded for this link's first entry.
+					int used = downloadPathUsed.IndexOf(marketUrl);
+					iconAllSpriteUsed.Add(used >= 0 ? iconSpriteUsed[used] : iconSprite[downloadPath.IndexOf(marketUrl)]);
 					downloadAllPathUsed.Add(marketUrl);
 				}
 				

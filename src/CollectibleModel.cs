@@ -170,7 +170,11 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
         if (w != null)
         {
             w.currentFragmentCount += count;
-            while (w.currentFragmentCount >= w.totalFragmentCount)
+            // A worker levels up only to its own last level: the next level must be in the tables
+            // and have a time; fragments past it are kept.
+            float[,,] times = w.type == 0 ? workerElevatorTimes : (w.type == 1 ? workerStoreTimes : workerWarehouseTimes);
+            while (w.currentFragmentCount >= w.totalFragmentCount && w.level + 1 < workerLevelUpFragments.GetLength(1)
+                && times[color, index, w.level + 1] > 0)
             {
                 w.isNew = true;
                 w.currentFragmentCount -= w.totalFragmentCount;
@@ -259,7 +263,7 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
     {
         string path;
         path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
-        FileStream saveFileWorkItem = new FileStream(path, FileMode.Create);
+        using FileStream saveFileWorkItem = new FileStream(path, FileMode.Create);
         if (saveFileWorkItem != null)
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -275,7 +279,7 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
         path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
         if (File.Exists(path))
         {
-            FileStream saveFileRestore = new FileStream(path, FileMode.Open);
+            using FileStream saveFileRestore = new FileStream(path, FileMode.Open);
             if (saveFileRestore != null)
             {
                 BinaryFormatter bf = new BinaryFormatter();

@@ -400,7 +400,7 @@ public class ElevatorManagerModel
     public static void ManagerSerialize(List<BoostManager> list, string type)
     {
         string fileName = Application.persistentDataPath + "/elvator_manager_list_" + type + "_" + DataManager.Instance.GetPrefsAddString();
-        FileStream fs = new FileStream(fileName, FileMode.Create);
+        using FileStream fs = new FileStream(fileName, FileMode.Create);
         if (fs != null)
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -415,11 +415,18 @@ public class ElevatorManagerModel
         string fileName = Application.persistentDataPath + "/elvator_manager_list_" + type + "_" + DataManager.Instance.GetPrefsAddString();
         if (File.Exists(fileName))
         {
-            FileStream fs = new FileStream(fileName, FileMode.Open);
+            using FileStream fs = new FileStream(fileName, FileMode.Open);
             if (fs != null)
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                list = (List<BoostManager>)bf.Deserialize(fs);
+                try
+                {
+                    list = (List<BoostManager>)bf.Deserialize(fs);
+                }
+                catch (System.Runtime.Serialization.SerializationException)
+                {
+                    // A corrupt or truncated file reads as no file, so the list starts empty.
+                }
                 fs.Close();
             }
         }

@@ -67,10 +67,11 @@ public class IconAd : MonoBehaviour {
     }
     IEnumerator LoadSprite()
     {
-        for (int i = 0; i < adIcon.Count; i++)
+        // Each icon goes with the store link at the same place; icons past the last link are skipped.
+        for (int i = 0; i < Mathf.Min(adIcon.Count, adURL.Count); i++)
         {
             Sprite sprite = null;
-            Texture2D texture = new Texture2D(80, 80);
+            Texture2D texture = null;
             string iconFileName = GetIconFileName(adURL[i]);
             WWW loadLoaclTextrue = null;
             if (iconFileName != null)

@@ -42,7 +42,8 @@ public class Loading : MonoBehaviour
             // wait caps progress to grow about 0.01 per step, so the bar fills gradually even when
             // loading is fast.
             wait += 0.01f;
-            timeSpend += Time.deltaTime;
+            // The wait above and the frame after it.
+            timeSpend += 0.03f + Time.deltaTime;
             progressValue = Math.Min(wait,async.progress);
             if (TimeManager.Instance.isNetworkTimeReady)
             {

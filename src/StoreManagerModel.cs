@@ -475,7 +475,7 @@ public class StoreManagerModel
     public static void ManagerSerialize(List<BoostManager> list, string type)
     {
         string path = UnityEngine.Application.persistentDataPath + "/store_manager_list_" + type + "_" + DataManager.Instance.GetPrefsAddString();
-        FileStream fs = new FileStream(path, FileMode.Create);
+        using FileStream fs = new FileStream(path, FileMode.Create);
         if (fs != null)
         {
             BinaryFormatter sl = new BinaryFormatter();
@@ -494,11 +494,18 @@ public class StoreManagerModel
         //Did we already create the file?
         if (File.Exists(path))
         {
-            FileStream fsLoader = new FileStream(path, FileMode.Open);
+            using FileStream fsLoader = new FileStream(path, FileMode.Open);
             if (fsLoader != null)
             {
                 BinaryFormatter formattor = new BinaryFormatter();
-                playerBoostmanagers = (((List<BoostManager>)formattor.Deserialize(fsLoader)));
+                try
+                {
+                    playerBoostmanagers = (((List<BoostManager>)formattor.Deserialize(fsLoader)));
+                }
+                catch (System.Runtime.Serialization.SerializationException)
+                {
+                    // A corrupt or truncated file reads as no file, so the list starts empty.
+                }
                 fsLoader.Close();
 
             }

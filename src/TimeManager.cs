@@ -83,6 +83,7 @@ public class TimeManager : MonoBehaviour
             {
                 yield return new WaitForSeconds(60.0f);
             }
+            www.Dispose();
         }
         while (!haveGotTime);
 
@@ -266,8 +267,9 @@ public class TimeManager : MonoBehaviour
         if(!bPause)
         {
             long leftTime = dateTime.Ticks;
-            // Ticks stay 0 before the network time is first set, and that value is skipped.
-            if(leftTime > 0)
+            // Before the network time is first set, the clock only counts up from 0 by Update, and
+            // that value is skipped.
+            if(isNetworkTimeReady && leftTime > 0)
             {
                 PlayerPrefs.SetString("left_buiding_time_" + cash + "_" + buiding, leftTime.ToString());
             }            

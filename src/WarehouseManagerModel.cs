@@ -511,7 +511,7 @@ public class WarehouseManagerModel
     {
         string path = Application.persistentDataPath + "/warehouse_manager_list" + "_" + type + "_" + DataManager.Instance.GetPrefsAddString();
         // FileMode.Create overwrites any existing file for this slot and type.
-        FileStream file = new FileStream(path, FileMode.Create);
+        using FileStream file = new FileStream(path, FileMode.Create);
 
         if (file != null)
         {
@@ -527,12 +527,19 @@ public class WarehouseManagerModel
         string path = Application.persistentDataPath + "/warehouse_manager_list_"+type + "_" + DataManager.Instance.GetPrefsAddString();
         if (File.Exists(path))
         {
-            FileStream file = new FileStream(path, FileMode.Open);
+            using FileStream file = new FileStream(path, FileMode.Open);
 
             if (file != null)
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                list = (List<BoostManager>)bf.Deserialize(file);
+                try
+                {
+                    list = (List<BoostManager>)bf.Deserialize(file);
+                }
+                catch (System.Runtime.Serialization.SerializationException)
+                {
+                    // A corrupt or truncated file reads as no file, so the list starts empty.
+                }
                 file.Close();
             }
         }

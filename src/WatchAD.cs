@@ -66,6 +66,8 @@ public class WatchAd : MonoSingleton<WatchAd>
     /// </summary>
     public void VideoWatched()
     {
+        // A new day since the last refresh starts the count again before this watch is added.
+        RefreshContent();
         int times = GettWatchTimes();
         times++;
 

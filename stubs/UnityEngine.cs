@@ -1767,7 +1767,7 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET (routed by the standard http_proxy setting); file:/// reads a file.</summary>
-    public class WWW : IEnumerator
+    public class WWW : IEnumerator, IDisposable
     {
         static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly System.Threading.Tasks.Task task;
@@ -1816,6 +1816,11 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { task.Wait(); return new Texture2D(8, 8); }
+        }
+
+        public void Dispose()
+        {
+            data = null;
         }
 
         object IEnumerator.Current

@@ -68,6 +68,19 @@ public class BuildingRulesTests
         Assert.Equal("36K", WareHouseBoosters.GetIdleCashByTime(1800f, 0, 0).GetString());
         TimeManager.Instance.AddVideoBoosterTime(0, 0);
         Assert.Equal("72K", WareHouseBoosters.GetIdleCashByTime(1800f, 0, 0).GetString());
+
+        // Before the network time is read, the clock only counts up from zero: the leave time stays.
+        IdleCash idle = GameObject.Find("IdleCash").GetComponent<IdleCash>();
+        idle.UpdateIdleDataAndTime(new BigNum(10));
+        string left = PlayerPrefs.GetString("left_buiding_time_0_0");
+        TimeManager time = TimeManager.Instance;
+        System.DateTime now = time.dateTime;
+        time.isNetworkTimeReady = false;
+        time.dateTime = new System.DateTime(0).AddSeconds(5);
+        idle.UpdateIdleDataAndTime(new BigNum(10));
+        time.isNetworkTimeReady = true;
+        time.dateTime = now;
+        Assert.Equal(left, PlayerPrefs.GetString("left_buiding_time_0_0"));
     }
 
     [Fact]

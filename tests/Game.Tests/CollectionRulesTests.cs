@@ -56,6 +56,15 @@ public class CollectionRulesTests
         Assert.Equal(8, next.totalFragmentCount);
         Assert.Equal(model.workerWarehouseTimes[0, 1, 2], next.times);
         Assert.Equal(2, model.GetWorker(2, 0, 1).level);
+
+        // Each worker stops at its own last level, and the fragments are still saved.
+        Assert.Equal(11, model.WorkerAddFragment(2, 0, 0, 100000).level);
+        Worker top = model.WorkerAddFragment(2, 0, 0, 5);
+        Assert.Equal(11, top.level);
+        Assert.Equal(top.currentFragmentCount, model.GetWorker(2, 0, 0).currentFragmentCount);
+        Worker best = model.WorkerAddFragment(1, 3, 0, 1000);
+        Assert.Equal(4, best.level);
+        Assert.Equal(model.workerStoreTimes[3, 0, 4], best.times);
     }
 
     [Fact]

@@ -26,6 +26,27 @@ public class ManagerRulesTests
     }
 
     [Fact]
+    public void ACorruptManagerSaveLoadsAsNoManagers()
+    {
+        TestScene.StartGame();
+        TestScene.HireManagers();
+        string[] saves = System.IO.Directory.GetFiles(Application.persistentDataPath, "*manager_list_*");
+        Assert.NotEmpty(saves);
+        foreach (string save in saves)
+        {
+            byte[] bytes = System.IO.File.ReadAllBytes(save);
+            System.IO.File.WriteAllBytes(save, bytes.Take(bytes.Length / 2).ToArray());
+        }
+        TestGame.Restart();
+        TestScene.Load();
+        Assert.Null(StoreManagerModel.Instance.GetStoreManager(0));
+        Assert.Null(ElevatorManagerModel.Instance.GetManager(0));
+        Assert.Null(WarehouseManagerModel.Instance.GetManager(0));
+        StoreManagerModel.Instance.NewStoreManager(0, "0");
+        Assert.NotNull(StoreManagerModel.Instance.GetStoreManager(0));
+    }
+
+    [Fact]
     public void ResearchLowersTheHirePrice()
     {
         TestScene.StartGame();
