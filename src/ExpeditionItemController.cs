@@ -56,8 +56,9 @@ public class ExpeditionItemController : MonoBehaviour
             buttonCollect.gameObject.SetActive(true);
             buttonCollect.interactable = false;
             textTime.text = Utility.GetTimeSting(leftTime, false);
-            // Fraction of time remaining, so 300 s left of 600 gives 0.5.
-            sliderTime.value = (leftTime)/ itemData.time;
+            // Fraction of time passed, from 0 at the start to 1 when ready: 200 s left of 600 gives
+            // 0.67.
+            sliderTime.value = 1f - (leftTime)/ itemData.time;
         }
 
         for(int i = 0; i <objContentItems.Length; i++)
@@ -95,7 +96,7 @@ public class ExpeditionItemController : MonoBehaviour
         if (leftTime > 0)
         {
             textTime.text = Utility.GetTimeSting(leftTime, false);
-            sliderTime.value = (leftTime) / itemData.time;
+            sliderTime.value = 1f - (leftTime) / itemData.time;
         }else if(leftTime == 0 && buttonCollect.interactable == false)
         {
             RefreshContent();

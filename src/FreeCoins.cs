@@ -105,7 +105,7 @@ public class FreeCoins : MonoBehaviour
     #region Messages
     /// <summary>
     /// This handler itself does not check CanCollect. Collecting is gated by buttonCollect staying
-    /// non-interactable during the countdown.
+    /// non-interactable during the countdown, which the refresh right after the collect starts.
     /// </summary>
     public void OnButtonCollectTaped()
     {
@@ -114,6 +114,7 @@ public class FreeCoins : MonoBehaviour
 
         // 设置领取时间为现在
         SetLastCollectTime();
+        RefreshContent();
         // 添加金币
         int coinsCount = UIShopCoins.itemsCoins[6];
         UISuccessful.title = MultiLanguage.GetLanguageStringById(316);

@@ -317,7 +317,7 @@ public class GameUIController : MonoSingleton<GameUIController> {
     // Update is called once per frame
     void Update ()
     {
-        if (Input.GetKeyDown(KeyCode.D))
+        if (GameManager.isTestMode && Input.GetKeyDown(KeyCode.D))
         {
             PlayerPrefs.DeleteAll();
 
@@ -328,12 +328,12 @@ public class GameUIController : MonoSingleton<GameUIController> {
            
         }
 
-        if (Input.GetKeyDown(KeyCode.Keypad1))
+        if (GameManager.isTestMode && Input.GetKeyDown(KeyCode.Keypad1))
         {
             SystemNotify.Instance.NotifyVideoReady("1");
         }
 
-        if (Input.GetKeyDown(KeyCode.A))
+        if (GameManager.isTestMode && Input.GetKeyDown(KeyCode.A))
         {
             PlayerPrefs.SetInt("gold_count", 10000);
             PlayerPrefs.SetString("cash_count", toAdd.GetStringForShow()); 

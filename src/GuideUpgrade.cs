@@ -36,13 +36,15 @@ public class GuideUpgrade : MonoBehaviour {
 	{
 
 		finishAction += RefreshContent;
+		// The hint follows the cash, so it shows once the cash passes 10.
+		DataManager.Instance.cashChangeAction += RefreshContent;
 		RefreshContent();
 	}
 
 	void OnDestroy()
 	{
 		finishAction -= RefreshContent;
-		
+		DataManager.Instance.cashChangeAction -= RefreshContent;
 	}
 	
 	void RefreshContent()

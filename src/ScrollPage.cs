@@ -66,8 +66,8 @@ public class ScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 			page = new float[count];
 			for (int i = 0; i < count; ++ i)
 			{
-				// Example: 3 items give 0, 0.5 and 1. With one item, 0f/0f yields NaN.
-				page[i] = (float)i / (float)(count - 1);
+				// Example: 3 items give 0, 0.5 and 1. One item sits at 0.
+				page[i] = count > 1 ? (float)i / (float)(count - 1) : 0f;
 			}
 		}
 	}
@@ -134,6 +134,12 @@ public class ScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 		// the old count.
 		Index = PlayerPrefs.GetInt("last_index_" + lastIndexString, 0);
 		CalcCountAndPage();
+
+		// A saved index past the items now shown goes to the last page, as in OnEndDrag.
+		if (count > 0 && Index > count - 1)
+		{
+			Index = count - 1;
+		}
 
 		targethorizontal = page[Index];
 

@@ -124,8 +124,9 @@ public class UIBooster : BasePanel {
 
                 if (dataManager.boosterStatus[i]==1)
                 {
-                    // A new endless rotation tween is started on every refresh while the status is
-                    // 1, so repeated refreshes stack tweens on the same object.
+                    // Each refresh while the status is 1 replaces the endless rotation tween with a
+                    // new one, so they don't stack on the same object.
+                    gameObjectsRotateLight[i].transform.DOKill();
                     gameObjectsRotateLight[i].transform.DORotate(new Vector3(0f, 0f, -360), 3f, RotateMode.LocalAxisAdd).
                         SetEase(Ease.Linear).
                         SetLoops(-1).Play();

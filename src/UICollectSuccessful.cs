@@ -82,8 +82,7 @@ public class UICollectSuccessful : BasePanel
             pGoldTemps[i].transform.SetParent(goldPos.parent);
             float endPosY = pGoldTemps[i].transform.localPosition.y + Random.Range(-190, 190);
             float endPosX = pGoldTemps[i].transform.localPosition.x + Random.Range(-190, 190);
-            // Uses x as z, as written.
-            float endPosZ = pGoldTemps[i].transform.localPosition.x;
+            float endPosZ = pGoldTemps[i].transform.localPosition.z;
             pGoldTemps[i].transform.DOLocalMove(new Vector3(endPosX, endPosY, endPosZ), 0.5f).Play();
             pGoldTemps[i].transform.DOLocalRotate(new Vector3(360, 0f, 0f), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }

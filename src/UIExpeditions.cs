@@ -47,6 +47,8 @@ public class UIExpeditions : BasePanel
         // The view is rebuilt from the saved expedition every time the panel enters or resumes.
         base.OnEnter();
         RefreshContent();
+        // A collect cut short by closing the panel left the button hidden.
+        expeditionItemController.buttonCollect.gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -307,6 +309,11 @@ public class UIExpeditions : BasePanel
         {
             ExpeditionRewardType rewardItem = (ExpeditionRewardType)current.rewardItemList[i];
             ShowSuccessfull(rewardItem);
+            // The reward given is taken off the saved expedition at once, so leaving the panel or
+            // the app during the wait can't give it again.
+            ExpeditionItem left = ExpeditionModel.Instance.GetCurrentExpedition();
+            left.rewardItemList.RemoveAt(0);
+            ExpeditionModel.Instance.ExpeditionItemSerialize(left);
             yield return new WaitForSeconds(3f);
         }
 

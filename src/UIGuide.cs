@@ -41,6 +41,7 @@ public class UIGuide : MonoSingleton<UIGuide>
                         skeletonGraphic.transform.SetParent(guideTransforms[i]);
                         skeletonGraphic.transform.localScale = new Vector3(1, 1, 1);
                         isShow = true;
+                        break;
                     }
                 }
             }
@@ -63,7 +64,7 @@ public class UIGuide : MonoSingleton<UIGuide>
 
     void OnDestroy()
     {
-
+        DataManager.Instance.guideFinishAction -= RefreshGuide;
     }
 
 }

@@ -70,6 +70,10 @@ public class UIIdleCash : BasePanel
 			BigNum idleAmt=WareHouseBoosters.GetIdleCashByTime(deltaTime, freeCashType, cBuilding);
 			textIdleCash.text = idleAmt.GetString();
 		}
+		else
+		{
+			textIdleCash.text = new BigNum(0).GetString();
+		}
 		textTime.text = Utility.GetTimeSting(deltaTime, false);
 		// 604800 s is 7 days. Reaching it adds the label for a capped idle time.
 		if (deltaTime == 604800)
@@ -144,7 +148,7 @@ public class UIIdleCash : BasePanel
 			
 			float y = goldTemp[i].transform.localPosition.y + Random.Range(-190, 190);
 			float x = goldTemp[i].transform.localPosition.x + Random.Range(-190, 190);
-			float z = goldTemp[i].transform.localPosition.x;
+			float z = goldTemp[i].transform.localPosition.z;
 			
 			goldTemp[i].transform.DOLocalMove(new Vector3(x, y, z), 0.5f).Play();
 	         

@@ -83,6 +83,10 @@ public class UIManager{
         // top.
         mask.transform.SetSiblingIndex(count-2);
 
+        if(panelType == UIPanelType.UIShopCoins)
+        {
+            MonoSingleton<AudioManager>.Instance.PlayEffect("coins_shop_open");
+        }
         BasePanel panel = GetPanel (panelType);
 		panel.Init ();
 		panel.OnEnter ();
@@ -138,10 +142,6 @@ public class UIManager{
         {
 			panelDict=new Dictionary<UIPanelType, BasePanel>();
 		}
-        if(panelType == UIPanelType.UIShopCoins)
-        {
-            MonoSingleton<AudioManager>.Instance.PlayEffect("coins_shop_open");
-        }
 		BasePanel panel = panelDict.TryGet (panelType);
 		if (panel==null) {
 			// Prefabs load from Resources/UIPanel under the enum's name, so every UIPanelType

@@ -109,7 +109,7 @@ public class UIPrestigeSuccessfull : BasePanel
 
             float targetY = goldTemp[i].transform.localPosition.y + Random.Range(-190, 190);
             float targetX = goldTemp[i].transform.localPosition.x + Random.Range(-190, 190);
-            float targetZ = goldTemp[i].transform.localPosition.x;
+            float targetZ = goldTemp[i].transform.localPosition.z;
             goldTemp[i].transform.DOLocalMove(new Vector3(targetX, targetY, targetZ), 0.5f).Play();
             goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }

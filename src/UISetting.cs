@@ -23,10 +23,16 @@ public class UISetting : BasePanel {
         base.OnEnter();
         RefreshContent();
 
-        // These handlers are added on every OnEnter and nothing shown removes them, so each reopen
-        // adds one more RefreshContent call per event.
+        // These handlers are added on every OnEnter and removed in OnExit.
         Language.languageChangeAction += RefreshContent;
         AdManager.OndownLoad += RefreshContent;
+    }
+
+    public override void OnExit()
+    {
+        base.OnExit();
+        Language.languageChangeAction -= RefreshContent;
+        AdManager.OndownLoad -= RefreshContent;
     }
 
     public override void RefreshContent()

@@ -105,10 +105,10 @@ public class UISuccessful : BasePanel
 
         goldPos = GameUIController.currentInstance.goldPos;
 
-        // Overrides the field defaults: 20 coins, each adding 10, so one burst adds 200 coins in
-        // total.
-        goldGoCount = 20;
-        goldAddTimes = 10;
+        // Up to 20 coins fly, each adding coins / 20, and the first to land adds the rest too: 200
+        // coins give 20 flights of 10.
+        goldGoCount = Mathf.Min(coins, 20);
+        goldAddTimes = coins / Mathf.Max(goldGoCount, 1);
         AudioManager.Instance.PlayEffect("gold_coin_show");
         GameObject[] goldTemp = new GameObject[goldGoCount];
 
@@ -128,7 +128,7 @@ public class UISuccessful : BasePanel
 
             float itemY = goldTemp[i].transform.localPosition.y + UnityEngine.Random.Range(-190, 190);
             float itemX = goldTemp[i].transform.localPosition.x + UnityEngine.Random.Range(-190, 190);
-            float itemZ = goldTemp[i].transform.localPosition.x;
+            float itemZ = goldTemp[i].transform.localPosition.z;
 
             goldTemp[i].transform.DOLocalMove(new Vector3(itemX, itemY, itemZ), 0.5f).Play();
             goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), UnityEngine.Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
@@ -138,12 +138,12 @@ public class UISuccessful : BasePanel
         {
             // Runs on GameUIController so the coins keep flying after this panel closes and
             // deactivates.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1.0f + goldGoCount * interval);
     }
 
-    IEnumerator AddGold(GameObject goldTemp, int index)
+    IEnumerator AddGold(GameObject goldTemp, int index, int coins)
     {
         // Delay is 0.5 s + index*0.02 s, so coin 19 leaves about 0.38 s after coin 0.
         yield return new WaitForSeconds(index * (interval / 10.0f) + 0.5f);
@@ -162,7 +162,7 @@ public class UISuccessful : BasePanel
         Destroy(goldTemp);
 
         // Coins are credited per coin as each one lands.
-        DataManager.Instance.ChangeCoinsCount(goldAddTimes);
+        DataManager.Instance.ChangeCoinsCount(coins);
         AudioManager.Instance.PlayEffect("gold_coin_collect");
 
         GameObject effect = (GameObject)Instantiate(goldAddEffect);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 using Xunit;
 
 /// <summary>Jobs 17 to 23: boosters, ad videos, free coins and the disco boost.</summary>
@@ -21,6 +22,7 @@ public class BoosterTests
     public void BuyABoosterWithCoinsTheFirstFree()
     {
         TestScene.StartGame();
+        Boosters.boosterStatus[1] = 1;
         UIBooster panel = OpenBoosters();
         Assert.Equal("0", panel.textCost[0].text);
         panel.OnButtonBoosterBuyTaped(0);
@@ -32,6 +34,8 @@ public class BoosterTests
         panel.OnButtonBoosterBuyTaped(1);
         Assert.Equal(100, DataManager.Instance.GetCoinsCount());
         Assert.Equal(1, Boosters.GetBoosterCount(BOOSTER_TYPE.BOOSTER_2X, BOOSTER_TIME.BOOSTER_TIME_12H));
+        // The marked item's light keeps one spin however often the panel refreshed.
+        Assert.Equal(1, panel.gameObjectsRotateLight[1].transform.DOKill());
     }
 
     [Fact]
@@ -105,7 +109,9 @@ public class BoosterTests
     {
         TestScene.StartGame();
         Assert.True(FreeCoins.CanCollect());
-        GameObject.Find("FreeCoins").GetComponent<FreeCoins>().OnButtonCollectTaped();
+        FreeCoins free = GameObject.Find("FreeCoins").GetComponent<FreeCoins>();
+        free.OnButtonCollectTaped();
+        Assert.False(free.buttonCollect.interactable);
         Assert.Equal(20, DataManager.Instance.GetCoinsCount());
         Assert.Equal("20", GameObject.Find("GoldText").GetComponent<GoldText>().text.text);
         Assert.False(FreeCoins.CanCollect());

@@ -64,6 +64,8 @@ public class CollectionTests
         }
         Transform shown = TestScene.Panel<UIChestOpen>().transformItemParent;
         Assert.Equal(chest.ListCards.Count, shown.childCount);
+        // With one chest kind left, the page view rests on its only page.
+        Assert.Equal(0f, TestScene.Panel<UIChestOpen>().scrollPage.scrollRect.horizontalNormalizedPosition);
     }
 
     [Fact]
@@ -115,7 +117,18 @@ public class CollectionTests
         panel.OnButtonCollectTaped();
         Assert.Equal(1, BoosterDataManager.Instance.GetBoosterCount(BOOSTER_TYPE.BOOSTER_10X, BOOSTER_TIME.BOOSTER_TIME_5M));
         Assert.NotNull(ExpeditionModel.Instance.GetCurrentExpedition());
-        TestGame.Run(6.5f);
+
+        // Closed during the wait and opened again: the rest of the rewards, none twice.
+        TestGame.Run(2.3f);
+        panel.OnCloseButtonTaped();
+        TestGame.Run(0.3f);
+        Assert.Null(GameObject.Find("UIExpeditions"));
+        TestScene.Panel<UIMenu>().OnButtonExpeditionsTaped();
+        TestGame.Run(0.2f);
+        Assert.True(panel.expeditionItemController.buttonCollect.gameObject.activeSelf);
+        panel.OnButtonCollectTaped();
+        Assert.Equal(1, BoosterDataManager.Instance.GetBoosterCount(BOOSTER_TYPE.BOOSTER_10X, BOOSTER_TIME.BOOSTER_TIME_5M));
+        TestGame.Run(3.5f);
         Assert.Null(ExpeditionModel.Instance.GetCurrentExpedition());
         Assert.True(panel.objSelectPanel.activeSelf);
     }

@@ -48,6 +48,19 @@ public class SettingsRulesTests
     }
 
     [Fact]
+    public void GuidesFollowTheCashAndPointAtTheFirstReadyStep()
+    {
+        TestScene.StartGame();
+        GameObject hint = GameObject.Find("GuideUpgrade").GetComponent<GuideUpgrade>().skeletonGraphic.gameObject;
+        Assert.False(hint.activeSelf);
+        TestScene.GiveCash("1K");
+        Assert.True(hint.activeSelf);
+        Assert.True(DataManager.Instance.IsGuideReady(GUIDE_TYPE.open_first_store));
+        Assert.True(DataManager.Instance.IsGuideReady(GUIDE_TYPE.GUIDE_UPGRADE_STORE));
+        Assert.Same(UIGuide.Instance.guideTransforms[0], UIGuide.Instance.skeletonGraphic.transform.parent);
+    }
+
+    [Fact]
     public void MoreGamesFallBackToTheAndroidSideAndTheBannerOpensItsOwnLink()
     {
         TestScene.StartGame();

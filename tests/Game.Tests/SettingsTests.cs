@@ -45,6 +45,11 @@ public class SettingsTests
         Assert.Same(settings.languageSprites[4], settings.languageImage.sprite);
         Assert.Equal("Évaluez nous", MultiLanguage.GetLanguageStringById(67));
         UIManager.Instance.ClosePanel();
+        settings.OnCloseButtonTaped();
+        TestGame.Run(0.2f);
+        Assert.Null(GameObject.Find("UISetting"));
+        Assert.Same(settings, OpenSettings());
+        Assert.Single(Language.languageChangeAction.GetInvocationList(), d => d.Target == settings);
 
         AndroidSide.log.Clear();
         settings.OnButtonShareTadped();
