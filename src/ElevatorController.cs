@@ -92,6 +92,7 @@ public class ElevatorController : MonoSingleton<ElevatorController>
     public void OnDestroy()
     {
         UIElevatorManagers.actionNewManager = null;
+        DataManager.Instance.cashChangeAction -= HandleCashChangeAction;
     }
 
     private void HandleCashChangeAction()

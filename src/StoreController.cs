@@ -133,7 +133,7 @@ public class StoreController : MonoBehaviour
         actionGetMaxStepsFinished = null;
         // This clears the shared static event for every listener, not only this floor's handler.
         UIStoreManagers.actionNewManager = null;
-
+        DataManager.Instance.cashChangeAction -= CashHasChanged;
     }
 
     public UnityAction actionGetMaxStepsFinished;
@@ -497,7 +497,7 @@ public class StoreController : MonoBehaviour
                 if (maxStepForUI == 0)
                 {
                     maxStepForUI = 1;
-                    maxSpendCash = GetStepsCash(1);
+                    maxSpendCash = GetStepsCash(1) * effect;
                 }
                 textUpgrades[0].text = MultiLanguage.GetLanguageStringById(27) + " x" + maxStepForUI;
                 textUpgrades[1].text = textUpgrades[0].text;
@@ -665,9 +665,8 @@ public class StoreController : MonoBehaviour
                 {
                     tempSteps = maxStepForUI;
                 }
-                // Max mode pays the price taken from the displayed text, computed in the last
-                // refresh.
-                BigNum needCash = new BigNum(textCashNeeds[0].text);
+                // Max mode pays the price computed in the last refresh, not its rounded label.
+                BigNum needCash = maxSpendCash;
                 DataManager.Instance.SpendCurrentCash(needCash);
                 LevelUp(tempSteps);
                 StartCoroutine(ShowStepsTips(tempSteps));
@@ -719,8 +718,8 @@ public class StoreController : MonoBehaviour
 
     public Transform startPos;
     /// <summary>
-    /// At most 15 coins fly. Above that, each one is worth coins / 15 rounded down, so a remainder
-    /// is dropped. For example, 40 coins gives 15 flights worth 2 each, adding 30.
+    /// At most 15 coins fly. Above that, each one is worth coins / 15 rounded down, and the first to
+    /// land adds the remainder too. For example, 40 coins gives 15 flights worth 2, the first 12.
     /// </summary>
     public IEnumerator ShowGold(int coins)
     {
@@ -760,12 +759,12 @@ public class StoreController : MonoBehaviour
         for (int i = goldTemp.Length - 1; i >= 0; i--)
         {
             // Coin i leaves after i * interval, so the coins arrive one after another.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1 + goldGoCount * interval);
     }
 
-    IEnumerator AddGold(GameObject goldTemp, int index)
+    IEnumerator AddGold(GameObject goldTemp, int index, int coins)
     {
         yield return new WaitForSeconds(index * interval);
         goldTemp.transform.DOKill();
@@ -778,7 +777,7 @@ public class StoreController : MonoBehaviour
         yield return new WaitForSeconds(interval * 6);
         GameObject.Destroy(goldTemp);
 
-        DataManager.Instance.ChangeCoinsCount(goldAddTimes);
+        DataManager.Instance.ChangeCoinsCount(coins);
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_collect");
 
@@ -790,7 +789,7 @@ public class StoreController : MonoBehaviour
     IEnumerator ShowGold(GameObject[] goldTemp)
     {
         // The first 5 coins appear at once, and each later one appears after another interval.
-        for (int i = 0; i < goldGoCount; i++)
+        for (int i = 0; i < goldTemp.Length; i++)
         {
             if (i < 5)
             {
@@ -801,7 +800,7 @@ public class StoreController : MonoBehaviour
                 goldTemp[i].SetActive(false);
             }
         }
-        for (int i = 5; i < goldGoCount; i++)
+        for (int i = 5; i < goldTemp.Length; i++)
         {
             yield return new WaitForSeconds(interval);
             goldTemp[i].SetActive(true);

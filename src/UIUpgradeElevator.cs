@@ -76,7 +76,7 @@ public class UIUpgradeElevator : BasePanel
             if (level < (ElevatorDataManager.MAX_LEVEL - 1) && this.controller.maxStepForUI == 0)
             {
                 this.controller.maxStepForUI = 1;
-                this.controller.maxSpendCash = GetStepsCash(1);
+                this.controller.maxSpendCash = GetStepsCash(1) * ElevatorManagerModel.Instance.GetCostBoostEffect(0);
             }
 
             textUpgrdeStepText.text = MultiLanguage.GetLanguageStringById(28) + " " + this.controller.maxStepForUI;
@@ -222,6 +222,16 @@ public class UIUpgradeElevator : BasePanel
             {
                 StartCoroutine(BonusCorutine());
             }
+
+            // Shown again after a capped elevator hid them.
+            textDeltaTotal.gameObject.SetActive(true);
+            textDeltaLoad.gameObject.SetActive(true);
+            textDeltaMoveMentSpeed.gameObject.SetActive(true);
+            textDeltaLoadingSpeed.gameObject.SetActive(true);
+            textCashNeeded.transform.parent.gameObject.SetActive(true);
+            textSliderMax.gameObject.SetActive(false);
+            textSlider.gameObject.SetActive(true);
+            bonusGameObject.SetActive(true);
         }
         else
         {
@@ -334,9 +344,8 @@ public class UIUpgradeElevator : BasePanel
                 {
                     toSteps = this.controller.maxStepForUI;
                 }
-                // The Max cost is read back from the label that RefreshMaxView wrote, so that
-                // label must hold a parseable BigNum and be up to date when the button is tapped.
-                BigNum bigNumCount = new BigNum(textCashNeeded.text);
+                // The Max cost is the one RefreshMaxView computed, not its rounded label.
+                BigNum bigNumCount = this.controller.maxSpendCash;
                 DataManager.Instance.SpendCurrentCash(bigNumCount);
                 controller.LevelUp(toSteps);
                 break;
@@ -400,8 +409,8 @@ public class UIUpgradeElevator : BasePanel
     {
         yield return new WaitForSeconds(0.25f);
         goldPos = GameUIController.currentInstance.goldPos;
-        // At most 5 coins fly, and each one adds coins / 5. Example: 12 coins gives 5 flights of
-        // 2, so 10 are credited. At 5 or fewer, each flight adds 1.
+        // At most 5 coins fly, and each one adds coins / 5; the first to land adds the rest too.
+        // Example: 12 coins gives 5 flights of 2, the first worth 4. At 5 or fewer, each adds 1.
         if (coins > 5)
         {
             goldGoCount = 5;
@@ -442,13 +451,13 @@ public class UIUpgradeElevator : BasePanel
         {
             // Coins are started in reverse order, but each one waits index * interval, so coin 0
             // leaves first.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
 
         yield return new WaitForSeconds(1f + goldGoCount * interval);
     }
 
-    private IEnumerator AddGold(GameObject goldTemp, int index)
+    private IEnumerator AddGold(GameObject goldTemp, int index, int coins)
     {
         yield return new WaitForSeconds(index * interval);
 
@@ -467,7 +476,7 @@ public class UIUpgradeElevator : BasePanel
         Destroy(goldTemp);
         // Coins are credited only when each coin lands, so the purse total grows one flight at a
         // time.
-        DataManager.Instance.ChangeCoinsCount(goldAddTimes);
+        DataManager.Instance.ChangeCoinsCount(coins);
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_collect");
         var effect = Instantiate(goldAddEffect);
         effect.transform.position = goldPos.transform.position;

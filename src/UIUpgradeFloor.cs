@@ -171,7 +171,7 @@ public class UIUpgradeFloor : BasePanel
 			// the red cost colour then disables the button.
 			if (controller.maxStepForUI == 0) {
 				controller.maxStepForUI = 1;
-				controller.maxSpendCash = controller.GetStepsCash(1);
+				controller.maxSpendCash = controller.GetStepsCash(1) * StoreManagerModel.Instance.GetCostBoostEffect(controller.layer);
 			}
 
 			textUpgrdeStepText.text = MultiLanguage.GetLanguageStringById(28) + " " + controller.maxStepForUI;
@@ -378,9 +378,9 @@ public class UIUpgradeFloor : BasePanel
 			} else {
 				addLevelUpNumber = controller.maxStepForUI;
 			}
-			// Max mode spends the amount shown on screen rather than recomputing it, so the label
-			// must have been refreshed by RefreshMaxView for the current cash before the tap.
-			BigNum maxSpendCash = new BigNum(textCashNeeded.text);
+			// Max mode spends the amount RefreshMaxView computed for the current cash, not its
+			// rounded label.
+			BigNum maxSpendCash = controller.maxSpendCash;
 			DataManager.Instance.SpendCurrentCash(maxSpendCash);
 			controller.LevelUp(addLevelUpNumber);
 			break;
@@ -412,8 +412,8 @@ public class UIUpgradeFloor : BasePanel
 	{
 	    yield return new WaitForSeconds(0.25f);
 	    goldPos = GameUIController.currentInstance.goldPos;
-        // At most five coins fly; each one carries coins / 5 of the reward, so with 12 coins five
-        // fly worth 2 each and only 10 are credited.
+        // At most five coins fly; each one carries coins / 5 of the reward and the first to land
+        // the rest too, so with 12 coins five fly worth 2 each, the first worth 4.
         if (coins > 5) {
             goldGoCount = 5;
             goldAddTimes = coins / 5;
@@ -423,8 +423,8 @@ public class UIUpgradeFloor : BasePanel
         }
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-        // goldGoCount and goldAddTimes are fields, so a second reward started before this one
-        // finishes changes the values the running coroutines read.
+        // Each coin is handed its own worth, so a second reward started before this one finishes
+        // doesn't change what these coins credit.
         GameObject[] goldTemp = new GameObject[goldGoCount];
         for (int i = 0; i < goldGoCount; i++) {
             goldTemp[i] = Instantiate(goldPrefab);
@@ -443,7 +443,7 @@ public class UIUpgradeFloor : BasePanel
         // Coins are started from the last index so the delay index * interval staggers their
         // flights.
         for (int i = goldTemp.Length - 1; i >= 0 ; i--) {
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1f + goldGoCount * interval);
 	}
@@ -459,7 +459,7 @@ public class UIUpgradeFloor : BasePanel
 
     private float interval = .2f;
 
-    private IEnumerator AddGold(GameObject goldTemp, int index)
+    private IEnumerator AddGold(GameObject goldTemp, int index, int coins)
     {
         yield return new WaitForSeconds(index * interval);
         goldTemp.transform.DOKill();
@@ -475,7 +475,7 @@ public class UIUpgradeFloor : BasePanel
         // the coin.
         yield return new WaitForSeconds(interval * 6);
         Destroy(goldTemp);
-        DataManager.Instance.ChangeCoinsCount(goldAddTimes);
+        DataManager.Instance.ChangeCoinsCount(coins);
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_collect");
         GameObject effect = Instantiate(goldAddEffect);
         effect.transform.position = goldPos.transform.position;

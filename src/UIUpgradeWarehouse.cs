@@ -80,7 +80,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			if (controller.level < 2399) {
 				if (controller.maxStepForUI == 0) {
 					step = 1;
-					controller.maxSpendCash = GetStepsCash(1);
+					controller.maxSpendCash = GetStepsCash(1)*WarehouseManagerModel.Instance.GetCostBoostEffect(0);
 				}
 				else {
 					step = controller.maxStepForUI;
@@ -213,6 +213,17 @@ public class UIUpgradeWarehouse : BasePanel {
 			if (slider.value == 1f) {
 				StartCoroutine(BonusCorutine());
 			}
+
+			// Shown again after a capped warehouse hid them.
+			textDeltaTotal.gameObject.SetActive(true);
+			textDeltaTransPorters.gameObject.SetActive(true);
+			textDeltaTransPorterLoad.gameObject.SetActive(true);
+			textDeltaLoadingSpeed.gameObject.SetActive(true);
+			textDeltaWalkingSpeed.gameObject.SetActive(true);
+			textCashNeeded.transform.parent.gameObject.SetActive(true);
+			textSliderMax.gameObject.SetActive(false);
+			textSlider.gameObject.SetActive(true);
+			bonusGameObject.SetActive(true);
 		}
 		else {
 			//已经到最高级应处理的情况
@@ -318,7 +329,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			else {
 				chosenStep = controller.maxStepForUI;
 			}
-			BigNum needCash = new BigNum(textCashNeeded.text);
+			BigNum needCash = controller.maxSpendCash;
 			DataManager.Instance.SpendCurrentCash(needCash);
 			controller.LevelUp(chosenStep);
 			
@@ -375,8 +386,8 @@ public class UIUpgradeWarehouse : BasePanel {
 	private int goldGoCount = 5;
 	private float interval = 0.2f;
 	/// <summary>
-	/// At most 5 coins fly. Above 5, each coin carries coins/5 and the remainder is dropped: 12
-	/// coins gives 5 flights of 2, so 10 are paid.
+	/// At most 5 coins fly. Above 5, each coin carries coins/5 and the first to land the remainder
+	/// too: 12 coins gives 5 flights of 2, the first worth 4.
 	/// </summary>
 	public IEnumerator ShowGold(int coins) {
 		yield return new WaitForSeconds(0.25f);
@@ -405,16 +416,16 @@ public class UIUpgradeWarehouse : BasePanel {
 		// Runs on GameUIController so the animation survives if this panel is deactivated.
 		GameUIController.currentInstance.StartCoroutine(ShowGold(goldTemp));
 		for (int i = goldTemp.Length - 1; i >= 0; i--) {
-			GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i],i));
+			GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i],i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
 		}
 		yield return new WaitForSeconds(1f+goldGoCount*interval);
 	}
 	
 	/// <summary>
 	/// Coins leave one by one, interval apart: a short recoil away from the target, then an eased
-	/// flight, then the coin is destroyed and goldAddTimes coins are credited.
+	/// flight, then the coin is destroyed and its coins are credited.
 	/// </summary>
-	private IEnumerator AddGold(GameObject goldTemp , int index) {
+	private IEnumerator AddGold(GameObject goldTemp , int index, int coins) {
 		yield return new WaitForSeconds(index*interval);
 		// Stops the looping bob and spin tweens before the move tweens take over.
 		goldTemp.transform.DOKill();
@@ -426,7 +437,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			SetLoops(-1,LoopType.Incremental).Play();
 		yield return new WaitForSeconds(interval*6f);
 		Destroy(goldTemp);
-		DataManager.Instance.ChangeCoinsCount(goldAddTimes);
+		DataManager.Instance.ChangeCoinsCount(coins);
 		MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_collect");
 		GameObject effect = Instantiate(goldAddEffect);
 		effect.transform.position = goldPos.transform.position;

@@ -114,7 +114,7 @@ public class WarehouseController : MonoSingleton<WarehouseController>
             }
         }
 
-        // This subscription is never removed in OnDestroy.
+        // Removed again in OnDestroy.
         DataManager.Instance.cashChangeAction += HandleCashChangeAction;
     }
 
@@ -158,6 +158,7 @@ public class WarehouseController : MonoSingleton<WarehouseController>
     public void OnDestroy()
     {
         UIWarehouseManagers.actionNewManager = null;
+        DataManager.Instance.cashChangeAction -= HandleCashChangeAction;
     }
 
     void HandleCashChangeAction()

@@ -42,6 +42,22 @@ public class BuildingRulesTests
     }
 
     [Fact]
+    public void MaxModeShowsOneLevelAtTheBoostedPriceWhenNothingIsAffordable()
+    {
+        TestScene.StartGame();
+        BoostManager lift = ElevatorManagerModel.Instance.NewManager(0, "0");
+        lift.Type = 3;
+        lift.BoostEffect = 20;
+        lift.LeftBoostTime = 100;
+        ElevatorController.Instance.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        UIUpgradeElevator panel = TestScene.Panel<UIUpgradeElevator>();
+        panel.toggles[3].isOn = true;
+        panel.OnToggleValueChanged(true);
+        Assert.Equal((new BigNum(DataUtil.elevatorData[0, 0]) * 0.2f).GetString(), panel.textCashNeeded.text);
+    }
+
+    [Fact]
     public void BarrierCountdownEndsInRemovedAndItsCoinPriceFalls()
     {
         TestScene.StartGame();

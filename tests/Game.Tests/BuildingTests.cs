@@ -124,6 +124,19 @@ public class BuildingTests
         GameUIController.Instance.OnButtonUpgradeStepTaped();
         GameUIController.Instance.OnButtonUpgradeStepTaped();
         Assert.Equal(0, DataMangagerStore.Instance.GetUpgradeSteps(0));
+
+        // Max: every milestone's coins are paid, past the 15 that fly.
+        for (int i = 0; i < 3; i++)
+        {
+            GameUIController.Instance.OnButtonUpgradeStepTaped();
+        }
+        TestScene.GiveCash("1ad");
+        TestGame.Run(1.5f);
+        store.OnButtonUpgradeRightNowTaped();
+        int coins = DataMangagerStore.Instance.GetBonusCoinsCount(11, store.level + 1);
+        Assert.True(coins > 15 && coins % 15 != 0);
+        TestGame.Run(5f);
+        Assert.Equal(2 + coins, Data.GetCoinsCount());
     }
 
     [Fact]
