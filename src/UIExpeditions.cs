@@ -46,9 +46,10 @@ public class UIExpeditions : BasePanel
     {
         // The view is rebuilt from the saved expedition every time the panel enters or resumes.
         base.OnEnter();
-        RefreshContent();
-        // A collect cut short by closing the panel left the button hidden.
+        // A collect cut short by closing the panel left the button hidden; the refresh sets it by
+        // the expedition's state.
         expeditionItemController.buttonCollect.gameObject.SetActive(true);
+        RefreshContent();
     }
 
     /// <summary>
