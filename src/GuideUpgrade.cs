@@ -45,6 +45,7 @@ public class GuideUpgrade : MonoBehaviour {
 	{
 		finishAction -= RefreshContent;
 		DataManager.Instance.cashChangeAction -= RefreshContent;
+		
 	}
 	
 	void RefreshContent()

@@ -134,6 +134,7 @@ public class StoreController : MonoBehaviour
         // This clears the shared static event for every listener, not only this floor's handler.
         UIStoreManagers.actionNewManager = null;
         DataManager.Instance.cashChangeAction -= CashHasChanged;
+
     }
 
     public UnityAction actionGetMaxStepsFinished;

@@ -65,6 +65,7 @@ public class UIGuide : MonoSingleton<UIGuide>
     void OnDestroy()
     {
         DataManager.Instance.guideFinishAction -= RefreshGuide;
+
     }
 
 }
