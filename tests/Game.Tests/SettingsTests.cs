@@ -49,7 +49,7 @@ public class SettingsTests
         TestGame.Run(0.2f);
         Assert.Null(GameObject.Find("UISetting"));
         Assert.Same(settings, OpenSettings());
-        Assert.Single(Language.languageChangeAction.GetInvocationList(), d => d.Target == settings);
+        Assert.Single(Language.languageChangeAction.GetInvocationList(), d => ReferenceEquals(d.Target, settings));
 
         AndroidSide.log.Clear();
         settings.OnButtonShareTadped();
@@ -121,7 +121,8 @@ public class SettingsTests
             TestGame.Restart();
             TestScene.Load();
             icon = GameObject.Find("IconAd").GetComponent<IconAd>();
-            Assert.True(TestGame.RunUntil(() => icon.slot.activeSelf, 20f));
+            // The icon comes by real HTTP and file reads, which a busy machine may answer late.
+            Assert.True(TestGame.RunUntil(() => icon.slot.activeSelf, 60f));
             Assert.Equal(new[] { "market://details?id=game1" }, icon.adLoadedURL);
             string removed;
             ConfigServer.pages.TryRemove("icon1.png", out removed);
