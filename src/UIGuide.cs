@@ -3,8 +3,9 @@ using DG.Tweening;
 using Spine.Unity;
 
 /// <summary>
-/// Places a single Spine pointer over the first ready, unfinished guide step. The index into
-/// guideTransforms is cast to GUIDE_TYPE, so the array order must match that enum.
+/// Places a single Spine pointer over the last ready, unfinished guide step, so the step of a panel
+/// opened on top gets it. The index into guideTransforms is cast to GUIDE_TYPE, so the array order
+/// must match that enum.
 /// </summary>
 public class UIGuide : MonoSingleton<UIGuide>
 {
@@ -41,7 +42,6 @@ public class UIGuide : MonoSingleton<UIGuide>
                         skeletonGraphic.transform.SetParent(guideTransforms[i]);
                         skeletonGraphic.transform.localScale = new Vector3(1, 1, 1);
                         isShow = true;
-                        break;
                     }
                 }
             }

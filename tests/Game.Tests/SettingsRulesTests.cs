@@ -48,7 +48,7 @@ public class SettingsRulesTests
     }
 
     [Fact]
-    public void GuidesFollowTheCashAndPointAtTheFirstReadyStep()
+    public void GuidesFollowTheCashAndPointAtTheLastReadyStep()
     {
         TestScene.StartGame();
         GameObject hint = GameObject.Find("GuideUpgrade").GetComponent<GuideUpgrade>().skeletonGraphic.gameObject;
@@ -57,7 +57,7 @@ public class SettingsRulesTests
         Assert.True(hint.activeSelf);
         Assert.True(DataManager.Instance.IsGuideReady(GUIDE_TYPE.open_first_store));
         Assert.True(DataManager.Instance.IsGuideReady(GUIDE_TYPE.GUIDE_UPGRADE_STORE));
-        Assert.Same(UIGuide.Instance.guideTransforms[0], UIGuide.Instance.skeletonGraphic.transform.parent);
+        Assert.Same(UIGuide.Instance.guideTransforms[2], UIGuide.Instance.skeletonGraphic.transform.parent);
     }
 
     [Fact]

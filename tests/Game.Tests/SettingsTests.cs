@@ -80,14 +80,34 @@ public class SettingsTests
 
         ElevatorRoom.Instance.OnButtonDoCollectTaped();
         Assert.True(GuideElevator.Instance.IsFinish());
+        Assert.True(TestGame.RunUntil(() => ElevatorController.Instance.leftCash > new BigNum(0), 20f));
+        WarehouseController.Instance.OnButtonCollectTaped();
+        Assert.True(TestGame.RunUntil(() => data.IsGuideReady(GUIDE_TYPE.GUIDE_UPGRADE_STORE), 30f));
+        Transform pointer = UIGuide.Instance.skeletonGraphic.transform;
+        store.OnButtonUpgradeTaped();
+        TestGame.Run(0.5f);
+        UIUpgradeFloor upgrade = TestScene.Panel<UIUpgradeFloor>();
+        Assert.Same(upgrade.buttonUpgrade.transform, pointer.parent);
+        upgrade.OnButtonUpgradeTaped();
+        Assert.True(data.IsGuideFinish(GUIDE_TYPE.GUIDE_TAP_UPGRADE_BUTTON));
+        upgrade.OnCloseButtonTaped();
+        TestGame.Run(0.5f);
+
+        TestScene.GiveCash("1M");
+        FloorStoreOpenMananger.Instance.OnButtonOpenByCashTaped(1);
+        TestGame.Run(3.5f);
+        Assert.True(data.IsGuideReady(GUIDE_TYPE.GUIDE_OPEN_BOOSTER_STORE));
         GameUIController.Instance.OnButtonBoosterTaped();
         TestGame.Run(0.2f);
+        UIBooster booster = TestScene.Panel<UIBooster>();
+        Assert.Same(booster.guideBuyBoosterTransform, pointer.parent);
         GameObject free = GameObject.Find("GuideBuyFreeBoost").GetComponent<GuideBuyFreeBoost>().objSG;
         Assert.True(free.activeSelf);
-        TestScene.Panel<UIBooster>().OnButtonBoosterBuyTaped(0);
+        booster.OnButtonBoosterBuyTaped(0);
         TestGame.Run(0.2f);
         Assert.False(free.activeSelf);
         Assert.True(data.IsGuideFinish(GUIDE_TYPE.GUIDE_BUY_FREE_BOOSTER));
+        Assert.Same(booster.guideUseBoosterTransform, pointer.parent);
     }
 
     [Fact]
