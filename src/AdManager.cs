@@ -32,7 +32,6 @@ public class AdManager : MonoBehaviour {
 	public IEnumerator LoadLeftAdCoroutine() {
 		string urlString = "http://ads.example/left_ad/left_ad.php?id=162&lang=en";
 		isLeftLoaded = false;
-		urlString = "http://ads.example/left_ad/left_ad.php?id=162&lang=en";
 		WWW www = new WWW (urlString);
 		yield return www;
 		string[] data = www.text.Split ('*');
@@ -50,25 +49,25 @@ public class AdManager : MonoBehaviour {
 				// The key becomes part of a file name, so only keys without separators or invalid
 				// characters are cached.
 				bool canCache = IsPlainFileName(cacheName);
-				WWW loadLoaclTextrue = null;
+				WWW localLoad = null;
 				if(canCache){
 					// persistentDataPath and the key are joined with no separator. Reads and
 					// writes must build the path the same way.
-					loadLoaclTextrue = new WWW("file:///"+Application.persistentDataPath + cacheName+"Pause.png");
-					yield return loadLoaclTextrue;
+					localLoad = new WWW("file:///"+Application.persistentDataPath + cacheName+"Pause.png");
+					yield return localLoad;
 				}
 				
-				bool isLoadTextrue = true;
+				bool isTextureLoaded = true;
 				// A cache hit skips the download; a fresh download is written back as PNG for
 				// later runs.
-				if(loadLoaclTextrue != null && loadLoaclTextrue.error == null){
-					texture = loadLoaclTextrue.texture;
+				if(localLoad != null && localLoad.error == null){
+					texture = localLoad.texture;
 				}else{
 					
-					WWW textruePath = new WWW(data[i*2-1]);
-					yield return textruePath;
-					if(textruePath.error == null){
-						texture = textruePath.texture;
+					WWW download = new WWW(data[i*2-1]);
+					yield return download;
+					if(download.error == null){
+						texture = download.texture;
 						if(canCache){
 							string path = Application.persistentDataPath + cacheName+"Pause.png";
 							byte[] bytes = texture.EncodeToPNG();
@@ -76,12 +75,12 @@ public class AdManager : MonoBehaviour {
 						}
 					}
 					else{
-						isLoadTextrue = false;
+						isTextureLoaded = false;
 					}
 				}
 				// A failed download adds nothing, which keeps leftAdSprite and leftAdUrl
 				// index-aligned.
-				if(isLoadTextrue){
+				if(isTextureLoaded){
 					Sprite s = Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),Vector2.zero);
 					leftAdSprite.Add(s);
 					leftAdUrl.Add(data[i*2-2].Trim());
@@ -114,11 +113,11 @@ public class AdManager : MonoBehaviour {
 	string[] pathMoreGamesText;
 
 	public IEnumerator LoadMoreGames(){
-		WWW text = new WWW (pathMoreGames);
-		yield return text;
+		WWW www = new WWW (pathMoreGames);
+		yield return www;
 		
 		// Trim removes surrounding whitespace so it doesn't end up in the first or last item.
-		pathMoreGamesText = text.text.Trim().Split ('*');
+		pathMoreGamesText = www.text.Trim().Split ('*');
 
 		StartCoroutine (LoadMoreGamesTexture ());
 	}
@@ -143,11 +142,11 @@ public class AdManager : MonoBehaviour {
 		// At most 8 pairs are read, and only the first icon ending in "b.jpg" is kept.
 		for (int i = 0; i < Mathf.Min(pathMoreGamesText.Length/2,8); i++) {
 
-			string iConUrl = pathMoreGamesText[i*2];
+			string iconUrl = pathMoreGamesText[i*2];
 			string marketUrl = pathMoreGamesText[i*2+1];
 			// A repeated market URL takes the else branch and is not downloaded again.
 			if(!downloadPath.Contains(marketUrl) && !downloadPathUsed.Contains(marketUrl) ){
-				if(iConUrl.EndsWith("b.jpg")){
+				if(iconUrl.EndsWith("b.jpg")){
 					if(isGetBig){
 						continue;
 					}
@@ -157,37 +156,37 @@ public class AdManager : MonoBehaviour {
 
 				string cacheName = marketUrl.Split('=')[1];
 				bool canCache = IsPlainFileName(cacheName);
-				WWW loadLoaclTextrue = null;
+				WWW localLoad = null;
 				if(canCache){
-					loadLoaclTextrue = new WWW("file:///"+Application.persistentDataPath + cacheName+".jpg");
-					yield return loadLoaclTextrue;
+					localLoad = new WWW("file:///"+Application.persistentDataPath + cacheName+".jpg");
+					yield return localLoad;
 				}
 				
-				bool isLoadTextrue = true;
-				if(loadLoaclTextrue != null && loadLoaclTextrue.error == null){
-					texture = loadLoaclTextrue.texture;
+				bool isTextureLoaded = true;
+				if(localLoad != null && localLoad.error == null){
+					texture = localLoad.texture;
 					textureList.Add(texture);
 				}else{
 					
-					WWW textruePath = new WWW(iConUrl);
-					yield return textruePath;
-					if(textruePath.error == null){
-						textureList.Add(textruePath.texture);
+					WWW download = new WWW(iconUrl);
+					yield return download;
+					if(download.error == null){
+						textureList.Add(download.texture);
 						if(canCache){
 							string path = Application.persistentDataPath + cacheName+".jpg";
-							byte[] bytes = textruePath.texture.EncodeToJPG();
+							byte[] bytes = download.texture.EncodeToJPG();
 							File.WriteAllBytes(path,bytes);
 						}
 					}
 					else{
-						isLoadTextrue = false;
+						isTextureLoaded = false;
 					}
 				}
 				
 				
-				if(isLoadTextrue){
+				if(isTextureLoaded){
 					// Icons ending in "b.jpg" always count as unmarked.
-					if(PlayerPrefs.GetInt(marketUrl) == 0 || iConUrl.EndsWith("b.jpg")){
+					if(PlayerPrefs.GetInt(marketUrl) == 0 || iconUrl.EndsWith("b.jpg")){
 						iconSprite.Add(Sprite.Create(textureList[textureList.Count - 1],new Rect(0,0,textureList[textureList.Count - 1].width,textureList[textureList.Count - 1].height),Vector2.zero));
 						downloadPath.Add(marketUrl);
 					}else{
@@ -198,7 +197,7 @@ public class AdManager : MonoBehaviour {
 				}
 				
 			}else{
-				if(PlayerPrefs.GetInt(marketUrl) != 0 && !iConUrl.EndsWith("b.jpg")){
+				if(PlayerPrefs.GetInt(marketUrl) != 0 && !iconUrl.EndsWith("b.jpg")){
 					// The icon loaded for this link's first entry.
 					int used = downloadPathUsed.IndexOf(marketUrl);
 					iconAllSpriteUsed.Add(used >= 0 ? iconSpriteUsed[used] : iconSprite[downloadPath.IndexOf(marketUrl)]);

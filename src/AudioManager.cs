@@ -65,8 +65,8 @@ public class AudioManager : MonoSingleton<AudioManager> {
 		}
 		var path = ResourcesDir + "/" + audioName;
 		var clip = Resources.Load<AudioClip>(path);
-		m_effect[index % 5].Stop();
-		m_effect[index % 5].PlayOneShot(clip);
+		m_effect[index % m_effect.Length].Stop();
+		m_effect[index % m_effect.Length].PlayOneShot(clip);
 		index++;
 	}
 

@@ -26,12 +26,9 @@ public class CowVideoIcon : MonoBehaviour {
 					path [i] = pathNodes [i].transform.position;
 				}
 		
-				objCow.transform.DOPath (path, 30f, PathType.CatmullRom, PathMode.Full3D).Play().OnComplete (()=>{
-				});
+				objCow.transform.DOPath (path, 30f, PathType.CatmullRom, PathMode.Full3D).Play();
 		}
 	}
-
-	static DG.Tweening.TweenCallback cj;
 
 	void Start () {
 		objCow.transform.position = pathNodes [0].transform.position;

@@ -73,26 +73,26 @@ public class IconAd : MonoBehaviour {
             Sprite sprite = null;
             Texture2D texture = null;
             string iconFileName = GetIconFileName(adURL[i]);
-            WWW loadLoaclTextrue = null;
+            WWW localLoad = null;
             if (iconFileName != null)
             {
-                loadLoaclTextrue = new WWW("file:///" + Application.persistentDataPath + iconFileName);
-                yield return loadLoaclTextrue;
+                localLoad = new WWW("file:///" + Application.persistentDataPath + iconFileName);
+                yield return localLoad;
             }
-            if (loadLoaclTextrue != null && loadLoaclTextrue.error == null)
+            if (localLoad != null && localLoad.error == null)
             {
-                texture = loadLoaclTextrue.texture;//从WWW中取出加载好的图片
+                texture = localLoad.texture;//从WWW中取出加载好的图片
                 sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);//texture转化sprite
                 adLoadedIcon.Add(sprite);
                 adLoadedURL.Add(adURL[i]);
             }
             else
             {
-                WWW loadOnlineTextrue = new WWW(adIcon[i]);
-                yield return loadOnlineTextrue;
-                if (loadOnlineTextrue.error == null)
+                WWW onlineLoad = new WWW(adIcon[i]);
+                yield return onlineLoad;
+                if (onlineLoad.error == null)
                 {
-                    texture = loadOnlineTextrue.texture;//从WWW中取出加载好的图片
+                    texture = onlineLoad.texture;//从WWW中取出加载好的图片
                     sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);//texture转化sprite
                     adLoadedIcon.Add(sprite);
                     adLoadedURL.Add(adURL[i]);
@@ -138,18 +138,18 @@ public class IconAd : MonoBehaviour {
 
         while (url.Count > 0)
         {
-            int jiluMin = 0;
+            int minIndex = 0;
             for (int i = 1; i < url.Count; i++)
             {
-                if (GetClickADCount(url[i]) < GetClickADCount(url[jiluMin]))
+                if (GetClickADCount(url[i]) < GetClickADCount(url[minIndex]))
                 {
-                    jiluMin = i;
-                };
+                    minIndex = i;
+                }
             }
-            adLoadedURL.Add(url[jiluMin]);
-            adLoadedIcon.Add(icon[jiluMin]);
-            url.Remove(url[jiluMin]);
-            icon.Remove(icon[jiluMin]);
+            adLoadedURL.Add(url[minIndex]);
+            adLoadedIcon.Add(icon[minIndex]);
+            url.Remove(url[minIndex]);
+            icon.Remove(icon[minIndex]);
         }
     }
 
