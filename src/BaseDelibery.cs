@@ -86,7 +86,7 @@ public class BaseDelibery : MonoSingleton<BaseDelibery> {
 		UISuccessful.title = MultiLanguage.GetLanguageStringById(316);
 		
 		
-		UISuccessful.content = dailyCoins+ " "+MultiLanguage.GetLanguageStringById(19);;
+		UISuccessful.content = dailyCoins+ " "+MultiLanguage.GetLanguageStringById(19);
 
 		UISuccessful.type = UISuccessfullType.Coin;
 		
@@ -118,9 +118,7 @@ public class BaseDelibery : MonoSingleton<BaseDelibery> {
 
 	public static void SetCollectTime()
 	{
-		System.DateTime tmpDT = new System.DateTime(0);
-		tmpDT = TimeManager.Instance.dateTime;
-		PlayerPrefs.SetString(dataPrefix + "collect_time", tmpDT.Ticks.ToString());
+		PlayerPrefs.SetString(dataPrefix + "collect_time", TimeManager.Instance.dateTime.Ticks.ToString());
 	}
 
 	
@@ -132,8 +130,7 @@ public class BaseDelibery : MonoSingleton<BaseDelibery> {
 		long oldTime = long.Parse(PlayerPrefs.GetString(dataPrefix + "collect_time", "0"));
 		if (oldTime > 0)
 		{
-			System.DateTime tmpTime = new System.DateTime(oldTime);
-			System.TimeSpan oldSeconds = new System.TimeSpan(tmpTime.Ticks);
+			System.TimeSpan oldSeconds = new System.TimeSpan(oldTime);
 			
 			System.TimeSpan nowSeconds = new System.TimeSpan(TimeManager.Instance.dateTime.Ticks);
 			// If the clock reads earlier than the stamp, 0 is returned and the cooldown waits.
@@ -155,7 +152,7 @@ public class BaseDelibery : MonoSingleton<BaseDelibery> {
 		UISuccessful.title = MultiLanguage.GetLanguageStringById(316);
 		
 	
-		UISuccessful.content = firstCoins + " "+MultiLanguage.GetLanguageStringById(19);;
+		UISuccessful.content = firstCoins + " "+MultiLanguage.GetLanguageStringById(19);
 		UISuccessful.type = UISuccessfullType.Coin;
 		
 		UIManager.Instance.OpenPanel(UIPanelType.UISuccessful);

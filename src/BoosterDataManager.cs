@@ -38,10 +38,10 @@ public class BoosterDataManager
     public bool ChangeBooster(BOOSTER_TYPE type, int addCount, BOOSTER_TIME time = BOOSTER_TIME.BOOSTER_TIME_NONE)
     {
         bool result = false;
-        int num = GetBoosterCount(type, time);
-        if (num + addCount >= 0)
+        int count = GetBoosterCount(type, time);
+        if (count + addCount >= 0)
         {
-            PlayerPrefs.SetInt("booser_count_" + type +"_" +time, num + addCount);
+            PlayerPrefs.SetInt("booser_count_" + type +"_" +time, count + addCount);
             result = true;
         }
 
@@ -60,11 +60,8 @@ public class BoosterDataManager
         long startTime = Int64.Parse(PlayerPrefs.GetString("b_start_time_" + type, "0"));
         long totaltime = Int64.Parse(PlayerPrefs.GetString("b_total_time_" + type, "0"));
 
-        DateTime startDataTime = new DateTime(startTime);
-        DateTime totalData = new DateTime(totaltime);
-
-        TimeSpan startTimeSpan = new TimeSpan(startDataTime.Ticks);
-        TimeSpan totalTimeSpan = new TimeSpan(totalData.Ticks);
+        TimeSpan startTimeSpan = new TimeSpan(startTime);
+        TimeSpan totalTimeSpan = new TimeSpan(totaltime);
         TimeSpan currentTimespan = new TimeSpan(TimeManager.Instance.dateTime.Ticks);
 
         TimeSpan deadline = startTimeSpan.Add(totalTimeSpan).Duration();
@@ -83,20 +80,20 @@ public class BoosterDataManager
         long startTime = long.Parse(PlayerPrefs.GetString("b_start_time_" + type, "0"));
         long totaltime = long.Parse(PlayerPrefs.GetString("b_total_time_" + type, "0"));
 
-        DateTime startDataTime = new DateTime(startTime);
-        DateTime totalData = new DateTime(totaltime);
+        DateTime startDateTime = new DateTime(startTime);
+        DateTime totalDateTime = new DateTime(totaltime);
 
         if (GetBoosterLeftTime(type) == 0)
         {
-            startDataTime = TimeManager.Instance.dateTime;
-            totalData = new DateTime(0).AddSeconds(seconds[(int)time]);
+            startDateTime = TimeManager.Instance.dateTime;
+            totalDateTime = new DateTime(0).AddSeconds(seconds[(int)time]);
         }
         else
         {
-            totalData = totalData.AddSeconds(seconds[(int)time]);
+            totalDateTime = totalDateTime.AddSeconds(seconds[(int)time]);
         }
 
-        PlayerPrefs.SetString("b_start_time_" + type, startDataTime.Ticks.ToString());
-        PlayerPrefs.SetString("b_total_time_" + type, totalData.Ticks.ToString());
+        PlayerPrefs.SetString("b_start_time_" + type, startDateTime.Ticks.ToString());
+        PlayerPrefs.SetString("b_total_time_" + type, totalDateTime.Ticks.ToString());
     }
 }

@@ -266,7 +266,7 @@ public class DataManager
     /// <summary>
     /// Rows are buildings 0 to 4 and columns are prestige levels 0 to 5.
     /// </summary>
-    private readonly int[,] noramlPrestigeTimes = {
+    private readonly int[,] normalPrestigeTimes = {
      {1,4,20,30,45,60},
      {3,8,28,42,63,90},
      {6,12,33,52,76,80},
@@ -278,7 +278,7 @@ public class DataManager
     /// <summary>
     /// Rows are buildings and columns are the building's current prestige level.
     /// </summary>
-    private readonly string[,] noramlPrestigeCashStrings = {
+    private readonly string[,] normalPrestigeCashStrings = {
       {"23.3ac","57.6ak","913ap","702at","110av"},
       {"142ad","68.9ao","13.2at","4.2aw","80az"},
       {"5.8ag","3.32ar","4.62av","32.1ax","270ax" },
@@ -297,7 +297,7 @@ public class DataManager
         // it.
         if (buiding < 5)
         {
-            string prestige = noramlPrestigeCashStrings[buiding, GetBuidingPrestige(cashType, buiding)];
+            string prestige = normalPrestigeCashStrings[buiding, GetBuidingPrestige(cashType, buiding)];
             return ((new BigNum(prestige)) * (1f - percent)).GetStringForShow();
         }
         return null;
@@ -309,19 +309,19 @@ public class DataManager
         // Returns -1 to mean there is no next level once prestige reaches 5, the last column.
         if (prestige < 5)
         {
-            return noramlPrestigeTimes[buiding,prestige + 1];
+            return normalPrestigeTimes[buiding,prestige + 1];
         }
         return -1;
     }
     public int GetBuidingPrevPrestigeTimes(int cashType, int buiding)
     {
-        return noramlPrestigeTimes[buiding, GetBuidingPrestige(cashType, buiding) - 1];
+        return normalPrestigeTimes[buiding, GetBuidingPrestige(cashType, buiding) - 1];
     }
 
     //用于建筑两个星星
     public int GetBuidingPrestigeTimes(int cashType, int buiding)
     {
-        return noramlPrestigeTimes[buiding, GetBuidingPrestige(cashType, buiding)];
+        return normalPrestigeTimes[buiding, GetBuidingPrestige(cashType, buiding)];
     }
 
     public int GetBuidingPrestige(int cashType, int buiding)
@@ -459,11 +459,9 @@ public class DataManager
         // duration counted from DateTime zero. Both default to "0".
         long sBlockTime = long.Parse(PlayerPrefs.GetString("s_unblock_time_" + GetPrefsAddString() + index, "0"));
         long tBlockTime = long.Parse(PlayerPrefs.GetString("t_unblock_time_" + GetPrefsAddString() + index, "0"));
-        DateTime sTime = new DateTime(sBlockTime);
-        DateTime tTime = new DateTime(tBlockTime);
-        TimeSpan tsSTime = new System.TimeSpan(sTime.Ticks);
-        TimeSpan tsTTime = new System.TimeSpan(tTime.Ticks);
-        TimeSpan tsNow = new System.TimeSpan(TimeManager.Instance.dateTime.Ticks);
+        TimeSpan tsSTime = new TimeSpan(sBlockTime);
+        TimeSpan tsTTime = new TimeSpan(tBlockTime);
+        TimeSpan tsNow = new TimeSpan(TimeManager.Instance.dateTime.Ticks);
         // Finish is start plus total. With nothing stored, the finish is tick zero and the result
         // is 0.
         TimeSpan tsFinish = tsSTime.Add(tsTTime).Duration();

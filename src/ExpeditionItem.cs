@@ -20,16 +20,14 @@ public class ExpeditionItem
         float leftTime = -1;
         if (ticksStart > 0)
         {
-            DateTime sTime = new DateTime(ticksStart);
-            DateTime nowTime = TimeManager.Instance.dateTime;
-            TimeSpan tsSTime = new System.TimeSpan(sTime.Ticks);
-            TimeSpan tsNowtime = new System.TimeSpan(nowTime.Ticks);
+            TimeSpan tsSTime = new TimeSpan(ticksStart);
+            TimeSpan tsNowtime = new TimeSpan(TimeManager.Instance.dateTime.Ticks);
             if (tsNowtime >= tsSTime)
             {
-                float leftTimeTemp = (float)tsNowtime.Subtract(tsSTime).TotalSeconds;
-                if (time >= leftTimeTemp)
+                float passedTime = (float)tsNowtime.Subtract(tsSTime).TotalSeconds;
+                if (time >= passedTime)
                 {
-                    leftTime = time - leftTimeTemp;
+                    leftTime = time - passedTime;
                 }
                 else
                 {

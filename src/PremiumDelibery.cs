@@ -25,14 +25,14 @@ public class PremiumDelibery : MonoSingleton<PremiumDelibery> {
 	// Update is called once per frame
 	void Update () {
 
-		if (this.gameObject.activeSelf == true) {
+		if (gameObject.activeSelf) {
 			RefreshContent();
 		}
 	}
 
 	public void RefreshContent()
 	{
-		if (HasBought () == true) {
+		if (HasBought ()) {
 			objNotBuy.SetActive (false);
 			objHaveBuy.SetActive (true);
 
@@ -61,8 +61,7 @@ public class PremiumDelibery : MonoSingleton<PremiumDelibery> {
 
 	public bool HasBought()
 	{
-		bool result = PlayerPrefs.GetInt (dataPrefix + "collect_bought", 0) == 1 ? true : false;
-		return result;
+		return PlayerPrefs.GetInt (dataPrefix + "collect_bought", 0) == 1;
 	}
 
 	public static void SetBought()
@@ -96,7 +95,7 @@ public class PremiumDelibery : MonoSingleton<PremiumDelibery> {
 
 	public void OnButtonDetailTaped()
 	{
-		if (HasBought () == false) {
+		if (!HasBought ()) {
 			AudioManager.Instance.PlayEffect ("button_taped");
 			UIManager.Instance.OpenPanel (uiPanel);
 		}
@@ -109,9 +108,7 @@ public class PremiumDelibery : MonoSingleton<PremiumDelibery> {
 
 	public static void SetCollectTime()
 	{
-		System.DateTime dateTime = new System.DateTime (0);
-		dateTime = TimeManager.Instance.dateTime;
-		PlayerPrefs.SetString (dataPrefix + "collect_time", dateTime.Ticks.ToString());
+		PlayerPrefs.SetString (dataPrefix + "collect_time", TimeManager.Instance.dateTime.Ticks.ToString());
 	}
 
 	public float GetCollectPassedTime()
@@ -121,8 +118,7 @@ public class PremiumDelibery : MonoSingleton<PremiumDelibery> {
 		// 0.
 		long lastTime = long.Parse(PlayerPrefs.GetString(dataPrefix + "collect_time","0"));
 		if (lastTime > 0) {
-			System.DateTime oldDateTime = new System.DateTime (lastTime);
-			System.TimeSpan oldTimeSpan = new System.TimeSpan (oldDateTime.Ticks);
+			System.TimeSpan oldTimeSpan = new System.TimeSpan (lastTime);
 
 			System.TimeSpan currentTimeSpan = new System.TimeSpan (TimeManager.Instance.dateTime.Ticks);
 			// If the clock is earlier than the stored time, this returns 0 rather than a negative

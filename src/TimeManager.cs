@@ -60,7 +60,7 @@ public class TimeManager : MonoBehaviour
         dateTime = dateTime.AddSeconds(Time.deltaTime);
     }
 
-    public UnityAction notifyNetworkTimeGod;
+    public UnityAction notifyNetworkTimeGot;
 
     /// <summary>
     /// Retries every 60 seconds until a response both downloads and parses, and it never gives up.
@@ -91,7 +91,7 @@ public class TimeManager : MonoBehaviour
 
     public void CleanUp()
     {
-        notifyNetworkTimeGod = null;
+        notifyNetworkTimeGot = null;
     }
 
     public void ParseTime(string data)
@@ -106,15 +106,15 @@ public class TimeManager : MonoBehaviour
         {
             return false;
         }
-        string[] strArray = data.Split('*');
+        string[] fields = data.Split('*');
         // The layout needs 48 fields: the time, 8 booster cost/status pairs at 2..25, 2 gear
         // prices at 26..27, and 20 shop coin prices at 28..47.
-        if (strArray.Length < 48)
+        if (fields.Length < 48)
         {
             return false;
         }
 
-        string[] dateAndTime = strArray[0].Split(' ');
+        string[] dateAndTime = fields[0].Split(' ');
         if (dateAndTime.Length < 2)
         {
             return false;
@@ -133,10 +133,10 @@ public class TimeManager : MonoBehaviour
             return false;
         }
 
-        DateTime dataTime;
+        DateTime serverTime;
         try
         {
-            dataTime = new DateTime(year, month, day, hour, min, sec);
+            serverTime = new DateTime(year, month, day, hour, min, sec);
         }
         catch (ArgumentOutOfRangeException)
         {
@@ -149,14 +149,14 @@ public class TimeManager : MonoBehaviour
         int[] status = new int[8];
         for (int i = 0; i < 8; i++)
         {
-            if (!int.TryParse(strArray[2 + i * 3], out costs[i]) || !int.TryParse(strArray[3 + i * 3], out status[i]))
+            if (!int.TryParse(fields[2 + i * 3], out costs[i]) || !int.TryParse(fields[3 + i * 3], out status[i]))
             {
                 return false;
             }
         }
 
         int[] gears = new int[2];
-        if (!int.TryParse(strArray[26], out gears[0]) || !int.TryParse(strArray[27], out gears[1]))
+        if (!int.TryParse(fields[26], out gears[0]) || !int.TryParse(fields[27], out gears[1]))
         {
             return false;
         }
@@ -164,13 +164,13 @@ public class TimeManager : MonoBehaviour
         int[] coins = new int[20];
         for (int i = 0; i < 20; i++)
         {
-            if (!int.TryParse(strArray[28 + i], out coins[i]))
+            if (!int.TryParse(fields[28 + i], out coins[i]))
             {
                 return false;
             }
         }
 
-        this.dateTime = dataTime;
+        this.dateTime = serverTime;
 
         for (int i = 0; i < 8; i++)
         {
@@ -181,7 +181,7 @@ public class TimeManager : MonoBehaviour
         BaseSingleton<ResearchModel>.Instance.gearBuyPrices[0] = gears[0];
         BaseSingleton<ResearchModel>.Instance.gearBuyPrices[1] = gears[1];
 
-        Debug.Log("" + strArray.Length);
+        Debug.Log("" + fields.Length);
         for (int i = 0; i < 20; i++)
         {
             UIShopCoins.itemsCoins[i] = coins[i];
@@ -190,9 +190,9 @@ public class TimeManager : MonoBehaviour
         // Set before the callback runs, so listeners can read the new time.
         isNetworkTimeReady = true;
 
-        if (notifyNetworkTimeGod != null)
+        if (notifyNetworkTimeGot != null)
         {
-            notifyNetworkTimeGod();
+            notifyNetworkTimeGot();
         }
         return true;
     }
@@ -201,17 +201,14 @@ public class TimeManager : MonoBehaviour
     {
         double returnValue = 0;
 
-        long starttemp = long.Parse(PlayerPrefs.GetString("v_start_time_" + cash + "_" + buiding, "0"));
-        long totalttemp = long.Parse(PlayerPrefs.GetString("v_total_time_" + cash + "_" + buiding, "0"));
-        DateTime startTime = new DateTime(starttemp);
-        DateTime totalTime = new DateTime(totalttemp);
-
-        System.TimeSpan startT = new TimeSpan(startTime.Ticks);
-        System.TimeSpan totalT = new TimeSpan(totalTime.Ticks);
-        System.TimeSpan nowT = new TimeSpan(dateTime.Ticks);
+        long startTicks = long.Parse(PlayerPrefs.GetString("v_start_time_" + cash + "_" + buiding, "0"));
+        long totalTicks = long.Parse(PlayerPrefs.GetString("v_total_time_" + cash + "_" + buiding, "0"));
+        TimeSpan startT = new TimeSpan(startTicks);
+        TimeSpan totalT = new TimeSpan(totalTicks);
+        TimeSpan nowT = new TimeSpan(dateTime.Ticks);
         // The stored "total" is a duration kept as ticks since year 1. The end time is start plus
         // duration.
-        System.TimeSpan endT = startT.Add(totalT).Duration();
+        TimeSpan endT = startT.Add(totalT).Duration();
 
         if (endT > nowT)
         {
@@ -224,10 +221,10 @@ public class TimeManager : MonoBehaviour
     // 看一个视频，加4小时
     public void AddVideoBoosterTime(int cash, int buiding)
     {
-        long starttemp = long.Parse(PlayerPrefs.GetString("v_start_time_" + cash + "_" + buiding, "0"));
-        long totalttemp = long.Parse(PlayerPrefs.GetString("v_total_time_" + cash + "_" + buiding, "0"));
-        DateTime startTime = new DateTime(starttemp);
-        DateTime totalTime = new DateTime(totalttemp);
+        long startTicks = long.Parse(PlayerPrefs.GetString("v_start_time_" + cash + "_" + buiding, "0"));
+        long totalTicks = long.Parse(PlayerPrefs.GetString("v_total_time_" + cash + "_" + buiding, "0"));
+        DateTime startTime = new DateTime(startTicks);
+        DateTime totalTime = new DateTime(totalTicks);
 
         int upgradelv = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(1, 1);
         float more = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(1, 1, upgradelv) / 100;
@@ -280,13 +277,11 @@ public class TimeManager : MonoBehaviour
     {
         float returnValue = 0;
 
-        long lefttemp = long.Parse(PlayerPrefs.GetString("left_buiding_time_" + cash + "_" + buiding, "0"));
-        if(lefttemp > 0)
+        long leftTicks = long.Parse(PlayerPrefs.GetString("left_buiding_time_" + cash + "_" + buiding, "0"));
+        if(leftTicks > 0)
         {
-            DateTime leftTime = new DateTime(lefttemp);
-
-            System.TimeSpan leftT = new TimeSpan(leftTime.Ticks);
-            System.TimeSpan nowT = new TimeSpan(dateTime.Ticks);
+            TimeSpan leftT = new TimeSpan(leftTicks);
+            TimeSpan nowT = new TimeSpan(dateTime.Ticks);
 
             if (nowT > leftT)
             {
@@ -309,21 +304,19 @@ public class TimeManager : MonoBehaviour
         // s) window, floored at 0.
         float returnValue = -1;
 
-        long starttemp = long.Parse(PlayerPrefs.GetString("dailyStartTime", "0"));
-        if (starttemp > 0)
+        long startTicks = long.Parse(PlayerPrefs.GetString("dailyStartTime", "0"));
+        if (startTicks > 0)
         {
-            DateTime startTime = new DateTime(starttemp);
-
-            System.TimeSpan startT = new TimeSpan(startTime.Ticks);
-            System.TimeSpan nowT = new TimeSpan(dateTime.Ticks);
+            TimeSpan startT = new TimeSpan(startTicks);
+            TimeSpan nowT = new TimeSpan(dateTime.Ticks);
 
             if (nowT >= startT)
             {
                 float subtract = (float)nowT.Subtract(startT).TotalSeconds;
-                int albase = 86400;
-                if (albase >= subtract)
+                int daySeconds = 86400;
+                if (daySeconds >= subtract)
                 {
-                    returnValue = albase - subtract;
+                    returnValue = daySeconds - subtract;
                 }
                 else
                 {

@@ -11,39 +11,34 @@ public class Utility
     public static string GetFullTimeSting(float seconds)
     { 
         string text = string.Empty;
-        int show = 0;
         // DateTime day numbers start at 1, so Day-1 gives the elapsed days. For example, 90061 s
         // gives "1d 1h 1m 1s ".
         DateTime time = new DateTime(0).AddSeconds(seconds);
         if (time.Day > 1)
         {
             text += (time.Day - 1) + "d ";
-            show++;
         }
         if (time.Hour > 0)
         {
             text += time.Hour + "h ";
-            show++;
         }
         if (time.Minute > 0)
         {
             text += time.Minute + "m ";
-            show++;
         }
         if (time.Second >= 0)
         {
             text += time.Second + "s ";
-            show++;
         }
         return text;
     }
 
 
     /// <summary>
-    /// Shows at most two units unless bsed forces seconds. For example, 3725 s gives "1h 2m ", or
-    /// "1h 2m 5s " when bsed is true.
+    /// Shows at most two units unless showSeconds forces seconds. For example, 3725 s gives
+    /// "1h 2m ", or "1h 2m 5s " when showSeconds is true.
     /// </summary>
-    public static string GetTimeSting(float seconds, bool bsed = false)
+    public static string GetTimeSting(float seconds, bool showSeconds = false)
     {
         string text = string.Empty;
         int show = 0;
@@ -53,8 +48,7 @@ public class Utility
             text += (time.Day - 1) + "d ";
             show++;
         }
-        // The show < 23 test is always true here, since show is at most 1 at this point.
-        if (time.Hour > 0 && show < 23)
+        if (time.Hour > 0 && show < 2)
         {
             text += time.Hour + "h ";
             show++;
@@ -66,7 +60,7 @@ public class Utility
         }
         if (time.Second >= 0)
         {
-            if (show < 2 || bsed)
+            if (show < 2 || showSeconds)
             {
                 text += time.Second + "s ";
                 show++;

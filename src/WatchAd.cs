@@ -26,7 +26,7 @@ public class WatchAd : MonoSingleton<WatchAd>
         PlayerPrefs.SetInt("last_watch_day", day);
     }
 
-    int GettWatchTimes()
+    int GetWatchTimes()
     {
         return PlayerPrefs.GetInt("video_watch_times_coin", 0);
     }
@@ -41,7 +41,7 @@ public class WatchAd : MonoSingleton<WatchAd>
 
         if (GetLastWatchDay() == dateTime.DayOfYear)
         {
-            int times = GettWatchTimes();
+            int times = GetWatchTimes();
             if (times < 5)
             {
                 // Progress toward the fifth watch. For example, 3 watches gives 0.6.
@@ -68,7 +68,7 @@ public class WatchAd : MonoSingleton<WatchAd>
     {
         // A new day since the last refresh starts the count again before this watch is added.
         RefreshContent();
-        int times = GettWatchTimes();
+        int times = GetWatchTimes();
         times++;
 
         SetWatchTimes(times);
@@ -90,13 +90,13 @@ public class WatchAd : MonoSingleton<WatchAd>
     {
         // Scales the rewards by the eighth shop coin pack divided by 30. The int Random.Range
         // excludes its upper bound.
-        float magic = UIShopCoins.itemsCoins[7] / 30.0f;
-        int coin = (int)(5 * magic);
+        float scale = UIShopCoins.itemsCoins[7] / 30.0f;
+        int coin;
 
         int random = Random.Range(0, 100);
-        if (random < 60) { coin = Random.Range((int)(3* magic), (int)(10* magic)); }
-        else if (random < 85) { coin = Random.Range((int)(10 * magic), (int)(15 * magic)); }
-        else { coin = Random.Range((int)(8 * magic), (int)(30 * magic)); }
+        if (random < 60) { coin = Random.Range((int)(3* scale), (int)(10* scale)); }
+        else if (random < 85) { coin = Random.Range((int)(10 * scale), (int)(15 * scale)); }
+        else { coin = Random.Range((int)(8 * scale), (int)(30 * scale)); }
 
         UISuccessful.title = MultiLanguage.GetLanguageStringById(316);
         UISuccessful.content = coin + " " + MultiLanguage.GetLanguageStringById(19);
