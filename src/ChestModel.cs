@@ -53,29 +53,27 @@ public class ChestModel : BaseSingleton<ChestModel>
     /// into.
     /// </summary>
     int[] cardsCount = new int[] { 1, 20, 40, 100, 200 };
-    int[] cardsGroudCount = new int[] { 1, 3, 6, 9, 12 };
+    int[] cardsGroupCount = new int[] { 1, 3, 6, 9, 12 };
     public List<Chest> GetChestList(ChestType chestType)
     {
         // Always reloads from disk, so the cache only reflects the last read and edits need
         // ChestListSerialize to persist.
-        lists[(int)chestType] = ChestListReserialize(chestType);
+        lists[(int)chestType] = ChestListDeserialize(chestType);
 
         // Null when no readable file exists; callers must handle that.
-        var list = lists[(int)chestType];
-
-        return list; 
+        return lists[(int)chestType];
     }
 
     public void RemoveChestFromList(ChestType chestType, int index)
     {
-        lists[(int)chestType] = ChestListReserialize(chestType);
+        lists[(int)chestType] = ChestListDeserialize(chestType);
         // Throws if the file was missing, or if index is out of range.
         lists[(int)chestType].RemoveAt(index);
         ChestListSerialize(lists[(int)chestType], chestType);
 
-        if(ChestTips.acionOpenFloor10 != null)
+        if(ChestTips.actionOpenFloor10 != null)
         {
-            ChestTips.acionOpenFloor10();
+            ChestTips.actionOpenFloor10();
         }
     }
 
@@ -95,9 +93,9 @@ public class ChestModel : BaseSingleton<ChestModel>
 
         ChestListSerialize(list, chestType);
 
-        if (ChestTips.acionOpenFloor10 != null)
+        if (ChestTips.actionOpenFloor10 != null)
         {
-            ChestTips.acionOpenFloor10();
+            ChestTips.actionOpenFloor10();
         }
     }
 
@@ -106,39 +104,39 @@ public class ChestModel : BaseSingleton<ChestModel>
     /// </summary>
     Chest NewOneChest(ChestType chestType)
     {
-        var tempChest = new Chest();
-        tempChest.type = (int)chestType;
-        tempChest.ListCards = new List<Cards>();
+        var chest = new Chest();
+        chest.type = (int)chestType;
+        chest.ListCards = new List<Cards>();
 
-        int cards = cardsCount[tempChest.type];
-        int groudCard = cardsGroudCount[tempChest.type];
+        int cards = cardsCount[chest.type];
+        int groupCount = cardsGroupCount[chest.type];
 
-        int[] initArray = new int[groudCard];
-        int[] colorArray = new int[groudCard];
+        int[] groupCards = new int[groupCount];
+        int[] groupColors = new int[groupCount];
 
-        for (int j = 0; j < groudCard; j++)
+        for (int j = 0; j < groupCount; j++)
         {
             // Each group starts with 1 card, so leftCard is what remains to distribute.
-            initArray[j] = 1;
-            colorArray[j] = 0;
+            groupCards[j] = 1;
+            groupColors[j] = 0;
         }
 
-        int leftCard = cards - groudCard;
+        int leftCard = cards - groupCount;
 
         // Each pass adds 0 or 1 card per group; it can overshoot. For example, Rare deals 3 groups
         // from 37 remaining cards, and the last pass may push the total past 40.
         do
         {
-            for (int i = 0; i < groudCard; i++)
+            for (int i = 0; i < groupCount; i++)
             {
-                var temp = UnityEngine.Random.Range(0, 2);
-                initArray[i] += temp;
-                leftCard -= temp;
+                var added = UnityEngine.Random.Range(0, 2);
+                groupCards[i] += added;
+                leftCard -= added;
             }
         } while (leftCard > 0);
 
-        int randomforSlive = 0;
-        int randomforGold = 0;
+        int silverCount = 0;
+        int goldCount = 0;
 
         switch (chestType)
         {
@@ -146,166 +144,166 @@ public class ChestModel : BaseSingleton<ChestModel>
                 {
                     // Tutorial needs no distribution; every card is forced to a single fixed card
                     // further down.
-                    colorArray[0] = 1;
+                    groupColors[0] = 1;
                 }
                 break;
             case ChestType.Common:
                 {
-                    for (int i = 0; i < groudCard; i++)
+                    for (int i = 0; i < groupCount; i++)
                     {
                         int random = UnityEngine.Random.Range(0, 100);
                         if (random < 95)
                         {
-                            colorArray[i] = 0;
+                            groupColors[i] = 0;
                         }
                         else
                         {
-                            colorArray[i] = 1;
-                            randomforSlive += 1;
+                            groupColors[i] = 1;
+                            silverCount += 1;
                         }
                     }
                 }
                 break;
             case ChestType.Rare:
                 {
-                    for (int i = 0; i < groudCard; i++)
+                    for (int i = 0; i < groupCount; i++)
                     {
                         int random = UnityEngine.Random.Range(0, 100);
                         if (random < 80)
                         {
-                            colorArray[i] = 0;
+                            groupColors[i] = 0;
                         }
                         else
                         {
-                            colorArray[i] = 1;
-                            randomforSlive += 1;
+                            groupColors[i] = 1;
+                            silverCount += 1;
                         }
                     }
 
                     // Guarantees at least one color-1 group in Rare.
-                    if (randomforSlive == 0)
+                    if (silverCount == 0)
                     {
-                        int random = UnityEngine.Random.Range(0, groudCard);
-                        colorArray[random] = 1;
+                        int random = UnityEngine.Random.Range(0, groupCount);
+                        groupColors[random] = 1;
                     }
                 }
                 break;
             case ChestType.Epic:
                 {
-                    for (int i = 0; i < groudCard; i++)
+                    for (int i = 0; i < groupCount; i++)
                     {
                         int random = UnityEngine.Random.Range(0, 100);
                         if (random < 70)
                         {
-                            colorArray[i] = 0;
+                            groupColors[i] = 0;
                         }
                         else if (random < 90)
                         {
-                            colorArray[i] = 1;
-                            randomforSlive += 1;
+                            groupColors[i] = 1;
+                            silverCount += 1;
                         }
                         else
                         {
-                            colorArray[i] = 2;
-                            randomforGold += 1;
+                            groupColors[i] = 2;
+                            goldCount += 1;
 
                         }
                     }
 
                     // Forces one color-2 group when none was rolled. This assumes a color-0 group
                     // exists, or the search never ends.
-                    if (randomforGold == 0)
+                    if (goldCount == 0)
                     {
-                        int random = UnityEngine.Random.Range(0, groudCard);
-                        while (colorArray[random] != 0)
+                        int random = UnityEngine.Random.Range(0, groupCount);
+                        while (groupColors[random] != 0)
                         {
-                            random = UnityEngine.Random.Range(0, groudCard);
+                            random = UnityEngine.Random.Range(0, groupCount);
                         }
-                        colorArray[random] = 2;
+                        groupColors[random] = 2;
 
-                        var temp = initArray[random];
+                        var forcedCards = groupCards[random];
                         // Caps the forced group at 1 to 4 cards and moves the surplus to another
                         // color-0 group, keeping the total.
-                        var temp1 = UnityEngine.Random.Range(1, 5);
-                        if (temp > temp1)
+                        var cap = UnityEngine.Random.Range(1, 5);
+                        if (forcedCards > cap)
                         {
-                            var temp2 = UnityEngine.Random.Range(0, groudCard);
-                            while (colorArray[temp2] != 0)
+                            var other = UnityEngine.Random.Range(0, groupCount);
+                            while (groupColors[other] != 0)
                             {
-                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                                other = UnityEngine.Random.Range(0, groupCount);
                             }
-                            initArray[temp2] += temp - temp1;
-                            initArray[random] = temp1;
+                            groupCards[other] += forcedCards - cap;
+                            groupCards[random] = cap;
                         }
                     }
                 }
                 break;
             case ChestType.Legendary:
                 {
-                    for (int i = 0; i < groudCard; i++)
+                    for (int i = 0; i < groupCount; i++)
                     {
                         int random = UnityEngine.Random.Range(0, 100);
                         if (random < 70)
                         {
-                            colorArray[i] = 0;
+                            groupColors[i] = 0;
                         }
                         else if (random < 90)
                         {
-                            colorArray[i] = 1;
-                            randomforSlive += 1;
+                            groupColors[i] = 1;
+                            silverCount += 1;
                         }
                         else
                         {
-                            colorArray[i] = 2;
-                            randomforGold += 1;
+                            groupColors[i] = 2;
+                            goldCount += 1;
                         }
                     }
 
-                    if (randomforGold == 0)
+                    if (goldCount == 0)
                     {
-                        int random = UnityEngine.Random.Range(0, groudCard);
-                        while (colorArray[random] != 0)
+                        int random = UnityEngine.Random.Range(0, groupCount);
+                        while (groupColors[random] != 0)
                         {
-                            random = UnityEngine.Random.Range(0, groudCard);
+                            random = UnityEngine.Random.Range(0, groupCount);
                         }
-                        colorArray[random] = 2;
+                        groupColors[random] = 2;
 
-                        var temp = initArray[random];
-                        var temp1 = UnityEngine.Random.Range(1, 5);
-                        if (temp > temp1)
+                        var forcedCards = groupCards[random];
+                        var cap = UnityEngine.Random.Range(1, 5);
+                        if (forcedCards > cap)
                         {
-                            var temp2 = UnityEngine.Random.Range(0, groudCard);
-                            while (colorArray[temp2] != 0)
+                            var other = UnityEngine.Random.Range(0, groupCount);
+                            while (groupColors[other] != 0)
                             {
-                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                                other = UnityEngine.Random.Range(0, groupCount);
                             }
-                            initArray[temp2] += temp - temp1;
-                            initArray[random] = temp1;
+                            groupCards[other] += forcedCards - cap;
+                            groupCards[random] = cap;
                         }
                     }
 
                     // A 50% roll, like the other tiers' Range(0, 100) rolls.
                     if (UnityEngine.Random.Range(0, 100) < 50)
                     {
-                        int random = UnityEngine.Random.Range(0, groudCard);
-                        while (colorArray[random] != 0)
+                        int random = UnityEngine.Random.Range(0, groupCount);
+                        while (groupColors[random] != 0)
                         {
-                            random = UnityEngine.Random.Range(0, groudCard);
+                            random = UnityEngine.Random.Range(0, groupCount);
                         }
-                        colorArray[random] = 3;
-                        var temp = initArray[random];
+                        groupColors[random] = 3;
+                        var forcedCards = groupCards[random];
                         // The color-3 group keeps exactly 1 card, and its surplus moves to another
                         // color-0 group.
-                        var temp1 = 1;
-                        if (temp > temp1)
+                        var cap = 1;
+                        if (forcedCards > cap)
                         {
-                            var temp2 = UnityEngine.Random.Range(0, groudCard);
-                            while (colorArray[temp2] != 0)
+                            var other = UnityEngine.Random.Range(0, groupCount);
+                            while (groupColors[other] != 0)
                             {
-                                temp2 = UnityEngine.Random.Range(0, groudCard);
+                                other = UnityEngine.Random.Range(0, groupCount);
                             }
-                            initArray[temp2] += temp - temp1;
-                            initArray[random] = temp1;
+                            groupCards[other] += forcedCards - cap;
+                            groupCards[random] = cap;
                         }
                     }
                 }
@@ -314,51 +312,51 @@ public class ChestModel : BaseSingleton<ChestModel>
                 break;
         }
 
-        for (int i = 0; i < groudCard; i++)
+        for (int i = 0; i < groupCount; i++)
         {
-            var temp = new Cards();
-            temp.type = UnityEngine.Random.Range(0, 3);
-            temp.count = initArray[i];
-            temp.color = colorArray[i];
+            var card = new Cards();
+            card.type = UnityEngine.Random.Range(0, 3);
+            card.count = groupCards[i];
+            card.color = groupColors[i];
 
             // Higher colors have fewer indexes: 4, 3, 2, then 1.
-            switch (temp.color)
+            switch (card.color)
             {
                 case 0:
                     {
-                        temp.index = UnityEngine.Random.Range(0, 4);
+                        card.index = UnityEngine.Random.Range(0, 4);
                     }
                     break;
                 case 1:
                     {
-                        temp.index = UnityEngine.Random.Range(0, 3);
+                        card.index = UnityEngine.Random.Range(0, 3);
                     }
                     break;
                 case 2:
                     {
-                        temp.index = UnityEngine.Random.Range(0, 2);
+                        card.index = UnityEngine.Random.Range(0, 2);
                     }
                     break;
                 case 3:
                     {
-                        temp.index = UnityEngine.Random.Range(0, 1);
+                        card.index = UnityEngine.Random.Range(0, 1);
                     }
                     break;
             }
 
-            if ((int)chestType == (int)ChestType.Tutorial)
+            if (chestType == ChestType.Tutorial)
             {
-                temp.count = 1;
-                temp.type = 0;
-                temp.color = 1;
-                temp.index = 0;
+                card.count = 1;
+                card.type = 0;
+                card.color = 1;
+                card.index = 0;
             }
 
-            tempChest.ListCards.Add(temp);
+            chest.ListCards.Add(card);
 
         }
 
-        return tempChest;
+        return chest;
     }
 
     public static void ChestListSerialize(List<Chest> list, ChestType type)
@@ -371,7 +369,7 @@ public class ChestModel : BaseSingleton<ChestModel>
         File.WriteAllText(filePath, JsonUtility.ToJson(data));
     }
 
-    public static List<Chest> ChestListReserialize(ChestType type)
+    public static List<Chest> ChestListDeserialize(ChestType type)
     {
         List<Chest> list = null;
         string filePath = Application.persistentDataPath + "/" + "chest_list_" + type.ToString();

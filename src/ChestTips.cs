@@ -11,7 +11,7 @@ public class ChestTips : MonoBehaviour {
     public Sprite[] spritesChest;
     public Spine.Unity.SkeletonGraphic skeletonGraphic;
 
-    public static UnityEngine.Events.UnityAction acionOpenFloor10;
+    public static UnityEngine.Events.UnityAction actionOpenFloor10;
 
     // Use this for initialization
     void Start()
@@ -20,13 +20,13 @@ public class ChestTips : MonoBehaviour {
 
         // Static hook that ChestModel calls after adding or removing chests; only the latest
         // instance receives it.
-        acionOpenFloor10 = RefreshContent;
+        actionOpenFloor10 = RefreshContent;
     }
 
     void OnDestroy()
     {
         // Cleared so ChestModel never calls into a destroyed badge.
-        acionOpenFloor10 = null;
+        actionOpenFloor10 = null;
     }
 
     public void RefreshContent()

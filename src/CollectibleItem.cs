@@ -3,5 +3,5 @@
 /// </summary>
 public enum CollectibleItem
 {
-    TransporterTrpe1 = 2,
+    TransporterType1 = 2,
 }

@@ -146,21 +146,17 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
 
     public Worker GetWorker(int type, int idx)
     {
-        Worker w = null;
-        w = WorkManReserialize(type, GetColor(idx), GetIndex(idx));
-        return w;
+        return WorkManDeserialize(type, GetColor(idx), GetIndex(idx));
     }
 
     public Worker GetWorker(int type, int color, int index)
     {
-        Worker w = null;
-        w = WorkManReserialize(type, color, index);
-        return w;
+        return WorkManDeserialize(type, color, index);
     }
 
     public Worker WorkerAddFragment(int type, int color, int index, int count)
     {
-        Worker w = WorkManReserialize(type, color, index);
+        Worker w = WorkManDeserialize(type, color, index);
         if (w == null)
         {
             w = GenerateWorkerLevelOne(type, color, index);
@@ -261,22 +257,20 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
     //worker
     public static void WorkManSerialize(Worker worker, int type, int color, int index)
     {
-        string path;
-        path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
+        string path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
         using FileStream saveFileWorkItem = new FileStream(path, FileMode.Create);
         if (saveFileWorkItem != null)
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Serialize(saveFileWorkItem, worker);
-            (saveFileWorkItem as Stream).Close();
+            saveFileWorkItem.Close();
         }
     }
 
-    public static Worker WorkManReserialize(int type, int color, int index)
+    public static Worker WorkManDeserialize(int type, int color, int index)
     {
         Worker w = null;
-        string path;
-        path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
+        string path = Application.persistentDataPath + "/currentExpeditionItem_" + type + "_" + color + "_" + index;
         if (File.Exists(path))
         {
             using FileStream saveFileRestore = new FileStream(path, FileMode.Open);
@@ -284,7 +278,7 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 w = (Worker)bf.Deserialize(saveFileRestore);
-                (saveFileRestore as Stream).Close();
+                saveFileRestore.Close();
             }
         }
         return w;

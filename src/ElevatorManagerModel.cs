@@ -49,7 +49,7 @@ public class ElevatorManagerModel
 
     public void RefreshList()
     {
-        boostManagerUnused = ManagerReserialize("unsued");
+        boostManagerUnused = ManagerDeserialize("unsued");
         if (boostManagerUnused == null)
         {
             boostManagerUnused = new List<BoostManager>();
@@ -79,7 +79,7 @@ public class ElevatorManagerModel
             }
         }
 
-        boostManagerInUse = ManagerReserialize("inuse");
+        boostManagerInUse = ManagerDeserialize("inuse");
         if (boostManagerInUse == null)
         {
             boostManagerInUse = new List<BoostManager>();
@@ -409,7 +409,7 @@ public class ElevatorManagerModel
         }
     }
 
-    public static List<BoostManager> ManagerReserialize(string type)
+    public static List<BoostManager> ManagerDeserialize(string type)
     {
         List<BoostManager> list = null;
         string fileName = Application.persistentDataPath + "/elvator_manager_list_" + type + "_" + DataManager.Instance.GetPrefsAddString();

@@ -45,7 +45,7 @@ public class ExpeditionModel
         // 如果是第一次进来,只生成一个固定的远征项
         int currentIndex = GetCurrentIndex();
         // expedition_index stays 0 until the first SelectExpedition, so the first list is always
-        // one fixed Ordinary mission of 310 seconds with rewards 3 and 11.
+        // one fixed Common mission of 310 seconds with rewards 3 and 11.
         if (currentIndex == 0)
         {
             ExpeditionItem item = new ExpeditionItem();
@@ -122,7 +122,7 @@ public class ExpeditionModel
                     ExpeditionRewardType rewardType = (ExpeditionRewardType)Random.Range(0, 9);
                     item.rewardItemList.Add((int)rewardType);
 
-                    // Ordinary missions draw the second reward from 11..14, one value wider than
+                    // Common missions draw the second reward from 11..14, one value wider than
                     // the other types.
                     ExpeditionRewardType rewardType1 = (ExpeditionRewardType)Random.Range(11, 15);
                     item.rewardItemList.Add((int)rewardType1);
@@ -173,21 +173,18 @@ public class ExpeditionModel
     /// <returns>The current expedition item.</returns>
     public ExpeditionItem GetCurrentExpedition()
     {
-        ExpeditionItem expeditionItem = ExpeditionItemReserialize();
-        return expeditionItem;
+        return ExpeditionItemDeserialize();
     }
 
-    #region PlayerPrefps
+    #region PlayerPrefs
     /// <summary>
     /// 获得单签远征项目索引
     /// </summary>
     /// <returns>The current index.</returns>
     public int GetCurrentIndex()
     {
-        int currentIndex = 0;
         // A missing key reads as 0, which means a first-time player.
-        currentIndex = PlayerPrefs.GetInt("expedition_index", 0);
-        return currentIndex;
+        return PlayerPrefs.GetInt("expedition_index", 0);
     }
 
     
@@ -214,8 +211,8 @@ public class ExpeditionModel
     /// <summary>
     /// 从文件重新序列化为一个远征项
     /// </summary>
-    /// <returns>The item reserialize.</returns>
-    ExpeditionItem ExpeditionItemReserialize()
+    /// <returns>The deserialized item.</returns>
+    ExpeditionItem ExpeditionItemDeserialize()
     {
         ExpeditionItem expeditionItem = null;
         string filePath = Application.persistentDataPath + "/currentExpeditionItem";

@@ -429,9 +429,9 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
         if (layer == 9)
         {
             ChestModel.Instance.AddChests(ChestType.Tutorial, 1);
-            if (ChestTips.acionOpenFloor10 != null)
+            if (ChestTips.actionOpenFloor10 != null)
             {
-                ChestTips.acionOpenFloor10();
+                ChestTips.actionOpenFloor10();
             }
         }
         yield return 0;

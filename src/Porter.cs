@@ -87,8 +87,8 @@ public class Porter : MonoBehaviour
     {
         // Chooses which skin set the porter uses: the active collectible plus one, which is used
         // as the suffix in the animation names.
-        animatorIndex = (int)CollectibleModel.Instance.GetActive((int)CollectibleItem.TransporterTrpe1) + 1;
-        CollectibleModel.Instance.GetWorker((int)CollectibleItem.TransporterTrpe1, (animatorIndex - 1));
+        animatorIndex = (int)CollectibleModel.Instance.GetActive((int)CollectibleItem.TransporterType1) + 1;
+        CollectibleModel.Instance.GetWorker((int)CollectibleItem.TransporterType1, (animatorIndex - 1));
     }
 
     void Update()

@@ -63,7 +63,7 @@ public class StoreManagerModel
     /// </summary>
     public void RefreshList()
     {
-        storeBoostManagerUnused = StoreManagerReserialize("unsued");
+        storeBoostManagerUnused = StoreManagerDeserialize("unsued");
         if (storeBoostManagerUnused == null)
         {
             storeBoostManagerUnused = new List<BoostManager>();
@@ -95,7 +95,7 @@ public class StoreManagerModel
         }
 
 
-        storeBoostManagerInUse = StoreManagerReserialize("inuse");
+        storeBoostManagerInUse = StoreManagerDeserialize("inuse");
         if (storeBoostManagerInUse == null)
         {
             storeBoostManagerInUse = new List<BoostManager>();
@@ -487,7 +487,7 @@ public class StoreManagerModel
     /// <summary>
     /// Returns null when no file exists yet; callers substitute an empty list.
     /// </summary>
-    public static List<BoostManager> StoreManagerReserialize(string type)
+    public static List<BoostManager> StoreManagerDeserialize(string type)
     {
         List<BoostManager> playerBoostmanagers = null;
 		string path = UnityEngine.Application.persistentDataPath + "/store_manager_list_" + type + "_" + DataManager.Instance.GetPrefsAddString();

@@ -59,7 +59,7 @@ public class WarehouseManagerModel
     {
         // "unsued" is part of the file name. It must be spelled the same in every ManagerSerialize
         // call and in ClearData, or the saved list is not found.
-        boostManagerUnused = ManagerReserialize("unsued");
+        boostManagerUnused = ManagerDeserialize("unsued");
         if (boostManagerUnused == null)
         {
             boostManagerUnused = new List<BoostManager>();
@@ -90,7 +90,7 @@ public class WarehouseManagerModel
             }
         }
 
-        boostManagerInUse = ManagerReserialize("inuse");
+        boostManagerInUse = ManagerDeserialize("inuse");
         if (boostManagerInUse == null)
         {
             boostManagerInUse = new List<BoostManager>();
@@ -521,7 +521,7 @@ public class WarehouseManagerModel
         }
     }
 
-    public static List<BoostManager> ManagerReserialize(string type)
+    public static List<BoostManager> ManagerDeserialize(string type)
     {
         List<BoostManager> list = null;
         string path = Application.persistentDataPath + "/warehouse_manager_list_"+type + "_" + DataManager.Instance.GetPrefsAddString();
