@@ -28,8 +28,8 @@ public class StoreLevelData
         // working speed 5, walking speed 2 and no boosts give 10 / (2 + 2) = 2.5 per clerk.
         BigNum first = clerkCapacity / (workingSpeed * workBoost);
         BigNum second = new BigNum(4f) / (walkingSpeed * walkingBoost);
-        var n = first + second;
-        return clerkCapacity / n * clerkCount;
+        var tripTime = first + second;
+        return clerkCapacity / tripTime * clerkCount;
     }
 
 }
@@ -225,8 +225,7 @@ public class DataMangagerStore
     /// </summary>
     public void AddCash(int layer, BigNum cashToAdd)
     {
-        BigNum n = new BigNum("0") - cashToAdd;
-        TrySpendCash(layer, n);
+        TrySpendCash(layer, new BigNum("0") - cashToAdd);
     }
 
     /// <summary>
@@ -253,8 +252,7 @@ public class DataMangagerStore
     {
         for (int i = 0; i < level; i++)
         {
-            BigNum b = new BigNum("1.15");
-            initCash = initCash * b;
+            initCash = initCash * new BigNum("1.15");
         }
         return initCash;
     }
@@ -270,8 +268,7 @@ public class DataMangagerStore
     {
         for (int i = 0; i < level; i++)
         {
-            BigNum b = new BigNum("1.1");
-            init = init * b;
+            init = init * new BigNum("1.1");
         }
         return init;
     }
@@ -279,8 +276,7 @@ public class DataMangagerStore
     {
         for (int i = 0; i < level; i++)
         {
-            BigNum b = new BigNum("1.1");
-            init = init * b;
+            init = init * new BigNum("1.1");
         }
         return init;
     }
@@ -327,13 +323,9 @@ public class DataMangagerStore
         d.walkingSpeed = new BigNum(DataUtil.levelData[layer, level, 3]) * workcfg;
         d.workingSpeed = new BigNum(DataUtil.levelData[layer, level, 2]) * (prestigeTime * workcfg);
         d.clerkCapacity = new BigNum(DataUtil.levelData[layer, level, 1]) * (prestigeTime * workcfg);
-        BigNum b = d.clerkCapacity;
-        BigNum a = d.workingSpeed;
-        BigNum c = b / a;
-        BigNum nn = new BigNum("4");
-        BigNum n = nn / d.walkingSpeed;
-        BigNum nnn = c + n;
-        d.totalExtraction = d.clerkCapacity / nnn * d.clerkCount;
+        BigNum loadTime = d.clerkCapacity / d.workingSpeed;
+        BigNum walkTime = new BigNum("4") / d.walkingSpeed;
+        d.totalExtraction = d.clerkCapacity / (loadTime + walkTime) * d.clerkCount;
         return d;
 
     }

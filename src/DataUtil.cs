@@ -102,28 +102,26 @@ public class DataUtil
         StreamWriter sw = new StreamWriter(path);
         for (int i = 0; i < 2400; i++)
         {
-            BigNum cash10 = new BigNum(0);
+            BigNum cash100 = new BigNum(0);
             for (int j = 0; j < 100; j++)
             {
                 if (i + j < 2400)
                 {
-                    BigNum temp = new BigNum(elevatorData[i + j, 0]);
-                    cash10 += temp;
+                    cash100 += new BigNum(elevatorData[i + j, 0]);
                 }
             }
 
-            BigNum cash = new BigNum(0);
+            BigNum cash10 = new BigNum(0);
             for (int j = 0; j < 10; j++)
             {
                 if (i + j < 2400)
                 {
-                    BigNum temp = new BigNum(elevatorData[i + j, 0]);
-                    cash += temp;
+                    cash10 += new BigNum(elevatorData[i + j, 0]);
                 }
             }
-            sw.Write(cash.GetStringForShow());
-            sw.Write("\t");
             sw.Write(cash10.GetStringForShow());
+            sw.Write("\t");
+            sw.Write(cash100.GetStringForShow());
             sw.Write("\n");
         }
         sw.Close();
@@ -169,28 +167,26 @@ public class DataUtil
             StreamWriter sw = new StreamWriter(path);
             for (int i = 0; i < 800; i++)
             {
-                BigNum cash10 = new BigNum(0);
+                BigNum cash100 = new BigNum(0);
                 for (int j = 0; j < 100; j++)
                 {
                     if (i + j < 800)
                     {
-                        BigNum temp = new BigNum(levelData[store, i + j, 0]);
-                        cash10 += temp;
+                        cash100 += new BigNum(levelData[store, i + j, 0]);
                     }
                 }
 
-                BigNum cash = new BigNum(0);
+                BigNum cash10 = new BigNum(0);
                 for (int j = 0; j < 10; j++)
                 {
                     if (i + j < 800)
                     {
-                        BigNum temp = new BigNum(levelData[store, i + j, 0]);
-                        cash += temp;
+                        cash10 += new BigNum(levelData[store, i + j, 0]);
                     }
                 }
-                sw.Write(cash.GetStringForShow());
-                sw.Write("\t");
                 sw.Write(cash10.GetStringForShow());
+                sw.Write("\t");
+                sw.Write(cash100.GetStringForShow());
                 sw.Write("\n");
             }
             sw.Close();

@@ -10,9 +10,6 @@ public class Language
 	{
 		// Falls back to 1 when no language has been saved yet.
 		currentLanguage = PlayerPrefs.GetInt("lang", 1);
-		if (languageChangeAction != null)
-		{
-		}
 	}
 
 	//安装之后应该初始化国家语言

@@ -87,21 +87,21 @@ public class SystemNotify : MonoBehaviour
 			DataManager.Instance.ChangeCoinsCount (UIShopCoins.itemsCoins[5]);
 			break;
 		case 7:	// income offer
-			if (PanelSingleton<UIIncomeOffer>.Instance != null && PanelSingleton<UIIncomeOffer>.Instance.isActiveAndEnabled == true) {
+			if (PanelSingleton<UIIncomeOffer>.Instance != null && PanelSingleton<UIIncomeOffer>.Instance.isActiveAndEnabled) {
 				UIManager.Instance.ClosePanel ();
 			}
 
 			UIIncomeOffer.BuySuccessful ();
 			break;
 		case 8: // idle cash offer
-			if (PanelSingleton<UIIdleCashOffer>.Instance != null && PanelSingleton<UIIdleCashOffer>.Instance.isActiveAndEnabled == true) {
+			if (PanelSingleton<UIIdleCashOffer>.Instance != null && PanelSingleton<UIIdleCashOffer>.Instance.isActiveAndEnabled) {
 				UIManager.Instance.ClosePanel ();
 			}
 
 			UIIdleCashOffer.BuySuccessful ();
 			break;
 		case 9:
-			if (PanelSingleton<UIStarterPack>.Instance != null && PanelSingleton<UIStarterPack>.Instance.isActiveAndEnabled == true) {
+			if (PanelSingleton<UIStarterPack>.Instance != null && PanelSingleton<UIStarterPack>.Instance.isActiveAndEnabled) {
 				UIManager.Instance.ClosePanel ();
 			}
 
@@ -110,13 +110,13 @@ public class SystemNotify : MonoBehaviour
 		case 10:
 			break;
 		case 11:
-			if (PanelSingleton<UIPremiumDelibery>.Instance != null && PanelSingleton<UIPremiumDelibery>.Instance.isActiveAndEnabled == true) {
+			if (PanelSingleton<UIPremiumDelibery>.Instance != null && PanelSingleton<UIPremiumDelibery>.Instance.isActiveAndEnabled) {
 				UIManager.Instance.ClosePanel ();
 			}
 			PremiumDelibery.NotifyUserBought ();
 			break;
 		case 12:
-			if (PanelSingleton<UIDailyDelivery>.Instance != null && PanelSingleton<UIDailyDelivery>.Instance.isActiveAndEnabled == true) {
+			if (PanelSingleton<UIDailyDelivery>.Instance != null && PanelSingleton<UIDailyDelivery>.Instance.isActiveAndEnabled) {
 				UIManager.Instance.ClosePanel ();
 			}
 			BaseDelibery.NotifyUserBought ();
@@ -137,7 +137,7 @@ public class SystemNotify : MonoBehaviour
 
 		}
 
-		if (NextPurchase.HasBought () == false) {
+		if (!NextPurchase.HasBought ()) {
 			NextPurchase.SetBought ();
 		}
 
