@@ -31,22 +31,22 @@ public class ActiveBoosterItem : MonoBehaviour {
             DateTime date = new DateTime(0).AddSeconds(totalSecond);
             if (date.Day > 1)
             {
-                strLeft += (date.Day - 1) + "d" + " ";
+                strLeft += (date.Day - 1) + "d ";
                 index++;
             }
-            if (date.Hour > 0 && index < 23)
+            if (date.Hour > 0 && index < 2)
             {
-                strLeft += date.Hour + "h" + " ";
+                strLeft += date.Hour + "h ";
                 index++;
             }
             if (date.Minute > 0 && index < 2)
             {
-                strLeft += date.Minute + "m" + " ";
+                strLeft += date.Minute + "m ";
                 index++;
             }
             if (date.Second > 0 && index < 2)
             {
-                strLeft += date.Second + "s" + " ";
+                strLeft += date.Second + "s ";
                 index++;
             }
             textTime.text = strLeft;

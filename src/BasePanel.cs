@@ -35,7 +35,6 @@ public class BasePanel : MonoBehaviour
 
     public virtual void OnResume()
     {
-        int count = transform.parent.childCount;
         transform.SetAsLastSibling();
     }
 

@@ -23,28 +23,28 @@ public class BoosterLeftTime : MonoBehaviour
         for (int i = 0; i < 8; i++)
         {
             BOOSTER_TYPE boosterType = (BOOSTER_TYPE)i;
-            float temp = (float)BoosterDataManager.Instance.GetBoosterLeftTime(boosterType);
-            if (temp > 0)
+            float boosterLeft = (float)BoosterDataManager.Instance.GetBoosterLeftTime(boosterType);
+            if (boosterLeft > 0)
             {
                 if (minTime == 0)
                 {
-                    minTime = temp;
+                    minTime = boosterLeft;
                 }
-                minTime = Mathf.Min(temp, minTime);
+                minTime = Mathf.Min(boosterLeft, minTime);
             }
         }
 
         int cashType = DataManager.Instance.GetCurrentCashType();
         int building = DataManager.Instance.GetCurrentBuilding();
-        float temp2 = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(cashType, building);
+        float videoLeft = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(cashType, building);
         // The video booster is counted only when checkVideo is set.
-        if (temp2 > 0 && checkVideo == true)
+        if (videoLeft > 0 && checkVideo)
         {
             if (minTime == 0)
             {
-                minTime = temp2;
+                minTime = videoLeft;
             }
-            minTime = Mathf.Min(temp2, minTime);
+            minTime = Mathf.Min(videoLeft, minTime);
         }
 
         return minTime;

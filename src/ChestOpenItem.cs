@@ -20,15 +20,15 @@ public class ChestOpenItem : MonoBehaviour
 
     IEnumerator OpenChest()
     {
-        List<Chest> listCards = BaseSingleton<ChestModel>.Instance.GetChestList((ChestType)type);
-        if (listCards != null)
+        List<Chest> chests = BaseSingleton<ChestModel>.Instance.GetChestList((ChestType)type);
+        if (chests != null)
         {
-            if (listCards.Count > 0)
+            if (chests.Count > 0)
             {
                 gameObject.SetActive(true);
                 // Shows one fewer right away, because the chest being opened is removed only after
                 // the delay below.
-                textCount.text = "" + (listCards.Count - 1);
+                textCount.text = "" + (chests.Count - 1);
             }
         }
 
@@ -36,12 +36,11 @@ public class ChestOpenItem : MonoBehaviour
         // The chest is handed out and removed only after this wait.
         yield return new WaitForSeconds(1.133f);
         saChest.AnimationState.SetAnimation(0, "standing", true);
-        if (listCards != null)
+        if (chests != null)
         {
-            if (listCards.Count > 0)
+            if (chests.Count > 0)
             {
-                Chest tempChest = listCards[0];
-                chestOpen.AddChestItems(tempChest);
+                chestOpen.AddChestItems(chests[0]);
                 // Always removes index 0, the same chest passed to AddChestItems.
                 BaseSingleton<ChestModel>.Instance.RemoveChestFromList((ChestType)type, 0);
             }
@@ -64,13 +63,13 @@ public class ChestOpenItem : MonoBehaviour
 
     public void RefreshContent()
     {
-        List<Chest> listCards = BaseSingleton<ChestModel>.Instance.GetChestList((ChestType)type);
-        if (listCards != null)
+        List<Chest> chests = BaseSingleton<ChestModel>.Instance.GetChestList((ChestType)type);
+        if (chests != null)
         {
-            if (listCards.Count > 0)
+            if (chests.Count > 0)
             {
                 gameObject.SetActive(true);
-                textCount.text = "" + listCards.Count;
+                textCount.text = "" + chests.Count;
             }
             else
             {

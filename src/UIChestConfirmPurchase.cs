@@ -18,7 +18,7 @@ public class UIChestConfirmPurchase : BasePanel {
 			BaseSingleton<ChestModel>.Instance.AddChests((ChestType)(index + 1),1);
 			UISuccessful.title = MultiLanguage.GetLanguageStringById(199);
 			UISuccessful.content = MultiLanguage.GetLanguageStringById(284+index);
-			UISuccessful.type = (UISuccessfullType)(10+index);
+			UISuccessful.type = UISuccessfullType.CommonChest + index;
 			UIManager.Instance.OpenPanel(UIPanelType.UISuccessful);
 		}
 		else {

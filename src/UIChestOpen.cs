@@ -41,18 +41,18 @@ public class UIChestOpen : BasePanel {
 		
 		for (int i = 0; i < chest.ListCards.Count; i++) {
 			Cards card = chest.ListCards[i];
-			GameObject tempObj = Instantiate(Resources.Load("UIPanel/ChestItem")) as GameObject;
-			ChestItem chestItem = tempObj.GetComponent<ChestItem>();
+			GameObject itemObject = Instantiate(Resources.Load("UIPanel/ChestItem")) as GameObject;
+			ChestItem chestItem = itemObject.GetComponent<ChestItem>();
 			chestItem.SetCards(card);
-			tempObj.transform.SetParent(transformItemParent , false);
-			tempObj.name = "ChestItem";
-			tempObj.transform.localPosition = transformStart.localPosition;
-			tempObj.transform.localScale = new Vector3(0f,0f,0f);
-			Sequence sq = DOTween.Sequence ();
-			sq.Append(tempObj.transform.DOScale(1f,0.1f).SetDelay(i*0.2f));//放大
-			sq.Append(tempObj.transform.DOLocalMoveY(transformPoses[i].localPosition.y, 0.5f));
-			sq.Append(tempObj.transform.DOLocalMoveX(transformPoses[i].localPosition.x, 0.5f));
-			listChestItems.Add(tempObj);
+			itemObject.transform.SetParent(transformItemParent , false);
+			itemObject.name = "ChestItem";
+			itemObject.transform.localPosition = transformStart.localPosition;
+			itemObject.transform.localScale = new Vector3(0f,0f,0f);
+			Sequence sequence = DOTween.Sequence ();
+			sequence.Append(itemObject.transform.DOScale(1f,0.1f).SetDelay(i*0.2f));//放大
+			sequence.Append(itemObject.transform.DOLocalMoveY(transformPoses[i].localPosition.y, 0.5f));
+			sequence.Append(itemObject.transform.DOLocalMoveX(transformPoses[i].localPosition.x, 0.5f));
+			listChestItems.Add(itemObject);
 		}
 		
 	}

@@ -79,14 +79,14 @@ public class UIChestResult : BasePanel
     /// </summary>
     public void RefreshMainContent()
     {
-        int actviveIndex = CollectibleModel.Instance.GetActive(currentIndex);
+        int activeIndex = CollectibleModel.Instance.GetActive(currentIndex);
 
         for (int i = 0; i < 10; i++)
         {
             var worker = CollectibleModel.Instance.GetWorker(currentIndex, GetColor(i), GetIndex(i));
             // Only the slot matching the collection's stored active index is flagged; a stored
             // value outside 0..9 flags none.
-            if (actviveIndex == i)
+            if (activeIndex == i)
             {
                 itemContents[i].isActive = true;
             }
@@ -261,8 +261,8 @@ public class UIChestResult : BasePanel
         // icon and the count.
         for (int i = 4; i >=0; i--)
         {
-            List<Chest> ChestList = ChestModel.Instance.GetChestList((ChestType)i);
-            if (ChestList != null && ChestList.Count > 0)
+            List<Chest> chestList = ChestModel.Instance.GetChestList((ChestType)i);
+            if (chestList != null && chestList.Count > 0)
             {
                 objLeftChest.SetActive(true);
                 objArrowLeftChest.SetActive(true);
@@ -274,7 +274,7 @@ public class UIChestResult : BasePanel
                 {
                     objGuide.SetActive(true);
                 }
-                textLeftChest.text = "" + ChestList.Count;
+                textLeftChest.text = "" + chestList.Count;
                 imageChestImage.sprite = spritesChest[i];
                 break;
             }

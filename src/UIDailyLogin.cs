@@ -93,9 +93,9 @@ public class UIDailyLogin : BasePanel {
 		// day rolled over while the panel was open.
 		time = TimeManager.Instance.GetDailyTime();
 
-		// There are exactly 30 entries, one per calendar day, and array[curIndex] is the reward
+		// There are exactly 30 entries, one per calendar day, and rewards[curIndex] is the reward
 		// for that day. For example, day 7 (index 6) gives GearGreen.
-		DailyRewardType[]  array=new DailyRewardType[]{
+		DailyRewardType[]  rewards=new DailyRewardType[]{
 			DailyRewardType.Coins20,DailyRewardType.Coins45,DailyRewardType.Boost2x1h,DailyRewardType.Coins45,DailyRewardType.Boost2x1h,DailyRewardType.BoxRare,DailyRewardType.GearGreen,
 			DailyRewardType.Coins20,DailyRewardType.Coins45,DailyRewardType.Boost5x1h,DailyRewardType.BoxRare,DailyRewardType.Booost10x10m,DailyRewardType.Coins45,DailyRewardType.BoxEpic,
 			DailyRewardType.Coins20,DailyRewardType.Coins45,DailyRewardType.BoxRare,DailyRewardType.Coins20,DailyRewardType.Coins45,DailyRewardType.Coins70,DailyRewardType.GearBlue,
@@ -113,7 +113,7 @@ public class UIDailyLogin : BasePanel {
 			dayGray[curIndex].gameObject.SetActive(true);
 			dayOk[curIndex].gameObject.SetActive(true);
 
-			ShowSuccessfull(array[curIndex]);
+			ShowSuccessfull(rewards[curIndex]);
 
 
 			// The index is re-read from PlayerPrefs instead of using the field. After day 30

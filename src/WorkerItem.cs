@@ -44,24 +44,24 @@ public class WorkerItem : MonoBehaviour
 
     private int GetUIIndex(int color, int idx)
     {
-        int UIIndex = 0;
+        int uiIndex = 0;
         if (color == 0)
         {
-            UIIndex = idx;
+            uiIndex = idx;
         }
         else if (color == 1)
         {
-            UIIndex = idx + 4;
+            uiIndex = idx + 4;
         }
         else if (color == 2)
         {
-            UIIndex = idx + 7;
+            uiIndex = idx + 7;
         }
         else
         {
-            UIIndex = 9;
+            uiIndex = 9;
         }
-        return UIIndex;
+        return uiIndex;
     }
 
     public void RefreshContent()
@@ -77,7 +77,7 @@ public class WorkerItem : MonoBehaviour
             {
                 objNormal.SetActive(true);
                 objLocked.SetActive(false);
-                slider.value = (float)worker.currentFragmentCount / (float)worker.totalFragmentCount;
+                slider.value = (float)worker.currentFragmentCount / worker.totalFragmentCount;
                 textPhase.text = worker.currentFragmentCount + "/" + worker.totalFragmentCount;
                 textLevel.text = MultiLanguage.GetLanguageStringById(83) + " " + worker.level;
 
@@ -124,7 +124,7 @@ public class WorkerItem : MonoBehaviour
 
             for (var i = 0; i < sgWorkers.Length; i++)
             {
-                int UIIndex = GetUIIndex(worker.color, worker.index);
+                int uiIndex = GetUIIndex(worker.color, worker.index);
                 if (worker.type == i % 3)
                 {
                     sgWorkers[i].gameObject.SetActive(true);
@@ -141,13 +141,13 @@ public class WorkerItem : MonoBehaviour
                         switch (i % 3)
                         {
                             case 0:
-                                sgWorkers[i].AnimationState.SetAnimation(0, "standy_" + (UIIndex + 1), true);
+                                sgWorkers[i].AnimationState.SetAnimation(0, "standy_" + (uiIndex + 1), true);
                                 break;
                             case 1:
-                                sgWorkers[i].AnimationState.SetAnimation(0, "cash_ready_" + (UIIndex + 1), true);
+                                sgWorkers[i].AnimationState.SetAnimation(0, "cash_ready_" + (uiIndex + 1), true);
                                 break;
                             case 2:
-                                sgWorkers[i].AnimationState.SetAnimation(0, "idle_r2_" + (UIIndex + 1), true);
+                                sgWorkers[i].AnimationState.SetAnimation(0, "idle_r2_" + (uiIndex + 1), true);
                                 break;
                         }
                     }
