@@ -157,10 +157,10 @@ public class DiscoBoost : MonoBehaviour
         GameObject[] heartList = new GameObject[heartCount];
         for (int i = 0; i < heartCount; i++)
         {
-            heartList[i] = Instantiate(heartPrefab) as GameObject;
+            heartList[i] = Instantiate(heartPrefab);
             heartList[i].name = "Heart";
             heartList[i].transform.SetParent(startPos.parent);
-            heartList[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(0, 0), Random.Range(0, 0),  0);
+            heartList[i].transform.localPosition = startPos.localPosition;
             heartList[i].transform.localScale = Vector3.zero;
             // SetParent keeps the world position, so each heart stays where it was placed under
             // the start's parent.
@@ -170,11 +170,11 @@ public class DiscoBoost : MonoBehaviour
             float localX = heartList[i].transform.localPosition.x + Random.Range(-100, 100);
             float localZ = heartList[i].transform.localPosition.z;
 
-            Sequence mySequence = DOTween.Sequence();
-            mySequence.Append(heartList[i].transform.DOLocalMove(new Vector3(localX, localY, localZ), 0.66f));
-            mySequence.Join(heartList[i].transform.DOScale(1.3f, 0.66f));
-            mySequence.Append(heartList[i].transform.DOLocalMove(slider.transform.localPosition, 1.36f));
-            mySequence.OnComplete(() =>
+            Sequence sequence = DOTween.Sequence();
+            sequence.Append(heartList[i].transform.DOLocalMove(new Vector3(localX, localY, localZ), 0.66f));
+            sequence.Join(heartList[i].transform.DOScale(1.3f, 0.66f));
+            sequence.Append(heartList[i].transform.DOLocalMove(slider.transform.localPosition, 1.36f));
+            sequence.OnComplete(() =>
                 {
                     MonoSingleton<AudioManager>.Instance.PlayEffect("heart_to_target");
                 });
@@ -201,7 +201,7 @@ public class DiscoBoost : MonoBehaviour
             GameObject[] cashList = new GameObject[count];
             for(int i = 0; i < count; i++)
             {
-                cashList[i] = Instantiate(cashPrefab) as GameObject;
+                cashList[i] = Instantiate(cashPrefab);
                 cashList[i].name = "Cash";
                 cashList[i].transform.SetParent(transformCashParent);
                 cashList[i].transform.localPosition = new Vector3(Random.Range(-250, 250), Random.Range(-150, -20), 0) ;
@@ -224,9 +224,9 @@ public class DiscoBoost : MonoBehaviour
                 cashList[i].transform.DOLocalMove(transformCash.localPosition, 0.8f + i * 0.05f).OnComplete(() =>
                 {
                     MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_collect");
-                    GameObject goldAddEF = Instantiate(goldAddEffect) as GameObject;
-                    goldAddEF.transform.position = transformCash.position;
-                    Destroy(goldAddEF,0.5f);
+                    GameObject goldEffect = Instantiate(goldAddEffect);
+                    goldEffect.transform.position = transformCash.position;
+                    Destroy(goldEffect,0.5f);
                     DataManager.Instance.ChangeCash(DataManager.Instance.GetCurrentCashType(), storeController.lastOutPut);
                 });
             }
@@ -234,7 +234,7 @@ public class DiscoBoost : MonoBehaviour
 
             // Outlasts the slowest flight, 0.8 + (count − 1) × 0.05 s, while count is 6 or less.
             // Count 5 gives 1.0 s.
-            yield return new WaitForSeconds(1.0500001f);
+            yield return new WaitForSeconds(1.05f);
 
             for (int i = 0; i < count; i++)
             {

@@ -68,28 +68,28 @@ public class UICollectSuccessful : BasePanel
          goldPos = GameUIController.currentInstance.cashPos.transform;
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-        GameObject[] pGoldTemps = new GameObject[goldGoCount];
+        GameObject[] golds = new GameObject[goldGoCount];
 
         for (int i = 0; i < goldGoCount; i++)
         {
-            pGoldTemps[i] = Instantiate(goldPrefab);
-            pGoldTemps[i].GetComponent<Image>().sprite = CashBigIcon.GetCashSprite(cashType);
-            pGoldTemps[i].transform.SetParent(this.startPos.parent);
+            golds[i] = Instantiate(goldPrefab);
+            golds[i].GetComponent<Image>().sprite = CashBigIcon.GetCashSprite(cashType);
+            golds[i].transform.SetParent(startPos.parent);
 
-            pGoldTemps[i].transform.localScale = Vector3.one * 0.39f;
-            pGoldTemps[i].transform.localPosition = this.startPos.localPosition +
+            golds[i].transform.localScale = Vector3.one * 0.39f;
+            golds[i].transform.localPosition = startPos.localPosition +
                                                     new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30f);
-            pGoldTemps[i].transform.SetParent(goldPos.parent);
-            float endPosY = pGoldTemps[i].transform.localPosition.y + Random.Range(-190, 190);
-            float endPosX = pGoldTemps[i].transform.localPosition.x + Random.Range(-190, 190);
-            float endPosZ = pGoldTemps[i].transform.localPosition.z;
-            pGoldTemps[i].transform.DOLocalMove(new Vector3(endPosX, endPosY, endPosZ), 0.5f).Play();
-            pGoldTemps[i].transform.DOLocalRotate(new Vector3(360, 0f, 0f), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
+            golds[i].transform.SetParent(goldPos.parent);
+            float endPosY = golds[i].transform.localPosition.y + Random.Range(-190, 190);
+            float endPosX = golds[i].transform.localPosition.x + Random.Range(-190, 190);
+            float endPosZ = golds[i].transform.localPosition.z;
+            golds[i].transform.DOLocalMove(new Vector3(endPosX, endPosY, endPosZ), 0.5f).Play();
+            golds[i].transform.DOLocalRotate(new Vector3(360, 0f, 0f), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }
         // 根据最后飞出来的金币显示顺序来改变金币的飞行距离
-        for (int i = pGoldTemps.Length - 1; i >= 0; i--)
+        for (int i = golds.Length - 1; i >= 0; i--)
         {
-            GameUIController.currentInstance.StartCoroutine(AddGold(pGoldTemps[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i));
         }
         yield return new WaitForSeconds(1 + goldGoCount * interval);
     }

@@ -55,20 +55,18 @@ public class UIIdleCash : BasePanel
 			}
 		}
 		OnCloseButtonTaped();
-
-		yield break;
 	}
 
 	public override void RefreshContent()
 	{
 		base.RefreshContent();
-		int freeCashType = DataManager.Instance.GetCurrentCashType();
-		int cBuilding = DataManager.Instance.GetCurrentBuilding();
-		float deltaTime = TimeManager.Instance.GetLeftBuidingDeltaTime(freeCashType, cBuilding);
+		int cashType = DataManager.Instance.GetCurrentCashType();
+		int building = DataManager.Instance.GetCurrentBuilding();
+		float deltaTime = TimeManager.Instance.GetLeftBuidingDeltaTime(cashType, building);
 		if (deltaTime > 0)
 		{
-			BigNum idleAmt=WareHouseBoosters.GetIdleCashByTime(deltaTime, freeCashType, cBuilding);
-			textIdleCash.text = idleAmt.GetString();
+			BigNum idleCash=WareHouseBoosters.GetIdleCashByTime(deltaTime, cashType, building);
+			textIdleCash.text = idleCash.GetString();
 		}
 		else
 		{
@@ -137,27 +135,27 @@ public class UIIdleCash : BasePanel
 		yield return new WaitForSeconds(0.25f);
 		goldPos=GameUIController.currentInstance.cashPos;
 		MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-		GameObject[] goldTemp=new GameObject[goldGoCount];
+		GameObject[] golds=new GameObject[goldGoCount];
 		for (int i = 0; i < goldGoCount; i++)
 		{
-			goldTemp[i]=GameObject.Instantiate(goldPrefab);
-			goldTemp[i].transform.SetParent(startPos.parent);
-			goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
-	        goldTemp[i].transform.localScale = Vector3.one * 0.39f;
-	        goldTemp[i].transform.SetParent(goldPos.transform.parent);
+			golds[i]=GameObject.Instantiate(goldPrefab);
+			golds[i].transform.SetParent(startPos.parent);
+			golds[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
+	        golds[i].transform.localScale = Vector3.one * 0.39f;
+	        golds[i].transform.SetParent(goldPos.transform.parent);
 			
-			float y = goldTemp[i].transform.localPosition.y + Random.Range(-190, 190);
-			float x = goldTemp[i].transform.localPosition.x + Random.Range(-190, 190);
-			float z = goldTemp[i].transform.localPosition.z;
+			float y = golds[i].transform.localPosition.y + Random.Range(-190, 190);
+			float x = golds[i].transform.localPosition.x + Random.Range(-190, 190);
+			float z = golds[i].transform.localPosition.z;
 			
-			goldTemp[i].transform.DOLocalMove(new Vector3(x, y, z), 0.5f).Play();
+			golds[i].transform.DOLocalMove(new Vector3(x, y, z), 0.5f).Play();
 	         
-			goldTemp[i].transform.DOLocalRotate(new Vector3(360f, 0f, 0f), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).SetLoops(-1,LoopType.Incremental).Play();
+			golds[i].transform.DOLocalRotate(new Vector3(360f, 0f, 0f), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).SetLoops(-1,LoopType.Incremental).Play();
 		}
-		for (int j=goldTemp.Length-1;j>=0;j--)
+		for (int j=golds.Length-1;j>=0;j--)
 		{
 			// The coroutines run on GameUIController, so they continue after this panel closes.
-			GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[j],j));
+			GameUIController.currentInstance.StartCoroutine(AddGold(golds[j],j));
 		}
 		yield return new WaitForSeconds(1f+goldGoCount*interval);
 	}
@@ -165,7 +163,7 @@ public class UIIdleCash : BasePanel
 	
 	private IEnumerator AddGold(GameObject goldTemp,int index){
 		// Coin j starts its flight at 0.5 s + j × 0.002 s.
-		yield return new WaitForSeconds((float)index*interval/10f+0.5f);
+		yield return new WaitForSeconds(index*interval/10f+0.5f);
 		goldTemp.transform.DOKill();
 		Vector3 offset = (goldPos.transform.position-goldTemp.transform.position).normalized* 1.01f;
 		goldTemp.transform.DOMove(goldTemp.transform.position-offset,interval).Play();

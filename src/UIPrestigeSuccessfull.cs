@@ -9,7 +9,7 @@ public class UIPrestigeSuccessfull : BasePanel
     public Text textTitel;
     public Text textFromTimes;
     public Text textToTimes;
-    public static new int cashType = 0;
+    public static int cashType = 0;
     public static int building;
     bool bExit = false;
     public GameObject goldPrefab;
@@ -44,7 +44,7 @@ public class UIPrestigeSuccessfull : BasePanel
         for (int i = 0; i < 30; i++)
         {
             yield return new WaitForSeconds(0.1f);
-            if (bExit == true)
+            if (bExit)
             {
                 // Once exit is requested, closing waits until more than 1.1 seconds have passed;
                 // with no request it closes after 3 seconds.
@@ -94,31 +94,31 @@ public class UIPrestigeSuccessfull : BasePanel
         goldAddTimes = 10;
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-        GameObject[] goldTemp = new GameObject[goldGoCount];
+        GameObject[] golds = new GameObject[goldGoCount];
         //generate gold coin
         for (int i = 0; i < goldGoCount; i++)
         {
-            goldTemp[i] = Instantiate(goldPrefab);
+            golds[i] = Instantiate(goldPrefab);
             // Placed relative to startPos's parent, then reparented under goldPos's parent without
             // keeping world position, so the local offset is reused in the new parent.
-            goldTemp[i].transform.SetParent(startPos.parent);
-            goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
-            goldTemp[i].transform.localScale = Vector3.one * 1.3f;
+            golds[i].transform.SetParent(startPos.parent);
+            golds[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
+            golds[i].transform.localScale = Vector3.one * 1.3f;
        
-            goldTemp[i].transform.SetParent(goldPos.transform.parent);
+            golds[i].transform.SetParent(goldPos.transform.parent);
 
-            float targetY = goldTemp[i].transform.localPosition.y + Random.Range(-190, 190);
-            float targetX = goldTemp[i].transform.localPosition.x + Random.Range(-190, 190);
-            float targetZ = goldTemp[i].transform.localPosition.z;
-            goldTemp[i].transform.DOLocalMove(new Vector3(targetX, targetY, targetZ), 0.5f).Play();
-            goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
+            float targetY = golds[i].transform.localPosition.y + Random.Range(-190, 190);
+            float targetX = golds[i].transform.localPosition.x + Random.Range(-190, 190);
+            float targetZ = golds[i].transform.localPosition.z;
+            golds[i].transform.DOLocalMove(new Vector3(targetX, targetY, targetZ), 0.5f).Play();
+            golds[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }
 
-        for (int i = goldTemp.Length - 1; i >= 0; i--)
+        for (int i = golds.Length - 1; i >= 0; i--)
         {
             // Started on GameUIController so the coins keep flying and paying after this panel
             // closes.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i));
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i));
         }
 
         yield return new WaitForSeconds(1.0f + (goldGoCount * interval));

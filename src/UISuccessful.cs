@@ -110,35 +110,35 @@ public class UISuccessful : BasePanel
         goldGoCount = Mathf.Min(coins, 20);
         goldAddTimes = coins / Mathf.Max(goldGoCount, 1);
         AudioManager.Instance.PlayEffect("gold_coin_show");
-        GameObject[] goldTemp = new GameObject[goldGoCount];
+        GameObject[] golds = new GameObject[goldGoCount];
 
         for (int i = 0; i < goldGoCount; i++)
         {
-            goldTemp[i] = (GameObject)Instantiate(goldPrefab);
+            golds[i] = Instantiate(goldPrefab);
             // Placed under startPos's parent so the random offset is in that space, then
             // reparented so it flies toward goldPos.
-            goldTemp[i].transform.SetParent(startPos.parent);
-            goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(
-                (int)Random.Range(-50, 50), 
-                (int)Random.Range(-50, 50),
+            golds[i].transform.SetParent(startPos.parent);
+            golds[i].transform.localPosition = startPos.localPosition + new Vector3(
+                Random.Range(-50, 50), 
+                Random.Range(-50, 50),
                 -30);
-            goldTemp[i].transform.localScale = Vector3.one * 1.3f;
+            golds[i].transform.localScale = Vector3.one * 1.3f;
 
-            goldTemp[i].transform.SetParent(goldPos.transform.parent);
+            golds[i].transform.SetParent(goldPos.transform.parent);
 
-            float itemY = goldTemp[i].transform.localPosition.y + UnityEngine.Random.Range(-190, 190);
-            float itemX = goldTemp[i].transform.localPosition.x + UnityEngine.Random.Range(-190, 190);
-            float itemZ = goldTemp[i].transform.localPosition.z;
+            float itemY = golds[i].transform.localPosition.y + UnityEngine.Random.Range(-190, 190);
+            float itemX = golds[i].transform.localPosition.x + UnityEngine.Random.Range(-190, 190);
+            float itemZ = golds[i].transform.localPosition.z;
 
-            goldTemp[i].transform.DOLocalMove(new Vector3(itemX, itemY, itemZ), 0.5f).Play();
-            goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), UnityEngine.Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
+            golds[i].transform.DOLocalMove(new Vector3(itemX, itemY, itemZ), 0.5f).Play();
+            golds[i].transform.DOLocalRotate(new Vector3(360, 0, 0), UnityEngine.Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }
 
-        for (int i = goldTemp.Length - 1; i >= 0; i--)
+        for (int i = golds.Length - 1; i >= 0; i--)
         {
             // Runs on GameUIController so the coins keep flying after this panel closes and
             // deactivates.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1.0f + goldGoCount * interval);
     }
@@ -165,7 +165,7 @@ public class UISuccessful : BasePanel
         DataManager.Instance.ChangeCoinsCount(coins);
         AudioManager.Instance.PlayEffect("gold_coin_collect");
 
-        GameObject effect = (GameObject)Instantiate(goldAddEffect);
+        GameObject effect = Instantiate(goldAddEffect);
         effect.transform.position = goldPos.transform.position;
         Destroy(effect, 0.5f);
     }
