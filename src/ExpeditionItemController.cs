@@ -97,7 +97,7 @@ public class ExpeditionItemController : MonoBehaviour
         {
             textTime.text = Utility.GetTimeSting(leftTime, false);
             sliderTime.value = 1f - (leftTime) / itemData.time;
-        }else if(leftTime == 0 && buttonCollect.interactable == false)
+        }else if(leftTime == 0 && !buttonCollect.interactable)
         {
             RefreshContent();
         }

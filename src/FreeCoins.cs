@@ -90,15 +90,15 @@ public class FreeCoins : MonoBehaviour
         // Truncates toward zero. For example, 1000.7 seconds elapsed leaves 799.3, then 799, which
         // shows "13:19". If the stored time is later than now, the countdown goes above 30:00.
         int totalSecond = (int)(1800.0d - newDate.Subtract(oldDate).TotalSeconds);
-        int minite = totalSecond / 60;
+        int minute = totalSecond / 60;
         int second = totalSecond % 60;
         objTips.SetActive(false);
         textCollect.gameObject.SetActive(false);
         textCountDown.gameObject.SetActive(true);
         // Pads each part to two digits, so 5 minutes 3 seconds shows "05:03".
-        string sMinite = (minite < 10) ? "0" + minite : "" + minite;
+        string sMinute = (minute < 10) ? "0" + minute : "" + minute;
         string sSecond = (second < 10) ? "0" + second : "" + second;
-        textCountDown.text = sMinite + ":" + sSecond;
+        textCountDown.text = sMinute + ":" + sSecond;
         buttonCollect.interactable = false;
     }
 

@@ -116,16 +116,16 @@ public class GameUIController : MonoSingleton<GameUIController> {
         building = DataManager.Instance.GetCurrentBuilding();
         prestige = DataManager.Instance.GetCurrentPrestige();
 
-        if(prestige > 0 && DataManager.Instance.IsPrestigeCoinsAdded(cashType, building, prestige) == false)
+        if(prestige > 0 && !DataManager.Instance.IsPrestigeCoinsAdded(cashType, building, prestige))
         {
             UIManager.Instance.OpenPanel(UIPanelType.UIPrestigeSuccessful);
             DataManager.Instance.SetPrestigeCoinsAdded(cashType, building, prestige);
         }
         
-        float upgradeSpeedTimeLeft = TimeManager.Instance.GetLeftBuidingDeltaTime(cashType, building);
+        float awayTime = TimeManager.Instance.GetLeftBuidingDeltaTime(cashType, building);
         BigNum idleCash = DataManager.Instance.GetIdleCash(cashType, building);
 
-        if (upgradeSpeedTimeLeft > 10 && idleCash > new BigNum(0f))
+        if (awayTime > 10 && idleCash > new BigNum(0f))
         {
             
             //弹出离线游戏
@@ -205,7 +205,7 @@ public class GameUIController : MonoSingleton<GameUIController> {
         {
             int hour = (int)(secondsLeft / 60.0f / 60.0f);
             int minute = (int)((secondsLeft - hour * 60 * 60) / 60.0);
-            textVideoBoostTime.text = hour + "h" + " " + minute + "m";
+            textVideoBoostTime.text = hour + "h " + minute + "m";
             textVideoBoostTime.gameObject.SetActive(true);
             textVideoBoost.gameObject.SetActive(false);
         }
@@ -216,16 +216,16 @@ public class GameUIController : MonoSingleton<GameUIController> {
         }
 
 
-        float totalAtTime = WareHouseBoosters.totalTimes;
+        float idleTimes = WareHouseBoosters.totalTimes;
         if(UIIdleCashOffer.Is2xIncome())
         {
-            totalAtTime *= 2;
+            idleTimes *= 2;
         }
         
-        if (totalAtTime > 1.0f)
+        if (idleTimes > 1.0f)
         {
             textIdleTimes.gameObject.SetActive(true);
-            textIdleTimes.text = "x" + totalAtTime;
+            textIdleTimes.text = "x" + idleTimes;
         }
         else
         {
@@ -348,7 +348,6 @@ public class GameUIController : MonoSingleton<GameUIController> {
 
         if (Input.GetMouseButtonUp(0))
         {
-            Vector3 screenPos = Input.mousePosition;
             Vector3 worldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Vector3 toPos = transform.InverseTransformPoint(worldPos);
 
@@ -388,7 +387,7 @@ public class GameUIController : MonoSingleton<GameUIController> {
     public void OnButtonShareTaped()
     {
         AudioManager.Instance.PlayEffect("button_taped");
-        SystemPorting.SendMesseageToAndroid(1);
+        SystemPorting.SendMesseageToAndroid(SystemPorting.ANDROID_MSG_SHARE);
         objGoodButton.SetActive(true);
         objShareButton.SetActive(false);
     }
@@ -443,11 +442,11 @@ public class GameUIController : MonoSingleton<GameUIController> {
 
     void OnApplicationPause(bool pause)
     {
-        float upgradeSpeedTimeLeft = TimeManager.Instance.GetLeftBuidingDeltaTime(cashType, building);
-        if (pause == false)
+        float awayTime = TimeManager.Instance.GetLeftBuidingDeltaTime(cashType, building);
+        if (!pause)
         {
             BigNum idleCash = DataManager.Instance.GetIdleCash(cashType, building);
-            if (upgradeSpeedTimeLeft > 10 && idleCash > new BigNum(0f))
+            if (awayTime > 10 && idleCash > new BigNum(0f))
             {
 
                 //弹出离线游戏

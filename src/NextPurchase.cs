@@ -12,15 +12,14 @@ public class NextPurchase : MonoBehaviour {
 
 	public static bool HasBought()
 	{
-		bool result = PlayerPrefs.GetInt("next_purchase", 0) == 1 ? true : false;
-		return result;
+		return PlayerPrefs.GetInt("next_purchase", 0) == 1;
 	}
 
 	public static void SetBought()
 	{
 		// The guard makes the booster grant happen at most once, even if SetBought is called
 		// again.
-		if (HasBought() == false) {
+		if (!HasBought()) {
 			PlayerPrefs.SetInt("next_purchase", 1);
 
 			BoosterDataManager.Instance.ChangeBooster (BOOSTER_TYPE.BOOSTER_50X, 1, BOOSTER_TIME.BOOSTER_TIME_5M);
@@ -48,10 +47,10 @@ public class NextPurchase : MonoBehaviour {
 
 	void RefreshContent()
 	{
-		if (HasBought () == true) {
-			this.gameObject.SetActive (false);
+		if (HasBought ()) {
+			gameObject.SetActive (false);
 		} else {
-			this.gameObject.SetActive (true);
+			gameObject.SetActive (true);
 		}
 	}
 

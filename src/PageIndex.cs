@@ -10,7 +10,7 @@ public class PageIndex : MonoBehaviour {
 	{
 		// Every toggle that is on moves the page, so the last one that is on wins.
 		for (int i = 0; i < toggles.Length; i++) {
-			if (toggles [i].isOn == true) {
+			if (toggles [i].isOn) {
 				if (scrollPage != null) {
 					scrollPage.MoveToPage (i);
 				}
@@ -55,9 +55,8 @@ public class PageIndex : MonoBehaviour {
 	void Update () {
 	
 		if (Input.GetMouseButtonUp (0)) {
-			Vector3 mousePosition = Input.mousePosition;
-			Vector3 worldPostion = Camera.main.ScreenToWorldPoint (Input.mousePosition);
-			Vector2 localPosition = transform.InverseTransformPoint (worldPostion);
+			Vector3 worldPosition = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+			Vector2 localPosition = transform.InverseTransformPoint (worldPosition);
 
 			// Taps are tested against a 126 by 32 box centred on this transform, in its local
 			// units.

@@ -67,7 +67,7 @@ public class ScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 			for (int i = 0; i < count; ++ i)
 			{
 				// Example: 3 items give 0, 0.5 and 1. One item sits at 0.
-				page[i] = count > 1 ? (float)i / (float)(count - 1) : 0f;
+				page[i] = count > 1 ? (float)i / (count - 1) : 0f;
 			}
 		}
 	}

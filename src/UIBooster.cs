@@ -73,9 +73,9 @@ public class UIBooster : BasePanel {
         {
             // Built only when no labels were assigned in the inspector; the lookup path must exist
             // under every inventory item or GetComponent fails on null.
-            textInventoryLeft = new Text[(int)inventoryBoosterItems.Length];
+            textInventoryLeft = new Text[inventoryBoosterItems.Length];
 
-            for (int i = 0; i < (int)inventoryBoosterItems.Length; i++)
+            for (int i = 0; i < inventoryBoosterItems.Length; i++)
             {
                 textInventoryLeft[i] = inventoryBoosterItems[i].transform.Find("Board/ButtonUse/Horizontal/Text").GetComponent<Text>();
             }
@@ -320,17 +320,17 @@ public class UIBooster : BasePanel {
     {
         MonoSingleton<AudioManager>.Instance.PlayEffect("button_taped");
 
-        int hadcost = dataManager.boosterCosts[index];
+        int cost = dataManager.boosterCosts[index];
 
         // Must match the free-price check in RefreshContent so the shown price and the charged
         // price agree.
         if (index == 0 && PlayerPrefs.GetInt("buy_free_boost", 0) == 0)
         {
-            hadcost = 0;
+            cost = 0;
         }
 
         // Nothing is granted unless the coin change succeeds.
-        if (DataManager.Instance.ChangeCoinsCount(-hadcost))
+        if (DataManager.Instance.ChangeCoinsCount(-cost))
         {
 
             switch (index)
@@ -338,7 +338,7 @@ public class UIBooster : BasePanel {
                 case 0:
                     dataManager.ChangeBooster(BOOSTER_TYPE.BOOSTER_2X, 1, BOOSTER_TIME.BOOSTER_TIME_1H);
                     DataManager.Instance.SetGuideFinish(GUIDE_TYPE.GUIDE_BUY_FREE_BOOSTER);
-                    if (hadcost==0)
+                    if (cost==0)
                     {
                         textCost[0].text = string.Empty + dataManager.boosterCosts[0];
                         PlayerPrefs.SetInt("buy_free_boost", 1);

@@ -46,55 +46,55 @@ public class UICollectMenu : PanelSingleton<UICollectMenu> {
             bool bBuilding = false;
 
             //五种建筑
-            for (int bu = 0; bu < 5; bu++)
+            for (int building = 0; building < 5; building++)
             {
                 //检测建筑是否解锁
-                BuildingStatus bs = DuildingDataManager.GetDuildingStatus(i, bu, 0);
+                BuildingStatus status = DuildingDataManager.GetDuildingStatus(i, building, 0);
                 //建筑已经解锁
-                if ((int)bs >= 4)
+                if (status >= BuildingStatus.Open)
                 {
-                    normalItems[i * 5 + bu].SetActive(true);
+                    normalItems[i * 5 + building].SetActive(true);
                     bBuilding = true;
                 }
                 else
                 {
-                    normalItems[i * 5 + bu].SetActive(false); //关闭某个建筑
+                    normalItems[i * 5 + building].SetActive(false); //关闭某个建筑
                 }
 
                 //变量 v 设置
-                float v = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(i, bu);
-                if (v > 0)
+                float boostLeft = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(i, building);
+                if (boostLeft > 0)
                 {
-                    textNormalBoostStatus[i * 5 + bu].text = MultiLanguage.GetLanguageStringById(84) + " " + Utility.GetTimeSting(v, false);
+                    textNormalBoostStatus[i * 5 + building].text = MultiLanguage.GetLanguageStringById(84) + " " + Utility.GetTimeSting(boostLeft, false);
                 }
                 else
                 {
-                    textNormalBoostStatus[i * 5 + bu].text = MultiLanguage.GetLanguageStringById(40); // "x1"
+                    textNormalBoostStatus[i * 5 + building].text = MultiLanguage.GetLanguageStringById(40); // "x1"
                 }
 
                 //获取离线时间
                 //游戏进入在此方法设置时间管理器的时间点（最开始获取），进入主界面的时候显示收益会直接设置新的收取点（不再具有意义）
-                float leaveTime = TimeManager.Instance.GetLeftBuidingDeltaTime(i, bu);
+                float leaveTime = TimeManager.Instance.GetLeftBuidingDeltaTime(i, building);
 
 
-                Debug.Log("cash " + i + " i " +bu +" LeaveTime " + leaveTime) ;
+                Debug.Log("cash " + i + " i " +building +" LeaveTime " + leaveTime) ;
 
 
                 //时间小于2f ，收益显示0
                 if (leaveTime > 2)
                 {
-                    //显示收入 WareHouseBoosters.GetIdleCashByTime(leaveTime, i, bu) 使用Coin和道具得到建筑收益  ( i 代表货币 ,  bu 代表建筑)
-                    BigNum cIdleCash = WareHouseBoosters.GetIdleCashByTime(leaveTime, i, bu);
+                    //显示收入 WareHouseBoosters.GetIdleCashByTime(leaveTime, i, building) 使用Coin和道具得到建筑收益  ( i 代表货币 ,  building 代表建筑)
+                    BigNum idleCash = WareHouseBoosters.GetIdleCashByTime(leaveTime, i, building);
                     //子项建筑收益
-                    cashTotal += cIdleCash;
+                    cashTotal += idleCash;
 
                     //显示收入
-                    textNormalIdles[(i * 5) + bu].text = cIdleCash.GetStringForShow();
+                    textNormalIdles[(i * 5) + building].text = idleCash.GetStringForShow();
 
                 }
                 else
                 {
-                    textNormalIdles[(i * 5) + bu].text = "0";
+                    textNormalIdles[(i * 5) + building].text = "0";
                 }
             }
 
@@ -117,7 +117,7 @@ public class UICollectMenu : PanelSingleton<UICollectMenu> {
 	public void OnButtonCollectTaped(int i)
 	{
 		MonoSingleton<AudioManager>.Instance.PlayEffect("button_taped");
-        SystemPorting.OpenVideoAd(12 + 0 * 8 + i);
+        SystemPorting.OpenVideoAd(12 + i);
 	}
 
 	//实际领取
@@ -149,9 +149,9 @@ public class UICollectMenu : PanelSingleton<UICollectMenu> {
 		MonoSingleton<AudioManager>.Instance.PlayEffect("button_taped");
 
 		//若果已经可以使用 Pet Boost
-		if ((int)DuildingDataManager.GetDuildingStatus(0, 4, 0) >= 4)
+		if (DuildingDataManager.GetDuildingStatus(0, 4, 0) >= BuildingStatus.Open)
 		{
-             SystemPorting.OpenVideoAd(15 + 0 * 8 + i);
+             SystemPorting.OpenVideoAd(15 + i);
 		}
 		else
 		{

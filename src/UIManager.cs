@@ -51,7 +51,7 @@ public class UIManager{
 			// maskImage is set only in here, so Mask has to be read before maskImage is used.
 			if (mask==null)
             {
-                mask = RootTransform.transform.Find("PanelMask").gameObject;
+                mask = RootTransform.Find("PanelMask").gameObject;
                 maskImage = mask.GetComponent<Image>();
 			}
 			return mask;
@@ -63,15 +63,15 @@ public class UIManager{
 			panelStack=new Stack<BasePanel>();
 		}
 		if(panelStack.Count>0){
-			BasePanel panelPause= GetPanel(panelType);
+			BasePanel requested= GetPanel(panelType);
 			// Opening a panel that is already on the stack does nothing, so no type is ever
 			// stacked twice.
-			if (panelStack.Contains(panelPause))
+			if (panelStack.Contains(requested))
             {
 				return;
 			}
-			BasePanel panel1 = panelStack.Peek();
-			panel1.OnPause();
+			BasePanel topPanel = panelStack.Peek();
+			topPanel.OnPause();
 		}
 		// Mask is read first, which also initialises maskImage for the fade.
 		Mask.SetActive (true);
@@ -107,12 +107,12 @@ public class UIManager{
 			panel.InactivePanel ();
 			if (panelStack.Count>0)
             {
-				BasePanel panel1 = panelStack.Peek();
-				panel1.OnResume ();
+				BasePanel topPanel = panelStack.Peek();
+				topPanel.OnResume ();
                 int count = Mask.transform.parent.childCount;
                 // Puts the mask just below the resumed panel, with that panel placed last.
                 Mask.transform.SetSiblingIndex(count - 2);
-                panel1.gameObject.transform.SetSiblingIndex(count - 1);
+                topPanel.gameObject.transform.SetSiblingIndex(count - 1);
                 
             }
 		}

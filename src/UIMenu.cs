@@ -49,9 +49,9 @@ public class UIMenu : BasePanel
 	{
 		// Building 1 of cash type 0 having reached can_unlock or beyond is what reveals the
 		// collect button, which relies on the enum order of BuildingStatus.
-		BuildingStatus duildingStatus = DuildingDataManager.GetDuildingStatus(0, 1, 0);
+		BuildingStatus buildingStatus = DuildingDataManager.GetDuildingStatus(0, 1, 0);
 
-		if (duildingStatus >= BuildingStatus.can_unlock)
+		if (buildingStatus >= BuildingStatus.can_unlock)
 		{
 			objCollect.SetActive(true);
 		}

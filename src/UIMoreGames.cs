@@ -20,7 +20,7 @@ public class UIMoreGames : BasePanel
 	public static void UpdateMoreCount()
 	{
 		AdManager.moreGameCount = 0;
-		if (AdManager.isMoreGamesLoaded == true)
+		if (AdManager.isMoreGamesLoaded)
 		{
 			// Update
 			for (int i = 0; i < 5; i++)
@@ -39,7 +39,7 @@ public class UIMoreGames : BasePanel
 	{
 		base.OnEnter();
 		AdManager.moreGameCount = 0;
-		if (AdManager.isMoreGamesLoaded == true)
+		if (AdManager.isMoreGamesLoaded)
 		{
 			// Update
 			for (int i = 0; i < 5; i++)
@@ -68,14 +68,14 @@ public class UIMoreGames : BasePanel
 		count.text = AdManager.moreGameCount.ToString();
 		count.transform.parent.gameObject.SetActive(AdManager.moreGameCount > 0);
 
-		ButtonAai();
+		AnimateDownloadButton();
 	}
 
 	/// <summary>
 	/// Resets every button scale, then pulses only the first one that still has its mark. The first
 	/// button's base scale is 1 and the others' is 0.7.
 	/// </summary>
-	void ButtonAai()
+	void AnimateDownloadButton()
 	{
 		for (int i = 0; i < mark.Length; i++)
 		{
@@ -92,7 +92,7 @@ public class UIMoreGames : BasePanel
 
 		for (int i = 0; i < mark.Length; i++)
 		{
-			if (mark[i].gameObject.activeSelf == true)
+			if (mark[i].activeSelf)
 			{
 				if (i == 0)
 				{
@@ -122,7 +122,7 @@ public class UIMoreGames : BasePanel
 	public void OnButtonMoreGamesTaped(int index)
 	{
 		MonoSingleton<AudioManager>.Instance.PlayEffect("button_taped");
-		if (showMark[index] == true)
+		if (showMark[index])
 		{
 			showMark[index] = false;
 			// Lowers the badge count right away; the stored flag written below keeps it lowered on

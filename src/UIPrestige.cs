@@ -43,13 +43,13 @@ public class UIPrestige : BasePanel
 		if (toTimes > 0)
 		{
 			// The cost table has a column only for prestiges that have a next level.
-			string pnCash = DataManager.Instance.GetBuidingPrestigeCashString(cashType, building);
-			cashNeed = new BigNum(pnCash);
+			string prestigeCash = DataManager.Instance.GetBuidingPrestigeCashString(cashType, building);
+			cashNeed = new BigNum(prestigeCash);
 			prestige.SetActive(true);
 			comingSoon.SetActive(false);
 			textFromTimes.text = prevTimes + "X";
 			textToTimes.text = toTimes + "X";
-			textCashNeeded.text = pnCash;
+			textCashNeeded.text = prestigeCash;
 			// Red marks a cost above the current cash, but the button stays clickable either way;
 			// SpendCash makes the real check.
 			if (cashNeed > DataManager.Instance.GetCash(cashType))

@@ -8,7 +8,7 @@ public class UIPurchaseSuccessful : BasePanel
 	{
 		base.OnEnter();
 		// Renames the object at runtime, so any name lookups find it under this fixed name.
-		this.name = "UIPurchaseSuccessful";
+		name = "UIPurchaseSuccessful";
 	}
 
 	void Start()

@@ -31,7 +31,7 @@ public class UIRateUs : BasePanel
 	{
 		MonoSingleton<AudioManager>.Instance.PlayEffect("button_taped");
 		// Message code 30 goes to the Android side before closing.
-		SystemPorting.SendMesseageToAndroid(30);
+		SystemPorting.SendMesseageToAndroid(SystemPorting.ANDROID_MSG_GOTO_RATE);
 		OnCloseButtonTaped();
 	}
 }

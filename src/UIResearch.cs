@@ -339,10 +339,8 @@ public class UIResearch : BasePanel
 
     public string GetGreenItemContentString(int index, float per)
     {
-        string content = string.Empty;
         // Green item text ids run from 208 in item order.
-        content = MultiLanguage.GetLanguageStringById(208 + index) + " " + per + "% " + MultiLanguage.GetLanguageStringById(220);
-        return content;
+        return MultiLanguage.GetLanguageStringById(208 + index) + " " + per + "% " + MultiLanguage.GetLanguageStringById(220);
     }
 
 

@@ -148,7 +148,7 @@ public class UISetting : BasePanel {
         }
         else
         {
-            SystemPorting.SendMesseageToAndroid(7);
+            SystemPorting.SendMesseageToAndroid(SystemPorting.ANDROID_MSG_SHOW_MORE);
         }
     }
 
@@ -170,7 +170,7 @@ public class UISetting : BasePanel {
 
     public void OnButtonShareTadped() {
         AudioManager.Instance.PlayEffect("button_taped");
-        SystemPorting.SendMesseageToAndroid(1);
+        SystemPorting.SendMesseageToAndroid(SystemPorting.ANDROID_MSG_SHARE);
     }
 
     void Start () {

@@ -28,7 +28,7 @@ public class UIShopCoins : BasePanel {
     public override void OnEnter()
     {
         base.OnEnter();
-        this.name = "UIShopCoins";
+        name = "UIShopCoins";
         // textItemCoins must hold 20 slots; a null slot is skipped so unused entries can stay
         // empty.
         for (int i = 0; i < 20; i++)
@@ -45,18 +45,14 @@ public class UIShopCoins : BasePanel {
     public override void RefreshContent()
     {
         base.RefreshContent();
-        // Counts offer slots left; it is decremented but never read.
-        int itemposLeft = 2;
         if (UIIncomeOffer.Is2xIncome())
         {
             obj2xIncome.SetActive(false);
-            itemposLeft--;
         }
 
         if (UIIdleCashOffer.Is2xIncome())
         {
             obj2xIdle.SetActive(false);
-            itemposLeft--;
         }
 
         if (DataMangagerStore.Instance.IsStoreOpen(3))
@@ -239,7 +235,7 @@ public class UIShopCoins : BasePanel {
             BaseSingleton<ChestModel>.Instance.AddChests((ChestType)(index+1), 1);
             UISuccessful.title = MultiLanguage.GetLanguageStringById(199);
             UISuccessful.content = MultiLanguage.GetLanguageStringById(284 + index);
-            UISuccessful.type = (UISuccessfullType)(10 + index);
+            UISuccessful.type = UISuccessfullType.CommonChest + index;
             UIManager.Instance.OpenPanel(UIPanelType.UISuccessful);
         }
         else {
@@ -251,6 +247,6 @@ public class UIShopCoins : BasePanel {
     public void OnButtonChestInfoTaped(int index) {
         AudioManager.Instance.PlayEffect("button_taped");
         // Chest info panels are consecutive in UIPanelType starting at 32.
-        UIManager.Instance.OpenPanel((UIPanelType)(32+ index));
+        UIManager.Instance.OpenPanel(UIPanelType.UIChestCommon + index);
     }
 }
