@@ -102,9 +102,7 @@ public class ElevatorManagerModel
 
     public int GetCurrentManagerIndex()
     {
-        int index = 0;
-        index = PlayerPrefs.GetInt("elevator_manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
-        return index;
+        return PlayerPrefs.GetInt("elevator_manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
     }
 
     public void CurrentManagerIndexMoveNext()
@@ -126,9 +124,9 @@ public class ElevatorManagerModel
         boostManagerUnused.Sort(SortList);
         ManagerSerialize(boostManagerUnused, "unsued");
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -157,9 +155,9 @@ public class ElevatorManagerModel
         ManagerSerialize(boostManagerUnused, "unsued");
         ManagerSerialize(boostManagerInUse, "inuse");
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -179,9 +177,9 @@ public class ElevatorManagerModel
         ManagerSerialize(boostManagerUnused, "unsued");
         ManagerSerialize(boostManagerInUse, "inuse");
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -211,7 +209,7 @@ public class ElevatorManagerModel
         float ret = 1f;
         BoostManager m = GetManager(layer);
         int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl) / 100;
+        float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl) / 100;
         if (m != null && m.LeftBoostTime > 0 && m.Type == 1)
         {
             ret = m.BoostEffect / 100f * (1f + ratio);
@@ -235,7 +233,7 @@ public class ElevatorManagerModel
         float ret = 1f;
         BoostManager m = GetManager(layer);
         int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl) / 100;
+        float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl) / 100;
 
         if (m != null && m.LeftBoostTime > 0 && m.Type == 0)
         {
@@ -278,12 +276,12 @@ public class ElevatorManagerModel
         bm.Id = GetCurrentManagerIndex();
         bm.NameIdx = UnityEngine.Random.Range(0, 30);
         bm.Gender = UnityEngine.Random.Range(0, 2);
-        int ram = UnityEngine.Random.Range(0, 100);
+        int roll = UnityEngine.Random.Range(0, 100);
         bm.Type = UnityEngine.Random.Range(0, 4);
         int curManagerIndex = GetCurrentManagerIndex();
         if (curManagerIndex == 0)
             bm.Type = 0;
-        if (ram < 15)
+        if (roll < 15)
         {
             bm.Rank = 2;
             bm.FreezTime = 30 * 60;
@@ -303,7 +301,7 @@ public class ElevatorManagerModel
                     bm.BoostEffect = 20;
                     break;
             }
-        } else if (ram < 45)
+        } else if (roll < 45)
         {
             bm.Rank = 1;
             bm.FreezTime = 15 * 60;
@@ -349,9 +347,9 @@ public class ElevatorManagerModel
         bm.LeftBoostTime = 0;
         bm.LeftFreezTime = 0;
         CurrentManagerIndexMoveNext();
-        BoostManager curM = GetManager(layer);
+        BoostManager current = GetManager(layer);
         // auto assign
-        if (curM == null)
+        if (current == null)
         {
             bm.AssignedPos = layer;
             boostManagerInUse.Add(bm);
@@ -386,7 +384,7 @@ public class ElevatorManagerModel
         return bm;
     }
 
-    public static UnityAction acionChanged;
+    public static UnityAction actionChanged;
 
     #region static function
     public static void ClearData()

@@ -61,17 +61,17 @@ public class ManagerInfo : MonoBehaviour {
             }
             textName.text = MultiLanguage.GetLanguageStringById(120 + boostManager.NameIdx + boostManager.Gender * 30);
             textRank.text = MultiLanguage.GetLanguageStringById(182 + boostManager.Rank);
-            Color[] c = new Color[3]{ new Color32(8, 215, 247, 255), 
+            Color[] rankColors = new Color[3]{ new Color32(8, 215, 247, 255), 
                 new Color32(90, 219, 57, 255), 
                 new Color32(255, 212, 47, 255)
             };
-            textRank.color = c[boostManager.Rank];
-            iconMask.color = c[boostManager.Rank];
-            GameObject SpineLoad = Instantiate(Resources.Load("UIPanel/sgManager" + (boostManager.Gender * 3 + boostManager.Rank + 1))) as GameObject;
-            SpineLoad.transform.SetParent(sgHead.gameObject.transform.parent, false);
-            SpineLoad.name = "sgManager";
+            textRank.color = rankColors[boostManager.Rank];
+            iconMask.color = rankColors[boostManager.Rank];
+            GameObject spineHead = Instantiate(Resources.Load("UIPanel/sgManager" + (boostManager.Gender * 3 + boostManager.Rank + 1))) as GameObject;
+            spineHead.transform.SetParent(sgHead.gameObject.transform.parent, false);
+            spineHead.name = "sgManager";
             Destroy(sgHead.gameObject);
-            sgHead = SpineLoad.GetComponent<SkeletonGraphic>();
+            sgHead = spineHead.GetComponent<SkeletonGraphic>();
             sgHead.AnimationState.SetAnimation(0, "standy", true);
 
 
@@ -83,7 +83,7 @@ public class ManagerInfo : MonoBehaviour {
                 imageBoost.sprite = boostSprites[boostManager.Type];
                 // effect content
                 int research_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea4);
-                float research_ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea4, research_lvl) / 100;
+                float research_ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea4, research_lvl) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -100,7 +100,7 @@ public class ManagerInfo : MonoBehaviour {
             {
                 imageBoost.sprite = boostSpritesForEandW[boostManager.Type];
                 int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea1);
-                float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea1, study_lvl) / 100;
+                float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea1, study_lvl) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -120,9 +120,9 @@ public class ManagerInfo : MonoBehaviour {
             {
                 imageBoost.sprite = boostSpritesForEandW[boostManager.Type];
                 int study_lvl1 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3);
-                float ratio1 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl1) / 100;
+                float ratio1 = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea3, study_lvl1) / 100;
                 int study_lvl3 = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5);
-                float ratio3 = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl3) / 100;
+                float ratio3 = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea5, study_lvl3) / 100;
                 switch (boostManager.Type)
                 {
                     case 0:
@@ -150,7 +150,7 @@ public class ManagerInfo : MonoBehaviour {
     public void RefreshBoostStatus()
     {
         int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
+        float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
         if (boostManager.LeftBoostTime > 0)
         {
             slider.gameObject.SetActive(true);
@@ -194,7 +194,7 @@ public class ManagerInfo : MonoBehaviour {
             textBoost.gameObject.SetActive(true);
             if (department == ManagerDepartment.warehouse)
             {
-                effectTime.text = MultiLanguage.GetLanguageStringById(185) + " " + (float)boostManager.BoostTime * (1f + ratio) / 60 + "m";
+                effectTime.text = MultiLanguage.GetLanguageStringById(185) + " " + boostManager.BoostTime * (1f + ratio) / 60 + "m";
             } else
             {
                 effectTime.text = MultiLanguage.GetLanguageStringById(185) + " " + boostManager.BoostTime / 60 + "m";
@@ -214,13 +214,13 @@ public class ManagerInfo : MonoBehaviour {
     {
         MonoSingleton<AudioManager>.Instance.PlayEffect("manager_speed_up");
         int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6);
-        float ratio = (float)BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
+        float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage((int)ResearchType.Red, (int)ResearchRedItem.ResearchTypeTea6, study_lvl) / 100;
         if (department == ManagerDepartment.warehouse)
         {
-            boostManager.LeftBoostTime = (float)boostManager.BoostTime * (1 + ratio);
+            boostManager.LeftBoostTime = boostManager.BoostTime * (1 + ratio);
         } else
         {
-            boostManager.LeftBoostTime = (float)boostManager.BoostTime;
+            boostManager.LeftBoostTime = boostManager.BoostTime;
         }
         RefreshBoostStatus();
 
@@ -228,21 +228,21 @@ public class ManagerInfo : MonoBehaviour {
         switch (department)
         {
             case ManagerDepartment.floor:
-                if (StoreManagerModel.acionChanged != null)
+                if (StoreManagerModel.actionChanged != null)
                 {
-                    StoreManagerModel.acionChanged();
+                    StoreManagerModel.actionChanged();
                 }
                 break;
             case ManagerDepartment.elevator:
-                if (ElevatorManagerModel.acionChanged != null)
+                if (ElevatorManagerModel.actionChanged != null)
                 {
-                    ElevatorManagerModel.acionChanged();
+                    ElevatorManagerModel.actionChanged();
                 }
                 break;
             case ManagerDepartment.warehouse:
-                if (WarehouseManagerModel.acionChanged != null)
+                if (WarehouseManagerModel.actionChanged != null)
                 {
-                    WarehouseManagerModel.acionChanged();
+                    WarehouseManagerModel.actionChanged();
                 }
                 break;
         }

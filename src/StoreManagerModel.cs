@@ -54,7 +54,7 @@ public class StoreManagerModel
     /// Raised after sell, assign and unassign so open panels can rebuild. NewStoreManager does not
     /// raise it; the hiring panel refreshes itself.
     /// </summary>
-    public static UnityAction acionChanged = null;
+    public static UnityAction actionChanged = null;
 
     /// <summary>
     /// Replaces both in-memory lists with what is on disk, and a missing file gives an empty list.
@@ -125,9 +125,7 @@ public class StoreManagerModel
 	/// </summary>
 	public int GetCurrentStoreManagerIndex()
     {
-        int index = 0;
-        index = PlayerPrefs.GetInt("manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
-        return index;
+        return PlayerPrefs.GetInt("manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
     }
 
     public void CurrentStoreManagerIndexMoveNext()
@@ -155,9 +153,9 @@ public class StoreManagerModel
         ManagerSerialize(storeBoostManagerUnused, "unsued");
         
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -195,9 +193,9 @@ public class StoreManagerModel
         ManagerSerialize(storeBoostManagerInUse, "inuse");
 
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -223,9 +221,9 @@ public class StoreManagerModel
         ManagerSerialize(storeBoostManagerInUse, "inuse");
 
         RefreshList();
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -323,7 +321,7 @@ public class StoreManagerModel
 
     /// <summary>
     /// Random.Range with ints excludes the upper bound, so NameIdx is 0..29, Gender 0..1 and Type
-    /// 0..2. A rand of 0-14 (15%) gives rank 2, 15-44 (30%) rank 1, and the remaining 55% rank 0.
+    /// 0..2. A roll of 0-14 (15%) gives rank 2, 15-44 (30%) rank 1, and the remaining 55% rank 0.
     /// </summary>
     public BoostManager NewStoreManager(int layer, string cash)
     {
@@ -332,10 +330,10 @@ public class StoreManagerModel
         bm.NameIdx = UnityEngine.Random.Range(0, 30);
         bm.Gender = UnityEngine.Random.Range(0, 2);
        
-        int rand = UnityEngine.Random.Range(0, 100);
+        int roll = UnityEngine.Random.Range(0, 100);
         bm.Type = UnityEngine.Random.Range(0, 3);
 
-        if (rand < 15)
+        if (roll < 15)
         {
             bm.Rank = 2;
             bm.FreezTime = 1800;//30min
@@ -359,7 +357,7 @@ public class StoreManagerModel
                 }
             }
         }
-        else if (rand < 45)
+        else if (roll < 45)
         {
             bm.Rank = 1;
             bm.FreezTime = 900;//15min
@@ -416,9 +414,9 @@ public class StoreManagerModel
         CurrentStoreManagerIndexMoveNext();
         // If layer is free, the hire goes straight onto it and only the in-use file is saved.
         // Otherwise it joins the unused and type lists, and only the unused file is saved.
-        BoostManager tempBoostManager = GetStoreManager(layer);
+        BoostManager current = GetStoreManager(layer);
 
-        if (tempBoostManager == null)
+        if (current == null)
         {
             bm.AssignedPos = layer;
             storeBoostManagerInUse.Add(bm);

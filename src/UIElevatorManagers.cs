@@ -57,7 +57,7 @@ public class UIElevatorManagers : BasePanel {
         // Each subscription is removed in OnExit. The cash hook keeps the hire button and price
         // colour in step with cash.
         DataManager.Instance.cashChangeAction += RefreshContent;
-        ElevatorManagerModel.acionChanged += ManagerInfoChange;
+        ElevatorManagerModel.actionChanged += ManagerInfoChange;
         RefreshContent();
     }
 
@@ -129,7 +129,7 @@ public class UIElevatorManagers : BasePanel {
     public override void OnExit()
     {
         base.OnExit();
-        ElevatorManagerModel.acionChanged -= ManagerInfoChange;
+        ElevatorManagerModel.actionChanged -= ManagerInfoChange;
         DataManager.Instance.cashChangeAction -= RefreshContent;
     }
 
@@ -141,9 +141,9 @@ public class UIElevatorManagers : BasePanel {
 
     public void OnToggleValueChanged(bool value)
     {
-        IEnumerable<Toggle> toggles = toggleGroup.ActiveToggles();
+        IEnumerable<Toggle> activeToggles = toggleGroup.ActiveToggles();
         MonoSingleton<AudioManager>.Instance.PlayEffect("toggle_change");
-        foreach (Toggle t in toggles)
+        foreach (Toggle t in activeToggles)
         {
             if (t.isOn)
             {
@@ -314,8 +314,8 @@ public class UIElevatorManagers : BasePanel {
                 }
                 else
                 {
-                    GameObject t = AddManagerInfo(transformContent[j], bm);
-                    listScrollItems[j].Add(t);
+                    GameObject itemManagerInfo = AddManagerInfo(transformContent[j], bm);
+                    listScrollItems[j].Add(itemManagerInfo);
                 }
 
                 if (newHiredBoostmanager == bm)

@@ -55,7 +55,7 @@ public class UIStoreManagers : BasePanel {
         // Removed again in OnExit. Cash changes re-run RefreshContent so the hire button tracks
         // affordability.
         DataManager.Instance.cashChangeAction += RefreshContent;
-        StoreManagerModel.acionChanged += ManagerInfoChange;
+        StoreManagerModel.actionChanged += ManagerInfoChange;
         RefreshContent();
     }
 
@@ -127,7 +127,7 @@ public class UIStoreManagers : BasePanel {
     public override void OnExit()
     {
         base.OnExit();
-        StoreManagerModel.acionChanged -= ManagerInfoChange;
+        StoreManagerModel.actionChanged -= ManagerInfoChange;
         DataManager.Instance.cashChangeAction -= RefreshContent;
     }
 
@@ -138,9 +138,9 @@ public class UIStoreManagers : BasePanel {
 
     public void OnToggleValueChanged(bool value)
     {
-        IEnumerable<Toggle> toggles = toggleGroup.ActiveToggles();
+        IEnumerable<Toggle> activeToggles = toggleGroup.ActiveToggles();
         MonoSingleton<AudioManager>.Instance.PlayEffect("toggle_change");
-        foreach (Toggle t in toggles)
+        foreach (Toggle t in activeToggles)
         {
             if (t.isOn)
             {
@@ -305,8 +305,8 @@ public class UIStoreManagers : BasePanel {
                 }
                 else
                 {
-                    GameObject t = AddManagerInfo(transformContent[j], bm);
-                    listScrollItems[j].Add(t);
+                    GameObject itemManagerInfo = AddManagerInfo(transformContent[j], bm);
+                    listScrollItems[j].Add(itemManagerInfo);
                 }
 
                 if (newHiredBoostmanager == bm)

@@ -65,7 +65,7 @@ public class UIWarehouseManagers : BasePanel
         // Both subscriptions are undone in OnExit. Keep the pairs matched, or RefreshContent keeps
         // running for a closed panel or runs once per extra subscription.
         DataManager.Instance.cashChangeAction += RefreshContent;
-        WarehouseManagerModel.acionChanged = (UnityEngine.Events.UnityAction)System.Delegate.Combine(WarehouseManagerModel.acionChanged, new UnityEngine.Events.UnityAction(ManagerInfoChange));
+        WarehouseManagerModel.actionChanged += ManagerInfoChange;
 
         RefreshContent();
     }
@@ -86,8 +86,8 @@ public class UIWarehouseManagers : BasePanel
         GameObject itemManagerInfo = Instantiate(Resources.Load("UIPanel/ManagerInfo")) as GameObject;
         itemManagerInfo.transform.SetParent(transform, false);
         itemManagerInfo.name = "ManagerInfo";
-        ManagerInfo tempInfo = itemManagerInfo.GetComponent<ManagerInfo>();
-        tempInfo.SetManager(bm, ManagerDepartment.warehouse);
+        ManagerInfo info = itemManagerInfo.GetComponent<ManagerInfo>();
+        info.SetManager(bm, ManagerDepartment.warehouse);
         
         return itemManagerInfo;
     }
@@ -97,19 +97,20 @@ public class UIWarehouseManagers : BasePanel
         AudioManager.Instance.PlayEffect("button_taped");
         SystemPorting.SendProgress("6_2");
         // The price is the manager table entry at the current hire index, reduced by the research
-        // percentage. Example: base 1000 with 20% research gives af 0.2 and a price of 800.
+        // percentage. Example: base 1000 with 20% research gives researchPercentage 0.2 and a
+        // price of 800.
         // RefreshContent repeats this formula, so the displayed price and the charged price only
         // agree while both copies stay identical.
         string managerPrice = DataUtil.managerData[dataMngr.GetCurrentManagerIndex(), 0];
-        int lvReserach = ResearchModel.Instance.GetUpgradeItemLevel(2, 2);
-        float af = ResearchModel.Instance.GetUpgradePercentage(2, 2, lvReserach) / 100f;
-        BigNum temp2 = new BigNum(managerPrice) * (1 - af);
-        if (DataManager.Instance.SpendCurrentCash(temp2) == true)
+        int researchLevel = ResearchModel.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = ResearchModel.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100f;
+        BigNum cost = new BigNum(managerPrice) * (1 - researchPercentage);
+        if (DataManager.Instance.SpendCurrentCash(cost))
         {
             // NewManager puts the hire straight into the layer slot if that slot is empty,
             // otherwise into the unused list. The hire is remembered so the next refresh can
             // highlight it.
-            BoostManager bm = dataMngr.NewManager(layer, temp2.GetStringForShow());
+            BoostManager bm = dataMngr.NewManager(layer, cost.GetStringForShow());
             newHiredBoostmanager = bm;
 
             // Switches on the toggle whose index equals the new manager's Type.
@@ -141,7 +142,7 @@ public class UIWarehouseManagers : BasePanel
     {
         base.OnExit();
 
-        WarehouseManagerModel.acionChanged = (UnityEngine.Events.UnityAction)System.Delegate.Remove(WarehouseManagerModel.acionChanged, new UnityEngine.Events.UnityAction(ManagerInfoChange));
+        WarehouseManagerModel.actionChanged -= ManagerInfoChange;
         DataManager.Instance.cashChangeAction -= RefreshContent;
     }
 
@@ -149,9 +150,9 @@ public class UIWarehouseManagers : BasePanel
     {
         // Only the first active toggle counts. The names must match the toggle GameObject names
         // exactly. An unknown name leaves currentToggle unchanged.
-        IEnumerable<Toggle> array = toggleGroup.ActiveToggles();
+        IEnumerable<Toggle> activeToggles = toggleGroup.ActiveToggles();
         AudioManager.Instance.PlayEffect("toggle_change");
-        foreach (Toggle t in array)
+        foreach (Toggle t in activeToggles)
         {
             if (t.isOn)
             {
@@ -221,12 +222,12 @@ public class UIWarehouseManagers : BasePanel
         base.RefreshContent();
 
         string managerPrice = DataUtil.managerData[dataMngr.GetCurrentManagerIndex(), 0];
-        int lvReserach = ResearchModel.Instance.GetUpgradeItemLevel(2, 2);
-        float af = ResearchModel.Instance.GetUpgradePercentage(2, 2, lvReserach) / 100f;
-        BigNum temp2 = new BigNum(managerPrice) * (1 - af);
-        textPrice.text = temp2.GetStringForShow();
+        int researchLevel = ResearchModel.Instance.GetUpgradeItemLevel((int)ResearchType.Red, 2);
+        float researchPercentage = ResearchModel.Instance.GetUpgradePercentage((int)ResearchType.Red, 2, researchLevel) / 100f;
+        BigNum cost = new BigNum(managerPrice) * (1 - researchPercentage);
+        textPrice.text = cost.GetStringForShow();
 
-        if (DataManager.Instance.GetCurrentCash() >= temp2)
+        if (DataManager.Instance.GetCurrentCash() >= cost)
         {
             buttonHire.interactable = true;
             textPrice.color = new Color(1, 1, 1);
@@ -345,10 +346,10 @@ public class UIWarehouseManagers : BasePanel
 
                     if (count >= 3)
                     {
-                        float temp = Mathf.Max(0, i);
-                        float tempRatio = (temp) / (count - 1);
-                        float temp3 = tempRatio * height;
-                        transformContent[j].DOLocalMoveY(temp3, 0.3f).SetEase(Ease.OutCubic);
+                        float tempIndex = Mathf.Max(0, i);
+                        float tempPercent = tempIndex / (count - 1);
+                        float moveY = tempPercent * height;
+                        transformContent[j].DOLocalMoveY(moveY, 0.3f).SetEase(Ease.OutCubic);
                     }
                 }
             }

@@ -21,7 +21,7 @@ public class WarehouseManagerModel
 
     private static WarehouseManagerModel _instance;
 
-    public static UnityAction acionChanged;
+    public static UnityAction actionChanged;
 
     private WarehouseManagerModel()
     {
@@ -120,9 +120,7 @@ public class WarehouseManagerModel
     /// </summary>
     public int GetCurrentManagerIndex()
     {
-        int index = 0;
-        index = PlayerPrefs.GetInt("Warehouse_manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
-        return index;
+        return PlayerPrefs.GetInt("Warehouse_manager_index" + DataManager.Instance.GetPrefsAddString(), 0);
     }
 
     public void CurrentManagerIndexMoveNext()
@@ -150,9 +148,9 @@ public class WarehouseManagerModel
         ManagerSerialize(boostManagerUnused, "unsued");
         RefreshList();
 
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -195,9 +193,9 @@ public class WarehouseManagerModel
         RefreshList();
 
 
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -221,9 +219,9 @@ public class WarehouseManagerModel
         ManagerSerialize(boostManagerInUse, "inuse");
         RefreshList();
 
-        if (acionChanged != null)
+        if (actionChanged != null)
         {
-            acionChanged();
+            actionChanged();
         }
     }
 
@@ -308,10 +306,10 @@ public class WarehouseManagerModel
         BoostManager bm = GetManager(layer);
 
         //Research -------------------------------------------------
-        int lv = ResearchModel.Instance.GetUpgradeItemLevel(2, 0);
+        int study_lvl = ResearchModel.Instance.GetUpgradeItemLevel(2, 0);
         // Research raises only an active walking boost. Example: effect 400 with 25% research
         // gives 4 * 1.25 = 5.
-        float af = ResearchModel.Instance.GetUpgradePercentage(2, 0, lv) / 100f;
+        float ratio = ResearchModel.Instance.GetUpgradePercentage(2, 0, study_lvl) / 100f;
         if (bm != null)
         {
 
@@ -319,7 +317,7 @@ public class WarehouseManagerModel
             {
                 if (bm.Type == 0)
                 {
-                    speedBoost = bm.BoostEffect / 100f * (1 + af);
+                    speedBoost = bm.BoostEffect / 100f * (1 + ratio);
                 }
             }
         }
@@ -374,16 +372,16 @@ public class WarehouseManagerModel
         bm.Gender = Random.Range(0, 2);
 
         //Boost type
-        int givenDie = Random.Range(0, 100);
+        int roll = Random.Range(0, 100);
         bm.Type = Random.Range(0, 4);
-        int tempId = GetCurrentManagerIndex();
-        if (tempId == 0)
+        int curManagerIndex = GetCurrentManagerIndex();
+        if (curManagerIndex == 0)
         {
             bm.Type = 1;
         }
 
         //Boost level [3]
-        if (givenDie < 15)
+        if (roll < 15)
         {
             bm.Rank = 2;
             bm.FreezTime = 1800;
@@ -404,7 +402,7 @@ public class WarehouseManagerModel
                     break;
             }
         }
-        else if (givenDie < 45)
+        else if (roll < 45)
         {
             bm.Rank = 1;
             bm.FreezTime = 900;
@@ -455,10 +453,10 @@ public class WarehouseManagerModel
         // Advanced here so the next hire gets a new Id and the next price row.
         CurrentManagerIndexMoveNext();
 
-        BoostManager bmm = GetManager(layer);
+        BoostManager current = GetManager(layer);
         // An empty slot takes the hire directly. Otherwise it joins the unused list and its
         // per-type list in place, without RefreshList, and only the touched file is written.
-        if (bmm == null)
+        if (current == null)
         {
             bm.AssignedPos = layer;
             boostManagerInUse.Add(bm);
@@ -501,10 +499,10 @@ public class WarehouseManagerModel
     {
         // Same paths ManagerSerialize builds. File.Delete does not throw for a missing file. The
         // in-memory lists are left as they are.
-        string path1 = Application.persistentDataPath + "/warehouse_manager_list_unsued" + "_" + DataManager.Instance.GetPrefsAddString();
-        string path2 = Application.persistentDataPath + "/warehouse_manager_list_inuse" + "_" + DataManager.Instance.GetPrefsAddString();
-        File.Delete(path1);
-        File.Delete(path2);
+        string fileName1 = Application.persistentDataPath + "/warehouse_manager_list_unsued" + "_" + DataManager.Instance.GetPrefsAddString();
+        string fileName2 = Application.persistentDataPath + "/warehouse_manager_list_inuse" + "_" + DataManager.Instance.GetPrefsAddString();
+        File.Delete(fileName1);
+        File.Delete(fileName2);
     }
 
     public static void ManagerSerialize(List<BoostManager> list, string type)
