@@ -20,7 +20,7 @@ public class CashToStatusBarController : MonoBehaviour
 		animatorCashToStatusBar.SetInteger ("status", 0);
 	}
 
-	private IEnumerator AnimationCorutine(BigNum cashToAdd)
+	private IEnumerator AnimationCoroutine(BigNum cashToAdd)
 	{
 		BigNum cash = cashToAdd * (Mathf.Max (1f, WareHouseBoosters.totalTimes));
 		textCash.text = cash.GetString ();
@@ -34,7 +34,7 @@ public class CashToStatusBarController : MonoBehaviour
 
 	public void ShowAnimation(BigNum cashToAdd)
 	{
-		StartCoroutine (AnimationCorutine(cashToAdd));
+		StartCoroutine (AnimationCoroutine(cashToAdd));
 	}
 		
 	void Update()

@@ -22,7 +22,7 @@ public class ClerkGift : MonoBehaviour
     {
         // Random.Range with int arguments excludes the maximum, so this picks sprites 0 to 8;
         // spritesGift needs at least 9 entries.
-        imageGift.sprite = spritesGift[(int)Random.Range(0, 9)];
+        imageGift.sprite = spritesGift[Random.Range(0, 9)];
         objButtonGift.SetActive(false);
         bone6 = skeletonAnimation.skeleton.FindBone("6");
 
@@ -42,7 +42,7 @@ public class ClerkGift : MonoBehaviour
         if (canShowGift && !discoBoost.isDiscoing && discoBoost.slider.value <= 0.88f)
         {
             objButtonGift.SetActive(true);
-            imageGift.sprite = spritesGift[(int)Random.Range(0, 9)];
+            imageGift.sprite = spritesGift[Random.Range(0, 9)];
         }
     }
 

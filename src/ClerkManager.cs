@@ -30,7 +30,7 @@ public class ClerkManager : MonoBehaviour
     private bool rememberAuto = false;
 
     public UnityEngine.Events.UnityAction actionNotifywalkingFinished;
-    public UnityEngine.Events.UnityAction actionFirstBeginWorkdingRound;
+    public UnityEngine.Events.UnityAction actionFirstBeginWorkingRound;
 
     public void RefreshWorker()
     {
@@ -61,10 +61,10 @@ public class ClerkManager : MonoBehaviour
 
         RefreshContent();
 
-        StartCoroutine(ClerkCorutine());
+        StartCoroutine(ClerkCoroutine());
     }
 
-    IEnumerator ClerkCorutine()
+    IEnumerator ClerkCoroutine()
     {
         // Staggers clerks by 0.7 s per index so they do not move in lockstep.
         yield return new WaitForSeconds(index * 0.7f);
@@ -73,9 +73,9 @@ public class ClerkManager : MonoBehaviour
         string[] cashSuffix = { "", "_ice", "_fire" };
         while (true)
         {
-            if (index == 0 && actionFirstBeginWorkdingRound != null)
+            if (index == 0 && actionFirstBeginWorkingRound != null)
             {
-                actionFirstBeginWorkdingRound();
+                actionFirstBeginWorkingRound();
             }
             // idle -> working -> ready -> walking to counter -> go back from counter -> idle
             // idle
@@ -150,9 +150,9 @@ public class ClerkManager : MonoBehaviour
                     // The gift is picked up halfway through the walk, at the counter.
                     clerkGift.AutoCollect();
 
-                    if (this.actionNotifywalkingFinished != null && IsWorking)
+                    if (actionNotifywalkingFinished != null && IsWorking)
                     {
-                        this.actionNotifywalkingFinished();
+                        actionNotifywalkingFinished();
                         // 第一次收取现金开启电梯厅
                         if (!MonoSingleton<ElevatorRoom>.Instance.IsRoomOpen())
                         {
@@ -187,7 +187,7 @@ public class ClerkManager : MonoBehaviour
     public void CleanUp()
     {
         actionNotifywalkingFinished = null;
-        actionFirstBeginWorkdingRound = null;
+        actionFirstBeginWorkingRound = null;
     }
 
     public void OnDestroy()

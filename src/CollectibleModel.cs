@@ -241,7 +241,7 @@ public class CollectibleModel : BaseSingleton<CollectibleModel>
         PlayerPrefs.SetInt("active_charactor_" + type, index);
         if (type == 0)
         {
-            MonoSingleton<ElevatorRoom>.Instance.RefreshElevatorOpertor();
+            MonoSingleton<ElevatorRoom>.Instance.RefreshElevatorOperator();
         }
         if (type == 1)
         {

@@ -168,7 +168,7 @@ public class ElevatorController : MonoSingleton<ElevatorController>
     {
         // While the room is inactive nothing here runs, so the boost and cooldown timers pause
         // too.
-        if (MonoSingleton<ElevatorRoom>.Instance.gameObject.activeSelf == false)
+        if (!MonoSingleton<ElevatorRoom>.Instance.gameObject.activeSelf)
             return;
 
         if (bm != null) {
@@ -207,7 +207,7 @@ public class ElevatorController : MonoSingleton<ElevatorController>
                 }
                 textLeftTime.text = Utility.GetTimeSting(bm.LeftBoostTime, false);
             } else if (bm.LeftFreezTime > 0) {
-                bm.LeftFreezTime -= Time.deltaTime * 1f;
+                bm.LeftFreezTime -= Time.deltaTime;
 
                 textLeftTime.gameObject.SetActive(true);
                 objBoostButton.SetActive(false);
@@ -298,14 +298,14 @@ public class ElevatorController : MonoSingleton<ElevatorController>
     public void Hide()
     {
         skeletonGraphicStoreManager.gameObject.SetActive(false);
-        objBoostButton.gameObject.SetActive(false);
+        objBoostButton.SetActive(false);
         textLeftTime.gameObject.SetActive(false);
     }
 
     public void Show()
     {
         skeletonGraphicStoreManager.gameObject.SetActive(true);
-        objBoostButton.gameObject.SetActive(true);
+        objBoostButton.SetActive(true);
         textLeftTime.gameObject.SetActive(true);
     }
 }

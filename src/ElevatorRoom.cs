@@ -31,7 +31,7 @@ public class ElevatorRoom : MonoSingleton<ElevatorRoom>
         }
     }
 
-    public void RefreshElevatorOpertor()
+    public void RefreshElevatorOperator()
     {
         int active = CollectibleModel.Instance.GetActive(0);
         Worker w = CollectibleModel.Instance.GetWorker (0, active);
@@ -68,14 +68,14 @@ public class ElevatorRoom : MonoSingleton<ElevatorRoom>
             goElevatorCash.SetActive(false);
         }
 
-        RefreshElevatorOpertor();
+        RefreshElevatorOperator();
     }
 
     IEnumerator WaitOtherDataReady()
     {
         // The trip loop starts half a second after Start.
         yield return new WaitForSeconds(0.5f);
-        StartCoroutine(RoomCorutine());
+        StartCoroutine(RoomCoroutine());
     }
 
     public bool IsRoomOpen()
@@ -90,7 +90,7 @@ public class ElevatorRoom : MonoSingleton<ElevatorRoom>
         elevatorController.Show();
         goElevatorCash.SetActive(true);
 
-        StartCoroutine(RoomCorutine());
+        StartCoroutine(RoomCoroutine());
     }
 
     public bool IsLevelUpShow()
@@ -105,7 +105,7 @@ public class ElevatorRoom : MonoSingleton<ElevatorRoom>
     }
 
     private bool doCollect = false;
-    IEnumerator RoomCorutine()
+    IEnumerator RoomCoroutine()
     {
         while (true) {
             // Each pass makes one trip, either automatic or from a single tap. The flag is cleared
@@ -250,13 +250,13 @@ public class ElevatorRoom : MonoSingleton<ElevatorRoom>
 		PlayerPrefs.SetString("elevator_room_cash_" + GetPrefsAddString(), money);
     }
 
-    public bool ChangeCash(BigNum changeAmout)
+    public bool ChangeCash(BigNum changeAmount)
     {
         bool res = false;
 
         BigNum cash = new BigNum(GetCash());
-        if (cash + changeAmout >= new BigNum(0)) {
-            SetCash((cash + changeAmout).GetStringForShow());
+        if (cash + changeAmount >= new BigNum(0)) {
+            SetCash((cash + changeAmount).GetStringForShow());
             res = true;
         }
 

@@ -7,11 +7,11 @@ public class FireCtrl : MonoBehaviour {
         // Checked once at Start, so a later change of cash type does not toggle this object.
         if (DataManager.Instance.GetCurrentCashType() == 2)
         {
-            this.gameObject.SetActive(true);
+            gameObject.SetActive(true);
         }
         else
         {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
 	}
 	

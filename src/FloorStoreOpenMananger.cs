@@ -69,8 +69,7 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
         // into 240M * 0.8 = 192M.
         int researchLevel = ResearchModel.Instance.GetUpgradeItemLevel(1, 2);
         float percentage = ResearchModel.Instance.GetUpgradePercentage(1, 2, researchLevel) / 100f;
-        BigNum result = new BigNum(barrierRemoveCashes[index]) * (1f - percentage);
-        return result;
+        return new BigNum(barrierRemoveCashes[index]) * (1f - percentage);
     }
 
     public void RefreshWorkers()
@@ -93,13 +92,13 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
         {
             // Each floor gets its own instance of the store prefab. SetParent is called with
             // false, so the local position (670, 0, 0) is kept relative to the floor.
-            GameObject gameObject = Instantiate(Resources.Load("UIPanel/Store")) as GameObject;
-            StoreController storeController = gameObject.GetComponent<StoreController>();
+            GameObject store = Instantiate(Resources.Load("UIPanel/Store")) as GameObject;
+            StoreController storeController = store.GetComponent<StoreController>();
             storeController.layer = i;
-            gameObject.transform.localPosition = new Vector3(670, 0f, 0f);
-            gameObject.transform.SetParent(floors[i].transform, false);
-            gameObject.name = "Store";
-            gameObject.transform.SetSiblingIndex(1);
+            store.transform.localPosition = new Vector3(670, 0f, 0f);
+            store.transform.SetParent(floors[i].transform, false);
+            store.name = "Store";
+            store.transform.SetSiblingIndex(1);
             // This path only exists after the instance has been parented under floors[i] and named
             // "Store" on the lines above, so this line must stay after them.
             sliders[i] = floors[i].transform.Find("Store/StoreStatus/Slider").gameObject;
@@ -197,14 +196,14 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
             {
                 buttonByCashArray[i].interactable = true;
                 txtPrice.color = new Color(1f, 1f, 1f, 1f);
-                buttonByCashArray[i].GetComponent<Animator>().enabled = (true);
+                buttonByCashArray[i].GetComponent<Animator>().enabled = true;
                 txtPrice.GetComponent<Outline>().effectColor = new Color(0f, 0.352941176f, 0f, 1f);
                 btnText.GetComponent<Outline>().effectColor = new Color(0f, 0.352941176f, 0f, 1f);
             }
             else
             {
                 buttonByCashArray[i].interactable = false;
-                buttonByCashArray[i].GetComponent<Animator>().enabled = (false);
+                buttonByCashArray[i].GetComponent<Animator>().enabled = false;
                 txtPrice.color = new Color(1f, 0f, 0f, 1f);
                 txtPrice.GetComponent<Outline>().effectColor = new Color(0.3f, 0.3f, 0.3f, 1f);
                 btnText.GetComponent<Outline>().effectColor = new Color(0.3f, 0.3f, 0.3f, 1f);
@@ -384,7 +383,7 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
 
         // The fifth floor of each group of five (layers 4, 9, 14 and so on) makes the matching
         // barrier (layer / 5) payable.
-        if (layer > 0 & layer % 5 == 4)
+        if (layer > 0 && layer % 5 == 4)
         {
             DataManager.Instance.SetBarrierStatus(layer / 5, 1);
         }
@@ -460,30 +459,26 @@ public class FloorStoreOpenMananger : MonoSingleton<FloorStoreOpenMananger>
     /// <param name="layer">Layer.</param>
     public void OnButtonOpenByCashTaped(int layer)
     {
-        while (true)
+        string cashPrice = DataManager.Instance.openCashes[layer];
+        bool isSucceed = DataManager.Instance.SpendCurrentCash(new BigNum(cashPrice));
+        if (isSucceed)
         {
-            string cashPrice = DataManager.Instance.openCashes[layer];
-            bool isSucceed = DataManager.Instance.SpendCurrentCash(new BigNum(cashPrice));
-            if (isSucceed)
-            {
-                AudioManager.Instance.PlayEffect("button_taped");
-                StartCoroutine(OpenFloor(layer));
-            }
-            break;
+            AudioManager.Instance.PlayEffect("button_taped");
+            StartCoroutine(OpenFloor(layer));
         }
     }
 
     public BigNum GetCurrentExtraction()
     {
-        BigNum cashHaveBeenOpendResult = new BigNum(0);
+        BigNum extraction = new BigNum(0);
         for (int i = 0; i < openLayerCount; i++)
         {
             BoostManager boostManager = StoreManagerModel.Instance.GetStoreManager(i);
             if (boostManager != null)
             {
-                cashHaveBeenOpendResult += storeControllers[i].GetCurrentExtraction();
+                extraction += storeControllers[i].GetCurrentExtraction();
             }
         }
-        return cashHaveBeenOpendResult;
+        return extraction;
     }
 }

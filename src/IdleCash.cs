@@ -16,8 +16,7 @@ public class IdleCash : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        DataManager dataManager = DataManager.Instance;
-        dataManager.outputChangeAction += OutputHasChanged;
+        DataManager.Instance.outputChangeAction += OutputHasChanged;
         RefreshContent();
         // Recomputes every second as well as on output-change events, so the stored idle value
         // keeps being refreshed.
@@ -47,7 +46,6 @@ public class IdleCash : MonoBehaviour
 
     private BigNum GetCurrentIdleCash()
     {
-        BigNum idleCash = new BigNum(0);
         BigNum warehouseTotalCash = warehouseController.GetCurrentExtraction();
         BigNum elevatorTotalCash = elevatorController.GetCurrentExtraction();
         BigNum floorStoreTotalCash = floorStoreOpenMananger.GetCurrentExtraction();
@@ -63,8 +61,7 @@ public class IdleCash : MonoBehaviour
             minValue = floorStoreTotalCash;
         }
         // Scaled down by ten, e.g. a bottleneck of 500 gives 50/s before multipliers.
-        idleCash = minValue / 10f;
-        return idleCash;
+        return minValue / 10f;
     }
 
     public void UpdateIdleDataAndTime(BigNum idleCash)

@@ -36,7 +36,7 @@ public class LeftButtons : MonoSingleton<LeftButtons>
     /// <summary>
     /// Sets the flag that hides the holiday offer on the next refresh.
     /// </summary>
-    public static void SeHoidayPackBought()
+    public static void SetHolidayPackBought()
     {
         PlayerPrefs.SetInt("holiday_pack_bought", 1);
     }
@@ -56,8 +56,8 @@ public class LeftButtons : MonoSingleton<LeftButtons>
                 {
                     continue;
                 }
-                string confString = DataManager.Instance.GetBuidingPrestigeCashString(i, j);
-                BigNum needPrestige = new BigNum(confString);
+                string prestigeCash = DataManager.Instance.GetBuidingPrestigeCashString(i, j);
+                BigNum needPrestige = new BigNum(prestigeCash);
                 if (needPrestige < DataManager.Instance.GetCash(i))
                 {
                     buildingIndex = j;

@@ -80,14 +80,14 @@ public class Porter : MonoBehaviour
     /// </summary>
     public void StartWorking()
     {
-        StartCoroutine(ClerkCorutine());
+        StartCoroutine(ClerkCoroutine());
     }
 
     public void RefreshWorker()
     {
         // Chooses which skin set the porter uses: the active collectible plus one, which is used
         // as the suffix in the animation names.
-        animatorIndex = (int)CollectibleModel.Instance.GetActive((int)CollectibleItem.TransporterType1) + 1;
+        animatorIndex = CollectibleModel.Instance.GetActive((int)CollectibleItem.TransporterType1) + 1;
         CollectibleModel.Instance.GetWorker((int)CollectibleItem.TransporterType1, (animatorIndex - 1));
     }
 
@@ -99,7 +99,7 @@ public class Porter : MonoBehaviour
         gameObjectCash.transform.localPosition = new Vector3(vector3.x, vector3.y + 90f, vector3.z);
     }
 
-    IEnumerator ClerkCorutine()
+    IEnumerator ClerkCoroutine()
     {
         // The porter stays hidden (scale zero) during its staggered start delay.
         transform.localScale = new Vector3(0f, 0f, 0f);

@@ -47,13 +47,13 @@ public class StoreController : MonoBehaviour
     /// Index of the selected building; the floor background animation and the layer 0 manager slot
     /// rule apply only when it is 0.
     /// </summary>
-    int buiding;//选择楼项
+    int building;//选择楼项
     BoostManager bm;
 
     private void Start()
     {
-        buiding = DataManager.Instance.GetCurrentBuilding();
-        if (layer < 5 && buiding == 0)
+        building = DataManager.Instance.GetCurrentBuilding();
+        if (layer < 5 && building == 0)
         {
             GameObject go = Instantiate(Resources.Load("Background/animation_floor" + (layer + 1))) as GameObject;
             go.transform.SetParent(transform, false);
@@ -70,7 +70,7 @@ public class StoreController : MonoBehaviour
 
         // Subscribed before the store opens so that clerks added by a later level up can join when
         // the first clerk starts a new round.
-        clerkManagers[0].actionFirstBeginWorkdingRound += FirstClerkBeginWorkingRound;
+        clerkManagers[0].actionFirstBeginWorkingRound += FirstClerkBeginWorkingRound;
 
         if (isOpen)
         {
@@ -329,12 +329,12 @@ public class StoreController : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (isOpen==false) return;
+        if (!isOpen) return;
         bm = StoreManagerModel.Instance.GetStoreManager(layer);
         if (bm == null)
         {
             skeletonGraphicStoreManager.gameObject.SetActive(false);
-            if (layer == 0 && buiding == 0)
+            if (layer == 0 && building == 0)
             {
                 // On the first building, the manager slot on floor 0 appears only from internal
                 // level 4 (shown as 5).
@@ -380,7 +380,7 @@ public class StoreController : MonoBehaviour
             }
             else if (bm.LeftFreezTime > 0)
             {
-                bm.LeftFreezTime -= Time.deltaTime * 1f;
+                bm.LeftFreezTime -= Time.deltaTime;
                 textLeftTime.gameObject.SetActive(true);
                 objBoostButton.SetActive(false);
                 if (bm.LeftFreezTime <= 0)
@@ -464,12 +464,12 @@ public class StoreController : MonoBehaviour
     /// </summary>
     public BigNum GetStepsCash(int steps)
     {
-        BigNum bn = new BigNum(0);
+        BigNum total = new BigNum(0);
         for (int i = 0; i < steps; i++)
         {
-            bn += GetNextStepUpgradeCash(i);
+            total += GetNextStepUpgradeCash(i);
         }
-        return bn;
+        return total;
     }
 
     void RefreshUpgradeStepsTexts()
@@ -554,10 +554,10 @@ public class StoreController : MonoBehaviour
     {
         if (isOpen)
         {
-            BigNum bn = DataManager.Instance.GetCurrentCash();
+            BigNum cash = DataManager.Instance.GetCurrentCash();
             // Fills maxStepForUI and maxSpendCash with the most steps the current cash can buy.
             // These values feed the max mode text and the arrow tier.
-            DataMangagerStore.Instance.GetMaxSpendCash(layer, level, bn, out maxStepForUI, out maxSpendCash);
+            DataMangagerStore.Instance.GetMaxSpendCash(layer, level, cash, out maxStepForUI, out maxSpendCash);
             textFloor.text = MultiLanguage.GetLanguageStringById(29) + " " + (layer + 1);
             lastOutPut = levelData.GetTotal(layer);
             textTotalOutput.text = levelData.GetTotal(layer).GetStringForShow() + "/s";
@@ -657,20 +657,19 @@ public class StoreController : MonoBehaviour
                 StartCoroutine(ShowStepsTips(steps));
                 break;
             case 3:
-                int tempSteps = 0;
+                int maxSteps = 0;
                 if (maxStepForUI == 0)
                 {
-                    tempSteps = 1;
+                    maxSteps = 1;
                 }
                 else
                 {
-                    tempSteps = maxStepForUI;
+                    maxSteps = maxStepForUI;
                 }
                 // Max mode pays the price computed in the last refresh, not its rounded label.
-                BigNum needCash = maxSpendCash;
-                DataManager.Instance.SpendCurrentCash(needCash);
-                LevelUp(tempSteps);
-                StartCoroutine(ShowStepsTips(tempSteps));
+                DataManager.Instance.SpendCurrentCash(maxSpendCash);
+                LevelUp(maxSteps);
+                StartCoroutine(ShowStepsTips(maxSteps));
                 break;
             default:
                 break;
@@ -690,24 +689,24 @@ public class StoreController : MonoBehaviour
     public GameObject prefabLevelUp;
     public GameObject prefabNoCash;
 
-    public IEnumerator ShowStepsTips(int Steps)
+    public IEnumerator ShowStepsTips(int steps)
     {
-        GameObject goTemp = GameObject.Instantiate(prefabLevelUp);
-        Text textTemp = goTemp.GetComponent<Text>();
-        textTemp.text = MultiLanguage.GetLanguageStringById(83) + " +" + Steps;
-        goTemp.transform.SetParent(transform);
-        goTemp.transform.localScale = Vector3.one * 1;
+        GameObject tip = GameObject.Instantiate(prefabLevelUp);
+        Text tipText = tip.GetComponent<Text>();
+        tipText.text = MultiLanguage.GetLanguageStringById(83) + " +" + steps;
+        tip.transform.SetParent(transform);
+        tip.transform.localScale = Vector3.one;
         yield return new WaitForSeconds(1.01f);
-        GameObject.Destroy(goTemp);
+        GameObject.Destroy(tip);
     }
 
     public IEnumerator ShowNoCash()
     {
-        GameObject goTemp = GameObject.Instantiate(prefabNoCash);
-        goTemp.transform.SetParent(transform);
-        goTemp.transform.localScale = Vector3.one * 1;
+        GameObject tip = GameObject.Instantiate(prefabNoCash);
+        tip.transform.SetParent(transform);
+        tip.transform.localScale = Vector3.one;
         yield return new WaitForSeconds(1.01f);
-        GameObject.Destroy(goTemp);
+        GameObject.Destroy(tip);
     }
 
     int goldAddTimes = 1;
@@ -729,7 +728,7 @@ public class StoreController : MonoBehaviour
         if (coins > 15)
         {
             goldGoCount = 15;
-            goldAddTimes = (int)(coins / goldGoCount);
+            goldAddTimes = coins / goldGoCount;
         }
         else
         {
@@ -739,28 +738,28 @@ public class StoreController : MonoBehaviour
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
 
-        GameObject[] goldTemp = new GameObject[goldGoCount];
+        GameObject[] golds = new GameObject[goldGoCount];
         for (int i = 0; i < goldGoCount; i++)
         {
-            goldTemp[i] = GameObject.Instantiate(goldPrefab);
-            goldTemp[i].transform.SetParent(startPos.parent);
+            golds[i] = GameObject.Instantiate(goldPrefab);
+            golds[i].transform.SetParent(startPos.parent);
             // The z offset of -30 places the coins in front of the floor UI. They are then
             // reparented next to the gold target so they move in its space.
-            goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
-            goldTemp[i].transform.localScale = Vector3.one * 1;
-            goldTemp[i].transform.SetParent(goldPos.transform.parent);
-            float targetY = goldTemp[i].transform.localPosition.y + Random.Range(10, 30);
-            goldTemp[i].transform.DOLocalMoveY(targetY, 0.3f).Play().SetLoops(-1, LoopType.Yoyo);
-            goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
+            golds[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
+            golds[i].transform.localScale = Vector3.one;
+            golds[i].transform.SetParent(goldPos.transform.parent);
+            float targetY = golds[i].transform.localPosition.y + Random.Range(10, 30);
+            golds[i].transform.DOLocalMoveY(targetY, 0.3f).Play().SetLoops(-1, LoopType.Yoyo);
+            golds[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }
 
         // Coroutines run on GameUIController so the flight continues even if this floor is
         // disabled.
-        GameUIController.currentInstance.StartCoroutine(ShowGold(goldTemp));
-        for (int i = goldTemp.Length - 1; i >= 0; i--)
+        GameUIController.currentInstance.StartCoroutine(ShowGold(golds));
+        for (int i = golds.Length - 1; i >= 0; i--)
         {
             // Coin i leaves after i * interval, so the coins arrive one after another.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1 + goldGoCount * interval);
     }
@@ -787,24 +786,24 @@ public class StoreController : MonoBehaviour
         GameObject.Destroy(effect, 0.5f);
     }
 
-    IEnumerator ShowGold(GameObject[] goldTemp)
+    IEnumerator ShowGold(GameObject[] golds)
     {
         // The first 5 coins appear at once, and each later one appears after another interval.
-        for (int i = 0; i < goldTemp.Length; i++)
+        for (int i = 0; i < golds.Length; i++)
         {
             if (i < 5)
             {
-                goldTemp[i].SetActive(true);
+                golds[i].SetActive(true);
             }
             else
             {
-                goldTemp[i].SetActive(false);
+                golds[i].SetActive(false);
             }
         }
-        for (int i = 5; i < goldTemp.Length; i++)
+        for (int i = 5; i < golds.Length; i++)
         {
             yield return new WaitForSeconds(interval);
-            goldTemp[i].SetActive(true);
+            golds[i].SetActive(true);
         }
     }
 

@@ -10,7 +10,7 @@ public class StorePosition : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        int cash_type_index = DataManager.Instance.GetCurrentBuilding();
+        int buildingIndex = DataManager.Instance.GetCurrentBuilding();
         if (rectThis != null && rectBottom != null)
         {
             // Floors stack upward 314 units apart from the bottom anchor; index 1 sits exactly on
@@ -26,7 +26,7 @@ public class StorePosition : MonoBehaviour
             storeGo.GetComponent<StoreController>().layer = index - 1;
             // Sprite path depends on the current building, e.g. building 2, index 3 loads
             // Images/game/bg2/img_floor3.
-            storeGo.GetComponent<Image>().sprite = Resources.Load("Images/game/bg" + cash_type_index + "/img_floor" + index, typeof(Sprite)) as Sprite;
+            storeGo.GetComponent<Image>().sprite = Resources.Load("Images/game/bg" + buildingIndex + "/img_floor" + index, typeof(Sprite)) as Sprite;
         }
     }
 

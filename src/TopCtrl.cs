@@ -7,7 +7,7 @@ public class TopCtrl : MonoBehaviour
 
 	static void Init()
 	{
-		if (isInit == false) {
+		if (!isInit) {
 			spritesCash[0] = Resources.Load ("Images/game/img_room_top", typeof(Sprite)) as Sprite;
 			spritesCash[1] = Resources.Load ("Images/game/img_room_top_ice", typeof(Sprite)) as Sprite;			
 			spritesCash[2] = Resources.Load ("Images/game/img_room_top_fire", typeof(Sprite)) as Sprite;

@@ -43,7 +43,7 @@ public class UIHolidayOffer : PanelSingleton<UIHolidayOffer> {
         UISuccessful.content = MultiLanguage.GetLanguageStringById(320);
         UISuccessful.type = UISuccessfullType.HolidayOffer;
         UIManager.Instance.OpenPanel(UIPanelType.UISuccessful);
-        LeftButtons.SeHoidayPackBought();
+        LeftButtons.SetHolidayPackBought();
         MonoSingleton<LeftButtons>.Instance.RefreshContent();
 
     }

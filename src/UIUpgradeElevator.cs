@@ -99,9 +99,9 @@ public class UIUpgradeElevator : BasePanel
     {
         // Only the first toggle that is on is used. An unknown toggle name keeps the previous
         // mode.
-        var toggles = toggleGroup.ActiveToggles();
+        var activeToggles = toggleGroup.ActiveToggles();
         MonoSingleton<AudioManager>.Instance.PlayEffect("toggle_change");
-        foreach (var toggle in toggles)
+        foreach (var toggle in activeToggles)
         {
             if (toggle.isOn)
             {
@@ -220,7 +220,7 @@ public class UIUpgradeElevator : BasePanel
             // the bar to the following band.
             if (slider.value == 1f)
             {
-                StartCoroutine(BonusCorutine());
+                StartCoroutine(BonusCoroutine());
             }
 
             // Shown again after a capped elevator hid them.
@@ -259,8 +259,8 @@ public class UIUpgradeElevator : BasePanel
 
         // The result of GetActive(0) is shifted by one to pick the matching "standy_N" head
         // animation.
-        int st = CollectibleModel.Instance.GetActive(0) + 1;
-        sgHead.AnimationState.SetAnimation(0, "standy_" + st, true);
+        int workerIndex = CollectibleModel.Instance.GetActive(0) + 1;
+        sgHead.AnimationState.SetAnimation(0, "standy_" + workerIndex, true);
     }
 
     private BigNum GetStepsCash(int steps)
@@ -345,8 +345,7 @@ public class UIUpgradeElevator : BasePanel
                     toSteps = this.controller.maxStepForUI;
                 }
                 // The Max cost is the one RefreshMaxView computed, not its rounded label.
-                BigNum bigNumCount = this.controller.maxSpendCash;
-                DataManager.Instance.SpendCurrentCash(bigNumCount);
+                DataManager.Instance.SpendCurrentCash(this.controller.maxSpendCash);
                 controller.LevelUp(toSteps);
                 break;
         }
@@ -385,7 +384,7 @@ public class UIUpgradeElevator : BasePanel
         return 1;
     }
 
-    IEnumerator BonusCorutine()
+    IEnumerator BonusCoroutine()
     {
         int level = controller.level;
         // The phase is saved only the first time a level is reached, and only then does the reset
@@ -423,35 +422,35 @@ public class UIUpgradeElevator : BasePanel
         }
 
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-        var goldTemp = new GameObject[goldGoCount];
+        var golds = new GameObject[goldGoCount];
         for (int i = 0; i < goldGoCount; i++)
         {
-            goldTemp[i] = Instantiate(goldPrefab);
-            goldTemp[i].transform.SetParent(startPos.parent);
-            goldTemp[i].transform.localPosition =
+            golds[i] = Instantiate(goldPrefab);
+            golds[i].transform.SetParent(startPos.parent);
+            golds[i].transform.localPosition =
                 startPos.transform.localPosition + new Vector3(
                     UnityEngine.Random.Range(-50, 50),
                     UnityEngine.Random.Range(-50, 50),
                     -30);
-            goldTemp[i].transform.localScale = Vector3.one * 1f;
+            golds[i].transform.localScale = Vector3.one;
             // The coin is placed relative to startPos first and only then reparented under the
             // purse's parent, so it keeps its world position while moving into the purse layer.
-            goldTemp[i].transform.SetParent(goldPos.transform.parent);
-            var upPos = goldTemp[i].transform.localPosition.y + UnityEngine.Random.Range(10, 30);
-            goldTemp[i].transform.DOLocalMoveY(upPos, 0.3f).Play()
+            golds[i].transform.SetParent(goldPos.transform.parent);
+            var upPos = golds[i].transform.localPosition.y + UnityEngine.Random.Range(10, 30);
+            golds[i].transform.DOLocalMoveY(upPos, 0.3f).Play()
                 .SetLoops(-1, LoopType.Yoyo);
-            goldTemp[i].transform.DOLocalRotate(new Vector3(360f, 0, 0), UnityEngine.Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd)
+            golds[i].transform.DOLocalRotate(new Vector3(360f, 0, 0), UnityEngine.Random.Range(0.4f, 0.3f), RotateMode.LocalAxisAdd)
                 .Play().SetLoops(-1, LoopType.Incremental);
         }
 
         // Both coroutines run on GameUIController rather than on this panel, so the coins keep
         // flying after the panel closes and its own coroutines would stop.
-        GameUIController.currentInstance.StartCoroutine(ShowGold(goldTemp));
-        for (int i = goldTemp.Length - 1; i >= 0; i--)
+        GameUIController.currentInstance.StartCoroutine(ShowGold(golds));
+        for (int i = golds.Length - 1; i >= 0; i--)
         {
             // Coins are started in reverse order, but each one waits index * interval, so coin 0
             // leaves first.
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
 
         yield return new WaitForSeconds(1f + goldGoCount * interval);
@@ -483,19 +482,19 @@ public class UIUpgradeElevator : BasePanel
         Destroy(effect, 0.5f);
     }
 
-    IEnumerator ShowGold(GameObject[] goldTemp)
+    IEnumerator ShowGold(GameObject[] golds)
     {
         for (int i = 0; i < goldGoCount; i++)
         {
             // Only the first five coins start visible. Because goldGoCount is capped at 5, the
             // loop below never runs.
-            goldTemp[i].SetActive(i < 5);
+            golds[i].SetActive(i < 5);
         }
 
         for (int i = 5; i < goldGoCount; i++)
         {
             yield return new WaitForSeconds(interval);
-            goldTemp[i].SetActive(true);
+            golds[i].SetActive(true);
         }
     }
 }

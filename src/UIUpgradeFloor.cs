@@ -66,13 +66,13 @@ public class UIUpgradeFloor : BasePanel
 
 	public void onToggleValueChanged(bool value)
 	{
-		var active = toggleGroup.ActiveToggles();
+		var activeToggles = toggleGroup.ActiveToggles();
 
 		MonoSingleton<AudioManager>.Instance.PlayEffect("toggle_change");
 
 		// Only the first active toggle is read; an unknown toggle name leaves upgradeSteps
 		// unchanged, which is then saved as it is.
-		foreach (var toggle in active) {
+		foreach (var toggle in activeToggles) {
 			if (toggle.isOn) {
 				switch (toggle.name) {
 					case "Toggle1":
@@ -163,8 +163,8 @@ public class UIUpgradeFloor : BasePanel
 		int level = controller.level;
 		// 当前选择MAX按钮、没有满级才有第一步按钮提示的变化
 		if (level < DataMangagerStore.MAX_LEVEL - 1 && upgradeSteps == 3) {
-			BigNum spentAmount = DataManager.Instance.GetCurrentCash();
-			DataMangagerStore.Instance.GetMaxSpendCash(controller.layer, controller.level, spentAmount,
+			BigNum currentCash = DataManager.Instance.GetCurrentCash();
+			DataMangagerStore.Instance.GetMaxSpendCash(controller.layer, controller.level, currentCash,
 				out controller.maxStepForUI, out controller.maxSpendCash);
 
 			// When cash covers no level at all, max mode still shows and charges one level, and
@@ -191,8 +191,8 @@ public class UIUpgradeFloor : BasePanel
 		case 2:
 			int upgradeStepsReal = Mathf.Min(totalMaxSteps, expectedSteps[upgradeSteps]);
 			textUpgrdeStepText.text = MultiLanguage.GetLanguageStringById(28) + " " + upgradeStepsReal;
-			BigNum m_cash = controller.GetStepsCash(upgradeStepsReal);
-			textCashNeeded.text = (m_cash * costBoost).GetString();
+			BigNum stepsCash = controller.GetStepsCash(upgradeStepsReal);
+			textCashNeeded.text = (stepsCash * costBoost).GetString();
 			break;
 		case 3:  // max
 			RefreshMaxView();
@@ -292,7 +292,7 @@ public class UIUpgradeFloor : BasePanel
 			// A full bar means the next bonus level was reached; the coroutine records it and
 			// moves both bars into the next band.
 			if (slider.value == 1) {
-				StartCoroutine(BonusCorutine());
+				StartCoroutine(BonusCoroutine());
 			}
 
 			textDeltaTotal.gameObject.SetActive(true);
@@ -335,7 +335,7 @@ public class UIUpgradeFloor : BasePanel
 		sgHead.AnimationState.SetAnimation(0, "cash_ready_" + curCollectibleId, true);
 	}
 
-	IEnumerator BonusCorutine()
+	IEnumerator BonusCoroutine()
 	{
 		int level = controller.level;
 		// The 0.2 s pause only runs the first time a bonus level is recorded for this layer, so
@@ -380,8 +380,7 @@ public class UIUpgradeFloor : BasePanel
 			}
 			// Max mode spends the amount RefreshMaxView computed for the current cash, not its
 			// rounded label.
-			BigNum maxSpendCash = controller.maxSpendCash;
-			DataManager.Instance.SpendCurrentCash(maxSpendCash);
+			DataManager.Instance.SpendCurrentCash(controller.maxSpendCash);
 			controller.LevelUp(addLevelUpNumber);
 			break;
 		default:
@@ -425,25 +424,25 @@ public class UIUpgradeFloor : BasePanel
         MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
         // Each coin is handed its own worth, so a second reward started before this one finishes
         // doesn't change what these coins credit.
-        GameObject[] goldTemp = new GameObject[goldGoCount];
+        GameObject[] golds = new GameObject[goldGoCount];
         for (int i = 0; i < goldGoCount; i++) {
-            goldTemp[i] = Instantiate(goldPrefab);
-            goldTemp[i].transform.SetParent(startPos.parent);
-            goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
-            goldTemp[i].transform.localScale = Vector3.one * 1;
-            goldTemp[i].transform.SetParent(goldPos.transform.parent);
-            float newY = goldTemp[i].transform.localPosition.y + Random.Range(10, 30);
-            goldTemp[i].transform.DOLocalMoveY(newY, 0.3f).Play().SetLoops(-1, LoopType.Yoyo);
-            goldTemp[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f),
+            golds[i] = Instantiate(goldPrefab);
+            golds[i].transform.SetParent(startPos.parent);
+            golds[i].transform.localPosition = startPos.localPosition + new Vector3(Random.Range(-50, 50), Random.Range(-50, 50), -30);
+            golds[i].transform.localScale = Vector3.one * 1;
+            golds[i].transform.SetParent(goldPos.transform.parent);
+            float newY = golds[i].transform.localPosition.y + Random.Range(10, 30);
+            golds[i].transform.DOLocalMoveY(newY, 0.3f).Play().SetLoops(-1, LoopType.Yoyo);
+            golds[i].transform.DOLocalRotate(new Vector3(360, 0, 0), Random.Range(0.4f, 0.3f),
 	            RotateMode.LocalAxisAdd).Play().SetLoops(-1, LoopType.Incremental);
         }
         // Coroutines run on GameUIController, so the flight continues even if this panel is
         // deactivated.
-        GameUIController.currentInstance.StartCoroutine(ShowGold(goldTemp));
+        GameUIController.currentInstance.StartCoroutine(ShowGold(golds));
         // Coins are started from the last index so the delay index * interval staggers their
         // flights.
-        for (int i = goldTemp.Length - 1; i >= 0 ; i--) {
-            GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
+        for (int i = golds.Length - 1; i >= 0 ; i--) {
+            GameUIController.currentInstance.StartCoroutine(AddGold(golds[i], i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
         }
         yield return new WaitForSeconds(1f + goldGoCount * interval);
 	}
@@ -482,16 +481,16 @@ public class UIUpgradeFloor : BasePanel
         Destroy(effect, .5f);
     }
 
-    private IEnumerator ShowGold(GameObject[] goldTemp)
+    private IEnumerator ShowGold(GameObject[] golds)
     {
         // Coins above the fifth start hidden and appear one per interval; with goldGoCount capped
         // at 5 the second loop never runs.
         for (int i = 0; i < goldGoCount; i++) {
-            goldTemp[i].SetActive(i < 5);
+            golds[i].SetActive(i < 5);
         }
         for (int i = 5; i < goldGoCount; i++) {
             yield return new WaitForSeconds(interval);
-            goldTemp[i].SetActive(true);
+            golds[i].SetActive(true);
         }
     }
 }

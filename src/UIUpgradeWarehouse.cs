@@ -38,7 +38,7 @@ public class UIUpgradeWarehouse : BasePanel {
 	/// Indexed by upgradeSteps (0..3); the last entry is the level cap, and the max mode never
 	/// reads it because case 3 is handled separately.
 	/// </summary>
-	readonly int[] expectedSteps = {1,10,50,2399};
+	readonly int[] expectedSteps = {1,10,50,WarehouseDataManager.MAX_LEVEL - 1};
 
 
 	BigNum cashCount;
@@ -77,7 +77,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			WarehouseDataManager.Instance.GetMaxSpendCash(controller.level,currentCash,out controller.maxStepForUI,out controller.maxSpendCash);
 			int step = 0;
 			// At the cap the step stays 0.
-			if (controller.level < 2399) {
+			if (controller.level < WarehouseDataManager.MAX_LEVEL - 1) {
 				if (controller.maxStepForUI == 0) {
 					step = 1;
 					controller.maxSpendCash = GetStepsCash(1)*WarehouseManagerModel.Instance.GetCostBoostEffect(0);
@@ -144,7 +144,7 @@ public class UIUpgradeWarehouse : BasePanel {
 		else {
 			textBonus.text = "+5";
 		}
-		if (currentLevel < 2399) {
+		if (currentLevel < WarehouseDataManager.MAX_LEVEL - 1) {
 			//已经购买的等级数据
 			textTitle.text = MultiLanguage.GetLanguageStringById(35)+" " + controller.levelText.text;
 			float walkingBoost = WarehouseManagerModel.Instance.GetWalkingBoostEffect(0);
@@ -195,7 +195,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			upgradeSteps = WarehouseDataManager.Instance.GetUpgradeSteps();
 			// Forces the toggle to match the stored mode, which also handles opening the panel
 			// with a mode saved earlier.
-			if (toggles[upgradeSteps].isOn == false) {
+			if (!toggles[upgradeSteps].isOn) {
 				toggles[upgradeSteps].isOn = true;
 			}
 			RefreshUpgradeSteps();
@@ -211,7 +211,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			// A full bar means the milestone has been reached; the coroutine resets it to the next
 			// segment.
 			if (slider.value == 1f) {
-				StartCoroutine(BonusCorutine());
+				StartCoroutine(BonusCoroutine());
 			}
 
 			// Shown again after a capped warehouse hid them.
@@ -270,7 +270,7 @@ public class UIUpgradeWarehouse : BasePanel {
 	/// Step counts are capped by the levels left below 2399, so buying 50 at level 2380 shows 19.
 	/// </summary>
 	void RefreshUpgradeSteps() {
-		int leftLevel = 2399-controller.level;
+		int leftLevel = WarehouseDataManager.MAX_LEVEL - 1 - controller.level;
 		switch (upgradeSteps) {
 		case 0:
 			//1级
@@ -293,7 +293,7 @@ public class UIUpgradeWarehouse : BasePanel {
 		int currentWarehouseLevel = controller.level;
 		// Affordability is judged by parsing the displayed price back into a BigNum, so the label
 		// text must stay in a format BigNum can parse.
-		if (new BigNum(textCashNeeded.text) > cashCount || currentWarehouseLevel >= 2399) {
+		if (new BigNum(textCashNeeded.text) > cashCount || currentWarehouseLevel >= WarehouseDataManager.MAX_LEVEL - 1) {
 			textCashNeeded.color = new Color(1f,0f,0f,1f);
 			buttonUpgrade.interactable = false;
 		}
@@ -310,15 +310,15 @@ public class UIUpgradeWarehouse : BasePanel {
 	public void OnButtonUpgradeTaped() {
 		MonoSingleton<AudioManager>.Instance.PlayEffect("level_up");
 		float bonus = WarehouseManagerModel.Instance.GetCostBoostEffect(0);
-		int leftLevel = 2399-controller.level;
+		int leftLevel = WarehouseDataManager.MAX_LEVEL - 1 - controller.level;
 		int oldLevel = controller.level;
 		switch (upgradeSteps) {
 		case 0:
 		case 1:
 		case 2:
-			int more = Mathf.Min(leftLevel,expectedSteps[upgradeSteps]);
-			DataManager.Instance.SpendCurrentCash(GetStepsCash(more)*bonus);
-			controller.LevelUp(more);
+			int steps = Mathf.Min(leftLevel,expectedSteps[upgradeSteps]);
+			DataManager.Instance.SpendCurrentCash(GetStepsCash(steps)*bonus);
+			controller.LevelUp(steps);
 			
 			break;
 		case 3:
@@ -329,8 +329,7 @@ public class UIUpgradeWarehouse : BasePanel {
 			else {
 				chosenStep = controller.maxStepForUI;
 			}
-			BigNum needCash = controller.maxSpendCash;
-			DataManager.Instance.SpendCurrentCash(needCash);
+			DataManager.Instance.SpendCurrentCash(controller.maxSpendCash);
 			controller.LevelUp(chosenStep);
 			
 			break;
@@ -366,7 +365,7 @@ public class UIUpgradeWarehouse : BasePanel {
 	/// Records the milestone phase once per level, then resets the bar to the following segment
 	/// using currentLevel+1.
 	/// </summary>
-	IEnumerator BonusCorutine() {
+	IEnumerator BonusCoroutine() {
 		int currentLevel = controller.level;
 		if (WarehouseDataManager.Instance.GetBonusLevelPhase() < currentLevel) {
 			WarehouseDataManager.Instance.SetBonusLevelPhase(currentLevel);
@@ -401,22 +400,22 @@ public class UIUpgradeWarehouse : BasePanel {
 			goldAddTimes = 1;
 		}
 		MonoSingleton<AudioManager>.Instance.PlayEffect("gold_coin_show");
-		GameObject[] goldTemp = new GameObject[goldGoCount];
+		GameObject[] golds = new GameObject[goldGoCount];
 		for (int i = 0; i < goldGoCount; i++) {
-			goldTemp[i] = Instantiate(goldPrefab) as GameObject;
-			goldTemp[i].transform.SetParent(startPos.parent);
-			goldTemp[i].transform.localPosition = startPos.localPosition + new Vector3(UnityEngine.Random.Range(-50,50),UnityEngine.Random.Range(-50,50),-30f);
-			goldTemp[i].transform.localScale = Vector3.one * 1f;
-			goldTemp[i].transform.SetParent(goldPos.transform.parent);
-			float randomY = goldTemp[i].transform.localPosition.y + UnityEngine.Random.Range(10,30);
-			goldTemp[i].transform.DOLocalMoveY(randomY,0.3f).SetLoops(-1,LoopType.Yoyo).Play();
-			goldTemp[i].transform.DOLocalRotate(new Vector3(360f, 0,0),UnityEngine.Random.Range(0.4f,0.3f),RotateMode.LocalAxisAdd).
+			golds[i] = Instantiate(goldPrefab);
+			golds[i].transform.SetParent(startPos.parent);
+			golds[i].transform.localPosition = startPos.localPosition + new Vector3(UnityEngine.Random.Range(-50,50),UnityEngine.Random.Range(-50,50),-30f);
+			golds[i].transform.localScale = Vector3.one;
+			golds[i].transform.SetParent(goldPos.transform.parent);
+			float randomY = golds[i].transform.localPosition.y + UnityEngine.Random.Range(10,30);
+			golds[i].transform.DOLocalMoveY(randomY,0.3f).SetLoops(-1,LoopType.Yoyo).Play();
+			golds[i].transform.DOLocalRotate(new Vector3(360f, 0,0),UnityEngine.Random.Range(0.4f,0.3f),RotateMode.LocalAxisAdd).
 			SetLoops(-1,LoopType.Incremental).Play();
 		}
 		// Runs on GameUIController so the animation survives if this panel is deactivated.
-		GameUIController.currentInstance.StartCoroutine(ShowGold(goldTemp));
-		for (int i = goldTemp.Length - 1; i >= 0; i--) {
-			GameUIController.currentInstance.StartCoroutine(AddGold(goldTemp[i],i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
+		GameUIController.currentInstance.StartCoroutine(ShowGold(golds));
+		for (int i = golds.Length - 1; i >= 0; i--) {
+			GameUIController.currentInstance.StartCoroutine(AddGold(golds[i],i, i == 0 ? goldAddTimes + coins % goldGoCount : goldAddTimes));
 		}
 		yield return new WaitForSeconds(1f+goldGoCount*interval);
 	}
@@ -447,13 +446,13 @@ public class UIUpgradeWarehouse : BasePanel {
 	/// <summary>
 	/// goldGoCount never exceeds 5, so the staggered loop has nothing to do.
 	/// </summary>
-	private IEnumerator ShowGold(GameObject[] goldTemp) {
+	private IEnumerator ShowGold(GameObject[] golds) {
 		for (int i = 0; i < goldGoCount; i++) {
-			goldTemp[i].SetActive(i < 5);
+			golds[i].SetActive(i < 5);
 		}
 		for (int i = 5; i < goldGoCount; i++) {
 			yield return new WaitForSeconds(interval);
-			goldTemp[i].SetActive(true);
+			golds[i].SetActive(true);
 		}
 	}
 

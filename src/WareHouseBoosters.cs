@@ -43,22 +43,22 @@ public class WareHouseBoosters : MonoBehaviour {
 		BigNum cash = DataManager.Instance.GetIdleCash(cashType,building);
 		for (int i = 0; i < 8; i++) {
 			BOOSTER_TYPE type = (BOOSTER_TYPE)i;
-			float param = 0f;
+			float boostedTime = 0f;
 			
 			float boosterLeft = (float)BoosterDataManager.Instance.GetBoosterLeftTime(type);//加速道具时间
 			
 			float lowerTime = Mathf.Min(boosterLeft, timePassed);
 			
-			float lowerTime2 = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(cashType, building);//线下加速buff时间
+			float videoLeft = (float)TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(cashType, building);//线下加速buff时间
 			
 			if (lowerTime > 0) {
 				// For example, a booster with 100 s left, timePassed 300 and a video buff of 40 s
-				// gives param = 100 + 40 = 140.
-				param = lowerTime + Mathf.Min(lowerTime,lowerTime2);
+				// gives boostedTime = 100 + 40 = 140.
+				boostedTime = lowerTime + Mathf.Min(lowerTime,videoLeft);
 			}
 
-			if (param > 0) {
-				totalCash += cash*(float)boosterTimes[i]*param;
+			if (boostedTime > 0) {
+				totalCash += cash*(float)boosterTimes[i]*boostedTime;
 			}
 		}
 		// Without any booster the result falls back to plain base rate × time.
@@ -97,8 +97,8 @@ public class WareHouseBoosters : MonoBehaviour {
 		double videoBoosterTimeLeft = TimeManager.Instance.GetVideoBoosterTimeLeftSeconds(cashType, building);
 		if (videoBoosterTimeLeft > 0d) {
 			
-			int currentState = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(1, 5);
-			float nextExtraPercent = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(1, 5, currentState)/100f;
+			int researchLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(1, 5);
+			float nextExtraPercent = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(1, 5, researchLevel)/100f;
 
 			// The video buff doubles the summed multiplier and adds the research percentage; alone
 			// it yields 2×(1+pct).

@@ -124,16 +124,16 @@ public class WarehouseController : MonoSingleton<WarehouseController>
         if (bm != null)
         {
             // The prefab index is Gender * 3 + Rank + 1. Gender 1 with Rank 2 loads sgManager6.
-            GameObject aa = Instantiate(Resources.Load("UIPanel/sgManager" + (bm.Gender * 3 + bm.Rank + 1))) as GameObject;
-            aa.transform.SetParent(skeletonGraphicStoreManager.gameObject.transform.parent, false);
-            aa.name = "sgManager";
-            aa.transform.localScale = new Vector3(1, 1, 1);
-            aa.transform.localPosition = skeletonGraphicStoreManager.gameObject.transform.localPosition;
+            GameObject obj = Instantiate(Resources.Load("UIPanel/sgManager" + (bm.Gender * 3 + bm.Rank + 1))) as GameObject;
+            obj.transform.SetParent(skeletonGraphicStoreManager.gameObject.transform.parent, false);
+            obj.name = "sgManager";
+            obj.transform.localScale = new Vector3(1, 1, 1);
+            obj.transform.localPosition = skeletonGraphicStoreManager.gameObject.transform.localPosition;
 
             // The placeholder skeleton is replaced with the manager's own prefab, keeping its
             // parent and position. Later animation calls target the new instance.
             Destroy(skeletonGraphicStoreManager.gameObject);
-            skeletonGraphicStoreManager = aa.GetComponent<SkeletonGraphic>();
+            skeletonGraphicStoreManager = obj.GetComponent<SkeletonGraphic>();
 
             imageBoost.sprite = spriteBoosts[bm.Type];
 
@@ -377,12 +377,12 @@ public class WarehouseController : MonoSingleton<WarehouseController>
 
 
         // 效率提升
-        int upgradelv = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(2, 5);
-        float more = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(2, 5, upgradelv) / 100;
+        int study_lvl = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(2, 5);
+        float ratio = BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(2, 5, study_lvl) / 100;
 
         // Boost length is the base time times (1 + research). A 30 s base with 50% research gives
         // 45 s.
-        bm.LeftBoostTime = bm.BoostTime * (1.0f + more);
+        bm.LeftBoostTime = bm.BoostTime * (1.0f + ratio);
         skeletonGraphicStoreManager.AnimationState.SetAnimation(0, "animation_accelerate", true);
         objBoostButton.SetActive(false);
         textLeftTime.gameObject.SetActive(true);

@@ -2623,18 +2623,18 @@ public class WarehouseDataManager
     /// </summary>
     public int GetNextBonusLevel(int level)
     {
-        int par =-1;
+        int nextLevel =-1;
         for (int i = 0; i < bonusLevels.Length; i++)
         {
             if (level < bonusLevels[i])
             {
-                par = bonusLevels[i];
+                nextLevel = bonusLevels[i];
                 break;
             }
         }
         // -1 means no threshold remains above level. Callers have to check for it before using the
         // value as a level.
-        return par;
+        return nextLevel;
     }
 
     /// <summary>
@@ -2644,7 +2644,7 @@ public class WarehouseDataManager
     /// </summary>
     public int GetThisBonusStartLevel(int level)
     {
-        int par = -1;
+        int start = -1;
         for (int i = 0; i < bonusLevels.Length; i++)
         {
             // The first entry strictly above level ends the search. For level 150 that is 200 at
@@ -2653,11 +2653,11 @@ public class WarehouseDataManager
             {
                 // Takes the entry before the match. With a level of 0 or more, the match is never
                 // at index 0 because the first entry is 0, so i-1 stays in range.
-                par = bonusLevels[i-1];
+                start = bonusLevels[i-1];
                 break;
             }
         }
-        return par;
+        return start;
     }
 
     /// <summary>
@@ -2750,19 +2750,19 @@ public class WarehouseDataManager
 
             // Research item (0, building) depends on the current building. It stacks additively
             // with item (0, 5).
-            int stalsUpgradeLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(0,building);
+            int upgradeLevel = BaseSingleton<ResearchModel>.Instance.GetUpgradeItemLevel(0,building);
             float upgradePercent =
-                BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(0, building, stalsUpgradeLevel) / 100f;
+                BaseSingleton<ResearchModel>.Instance.GetUpgradePercentage(0, building, upgradeLevel) / 100f;
             // Additive stacking. Research percentages of 10 and 20 give 0.1 + 1.0 + 0.2 = 1.3.
             bonusPercent = upgradePercent + 1.0f + speedUpgradePercent;
         }
 
         // The active collectible of category 2 is looked up for every cash type, not only type 0.
-        int activeSec = BaseSingleton<CollectibleModel>.Instance.GetActive(2);
-        Worker lifeSupportSys = BaseSingleton<CollectibleModel>.Instance.GetWorker(2, activeSec);
+        int active = BaseSingleton<CollectibleModel>.Instance.GetActive(2);
+        Worker worker = BaseSingleton<CollectibleModel>.Instance.GetWorker(2, active);
         // Multiplies on top of the additive research sum. A times value of 2 turns 1.3 into 2.6;
         // for other cash types 1.0 becomes 2.0.
-        bonusPercent *= lifeSupportSys.times;
+        bonusPercent *= worker.times;
 
         WarehouseLevelData data = new WarehouseLevelData();
         
@@ -2800,12 +2800,12 @@ public class WarehouseDataManager
     {
         // Levels still open before the fixed cap of 2399. With start 2300 this is 99, which skips
         // the 100-chunk phase and goes straight to 10-chunks.
-        int level_left = 2399 - start;
+        int stepLeft = MAX_LEVEL - 1 - start;
         maxStep = 0;
         maxSpendCash = new BigNum(0);
         // At exactly level 2399 there is nothing to buy, so the outputs stay at 0 steps and zero
         // cash.
-        if (level_left == 0)
+        if (stepLeft == 0)
             return;
         // One cost multiplier applied to every chunk and single price below. A value of exactly
         // 1.0 skips the BigNum multiply.
@@ -2813,26 +2813,26 @@ public class WarehouseDataManager
 
       // 100-chunks are only tried while more than 100 levels remain. At exactly 100 left, the
       // 10-chunk phase takes over.
-      if (level_left > 100)
+      if (stepLeft > 100)
         {
             do
             {
                 // Row start + maxStep of column 1 is read as the price of the next 100 levels from
                 // that level. maxStep only grows in steps of 100 here, so rows start, start+100,
                 // start+200… are used.
-                BigNum tempBigNum = new BigNum(WarehouseDataManager.open10_100Cash[start + maxStep, 1]);
+                BigNum cashNeed = new BigNum(WarehouseDataManager.open10_100Cash[start + maxStep, 1]);
                 if (bonusPercent != 1.0f)
                 {
-                    tempBigNum *= bonusPercent;
+                    cashNeed *= bonusPercent;
                 }
                 // Strict less-than: a chunk that would bring the running total exactly to cashLeft
                 // is not taken. Equal-cash cases therefore stop one chunk early.
-                if (tempBigNum + maxSpendCash < cashLeft)
+                if (cashNeed + maxSpendCash < cashLeft)
                 {
 
-                    maxSpendCash += tempBigNum;
+                    maxSpendCash += cashNeed;
                     maxStep += 100;
-                    level_left -= 100;
+                    stepLeft -= 100;
                     // continue in a do-while jumps to the while test, so the loop also ends once
                     // 100 or fewer levels remain.
                     continue;
@@ -2842,35 +2842,35 @@ public class WarehouseDataManager
                     break;
                 }
 
-            } while (level_left > 100);
+            } while (stepLeft > 100);
         }
 
         // Runs after the 100-chunk phase whether that phase ended for lack of cash or lack of
         // levels. It starts from the row that phase stopped on.
-        if (level_left > 10)
+        if (stepLeft > 10)
         {
             do
             {
                 // Column 0 of the same table is read as the price of the next 10 levels starting
                 // at row start + maxStep.
-                BigNum tempBigNum = new BigNum(WarehouseDataManager.open10_100Cash[start + maxStep, 0]);
+                BigNum cashNeed = new BigNum(WarehouseDataManager.open10_100Cash[start + maxStep, 0]);
                 if (bonusPercent != 1.0f)
                 {
-                    tempBigNum *= bonusPercent;
+                    cashNeed *= bonusPercent;
                 }
                 // Same strict comparison as the 100-chunk phase, against the total that already
                 // includes any 100-chunks.
-                if (tempBigNum + maxSpendCash < cashLeft)
+                if (cashNeed + maxSpendCash < cashLeft)
                 {
-                    maxSpendCash += tempBigNum;
+                    maxSpendCash += cashNeed;
                     maxStep += 10;
-                    level_left -= 10;
+                    stepLeft -= 10;
                 }
                 else
                 {
                     break;
                 }
-            } while (level_left > 10);
+            } while (stepLeft > 10);
         }
 
 
@@ -2880,20 +2880,20 @@ public class WarehouseDataManager
         // At most 10 single levels are added, and none past the remaining levels. The loop stops at
         // the first level that no longer fits, so affordable levels after an unaffordable one are
         // never counted.
-        for (int i = 0; i < Mathf.Min(level_left, 10); i++)
+        for (int i = 0; i < Mathf.Min(stepLeft, 10); i++)
         {
             // Single-level prices come from column 0 of DataUtil.warehouseData through the public
             // GetUpgradeCash, not from the chunk table.
-            BigNum tempBigNum = GetUpgradeCash(start + maxStep + i);
+            BigNum cashNeed = GetUpgradeCash(start + maxStep + i);
             if (bonusPercent != 1.0f)
             {
-                tempBigNum *= bonusPercent;
+                cashNeed *= bonusPercent;
             }
             // Strict comparison again: the total must stay below cashLeft, not reach it.
-            if (tempBigNum + maxSpendCash < cashLeft)
+            if (cashNeed + maxSpendCash < cashLeft)
             {
 
-                maxSpendCash += tempBigNum;
+                maxSpendCash += cashNeed;
                 currentStep = i+1;
             }
             else
